@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+
+namespace SYMERIX.ClassStructure
+{
+    public class LoadErrorDataSource
+    {
+        /// <summary>
+        /// Line numbers of the rows that failed the last load.
+        /// </summary>
+        public List<int> occurErrorLine = new List<int>();
+    }
+}

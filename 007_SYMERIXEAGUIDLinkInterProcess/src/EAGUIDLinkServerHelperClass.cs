@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+
+namespace SYMERIX.EAGUIDLinkInterProcess
+{
+    public class EAGUIDLinkServerHelperClass : MelleMex.ServerHelperClass
+    {
+        private static EAGUIDLinkServerHelperClass _instance;
+
+        protected EAGUIDLinkServerHelperClass() { }
+
+        public static EAGUIDLinkServerHelperClass GetInstance() 
+        {
+            if (_instance == null)
+            {
+                _instance = new EAGUIDLinkServerHelperClass();
+            }
+
+            return _instance;
+        }
+
+        private GUIDLinkDelegate _linkEVGUIDEvent;
+        public event GUIDLinkDelegate LinkEAGUIDEvent
+        {
+            add
+            {
+                bool isSuccess = false;
+                do
+                {
+                    // Lock-free add: combine from a snapshot and swap it in only if no other
+                    // thread changed the field in between; otherwise retry.
+                    GUIDLinkDelegate preHandler = _linkEVGUIDEvent;
+                    GUIDLinkDelegate newHandler = (GUIDLinkDelegate)System.Delegate.Combine(preHandler, value);
+                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEVGUIDEvent, newHandler, preHandler);
+                    isSuccess = handler == preHandler;
+                } while (!isSuccess);
+            }
+
+            remove
+            {
+                bool isSuccess = false;
+                do
+                {
+                    GUIDLinkDelegate preHandler = _linkEVGUIDEvent;
+                    // Removing a handler that was never added leaves the list unchanged; removing
+                    // the last one leaves the field null.
+                    GUIDLinkDelegate newHandler = (GUIDLinkDelegate)System.Delegate.Remove(preHandler, value);
+                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEVGUIDEvent, newHandler, preHandler);
+                    isSuccess = handler == preHandler;
+                } while (!isSuccess);
+            }
+        }
+
+        public EAGUIDLinkResult LinkEAGUID(GUIDLinkData data) 
+        {
+            if (_linkEVGUIDEvent != null) 
+            {
+                // With several handlers subscribed, only the last one's result is returned.
+                return _linkEVGUIDEvent(data);
+            }
+
+            return EAGUIDLinkResult.ERROR_OTHER;
+        }
+    }
+}

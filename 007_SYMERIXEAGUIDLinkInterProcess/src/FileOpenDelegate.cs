@@ -1,0 +1,4 @@
+namespace SYMERIX.EAGUIDLinkInterProcess
+{
+    public delegate GUIDLinkData FileOpenDelegate(string connect);
+}

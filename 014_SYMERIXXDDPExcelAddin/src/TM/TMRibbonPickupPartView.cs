@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using SYMERIX.Common.Data;
+using SYMERIX.Common.Log;
+using Excel = Microsoft.Office.Interop.Excel;
+
+using SYMERIX.XDDPExcelLinkInterProcess.CC;
+
+namespace SYMERIX.XDDPExcelAddin.TM
+{
+    /// <summary>
+    /// ピックアップ項目分類ファイル用簡易版リボンPartView
+    /// </summary>
+    public class TMRibbonPickupSelectionItemView : ITMRibbonPartView
+    {
+
+        /// <summary>
+        /// リボン上に表示されているピックアップ項目分類ファイル用簡易版コンボボックス
+        /// </summary>
+        private Microsoft.Office.Tools.Ribbon.RibbonDropDown _selectItemDropDown;
+        private List<TMPickupSelectRangeItem> _selectionList = new List<TMPickupSelectRangeItem>();
+        private Microsoft.Office.Interop.Excel.Range _tmNameRange;
+
+        /// <summary>
+        /// ピックアップ項目分類ファイル用簡易版コンボボックスの初期化
+        /// </summary>
+        /// <param name="ribbon"></param>
+        public void InitializeComponent(MIXDDPRibbon ribbon)
+        {
+            // リボン上のピックアップ項目分類ファイル用簡易版コンボボックスを取得します。
+            _selectItemDropDown = ribbon.tmSelectItemDropDown;
+            _selectItemDropDown.SelectionChanged += dropdown_SelectionChanged;
+            _selectItemDropDown.Label = "";
+            InitSelectItem();
+            CreateDropDown();
+        }
+        public void Dispose()
+        {
+            // Ribbon items are cleared before the list items are disposed, so no dropdown entry
+            // points at a disposed item.
+            _selectItemDropDown.Items.Clear();
+            _selectItemDropDown.SelectionChanged -= dropdown_SelectionChanged;
+            foreach (TMPickupSelectRangeItem item in _selectionList)
+            {
+                item.Dispose();
+            }
+            _selectionList.Clear();
+        }
+
+        /// <summary>
+        /// リボンにシートアクティブ時の更新を行う。
+        /// </summary>
+        /// <param name="sender">送信元インスタンス</param>
+        /// <param name="e">イベントデータ</param>
+        public void UpdateChangeTMSheetEventHandler(object sender, EventArgs e)
+        {
+            if (sender is TMRibbonView)
+            {
+                // On success the out parameter receives the sheet's selection-table cell;
+                // otherwise it is left for CreateDropDown to treat as absent when null.
+                if (TMColumnStructure.IsActiveSheetEnable(TMNAME_TYPE.SELECTTABLE, out _tmNameRange))
+                {
+                    CreateSelectItem();
+                }
+                else
+                {
+                    // Sheets without the table still get the two fixed entries, so the dropdown is
+                    // never empty.
+                    InitSelectItem();
+                }
+                CreateDropDown();
+            }
+        }
+
+        /// <summary>
+        /// リボンにセル更新時の更新を行う。
+        /// </summary>
+        /// <param name="sender">送信元インスタンス</param>
+        /// <param name="e">イベントデータ</param>
+        public void UpdateChangeTMCellEventHandler(object sender, EventArgs e) {}
+
+        /// <summary>
+        /// 現在選択されているピックアップ範囲を取得します。
+        /// </summary>
+        public TMPickupSelectRangeItem SelectRangeItem
+        {
+            // The dropdown items are built one-to-one from _selectionList, so the selected index
+            // maps straight into the list; this holds only while every created ribbon item was
+            // non-null.
+            get { return _selectionList[_selectItemDropDown.SelectedItemIndex]; }
+        }
+
+        /// <summary>
+        /// ピックアップ項目分類ファイル用簡易版コンボボックスの選択項目が変わった時の挙動を制御します。
+        /// </summary>
+        private void dropdown_SelectionChanged(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
+        {
+            if ((_tmNameRange != null) && Properties.Settings.Default.ENV_SETTING_TMSELECT_SAVEINDEX)
+            {
+                // Writing the index back into the name cell lets CreateDropDown restore the same
+                // choice the next time this sheet becomes active.
+                _tmNameRange.Value2 = _selectItemDropDown.SelectedItemIndex;
+            }
+        }
+
+        /// <summary>
+        /// ピックアップ項目分類ファイル用簡易版コンボボックスを作成します。
+        /// </summary>
+        private void CreateDropDown()
+        {
+            _selectItemDropDown.Items.Clear();
+            foreach (TMPickupSelectRangeItem item in _selectionList)
+            {
+                var l_RibbonItem = Globals.Factory.GetRibbonFactory().CreateRibbonDropDownItem();
+
+                if (l_RibbonItem != null)
+                {
+                    string tipHeader;
+                    string tipMessage;
+                    l_RibbonItem.Label = RibbonProc.GetRibbonLabelAndTip(item.Name, out tipHeader, out tipMessage);
+                    l_RibbonItem.ScreenTip = tipHeader;
+                    l_RibbonItem.SuperTip = tipMessage;
+                    _selectItemDropDown.Items.Add(l_RibbonItem);
+                }
+            }
+            if (_tmNameRange == null)
+            {
+                _selectItemDropDown.SelectedItemIndex = 0;
+            }
+            else
+            {
+                int index = 0;
+                // Text gives the displayed string of the cell, so an empty cell yields an empty
+                // string and selects the first entry.
+                string selStr = _tmNameRange.Text;
+                if (!string.IsNullOrEmpty(selStr))
+                {
+                    int lv;
+                    // The stored value is used only if it parses as an integer inside the current
+                    // item count; anything else, such as a stale index after the table shrank,
+                    // falls back to 0.
+                    if (int.TryParse(selStr, out lv) && (lv >= 0) && (lv < _selectItemDropDown.Items.Count))
+                    {
+                        index = lv;
+                    }
+                }
+                _selectItemDropDown.SelectedItemIndex = index;
+            }
+        }
+
+        /// <summary>
+        /// ピックアップ項目分類ファイル用簡易版の選択肢一覧を初期化します。
+        /// </summary>
+        private void InitSelectItem()
+        {
+            foreach (TMPickupSelectRangeItem item in _selectionList)
+            {
+                item.Dispose();
+            }
+            _selectionList.Clear();
+            _selectionList.Add(new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Properties.Resources.TMPICKUPSELECTITEM_SELECT));
+            _selectionList.Add(new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Properties.Resources.TMPICKUPSELECTITEM_ALLTM));
+        }
+
+        /// <summary>
+        /// 管理表シートにテーブルがあった場合、コンボボックスの選択肢一覧へ追加を行います。
+        /// </summary>
+        private void CreateSelectItem()
+        {
+            // The list is always rebuilt from the two fixed entries, so table rows are appended
+            // after them and the dropdown never has fewer than two items.
+            InitSelectItem();
+            if(_tmNameRange == null){
+                return;
+            }
+            Excel.Range tmNameTbl = _tmNameRange.CurrentRegion;
+            if (tmNameTbl == null)
+            {
+                return;
+            }
+            if (tmNameTbl.Columns.Count < 3)
+            {
+                // 選択肢の列は3列目
+                return;
+            }
+            // Data rows start two rows below the name cell's row within the region: one row for
+            // the name cell itself and one header row, assuming 1-based Cells indexing relative to
+            // the region.
+            for (int r = _tmNameRange.Row - tmNameTbl.Row + 2; r <= tmNameTbl.Rows.Count; r++)
+            {
+                Excel.Range n = tmNameTbl.Cells[r, 2];
+                Excel.Range f = tmNameTbl.Cells[r, 3];
+                // Rows with a blank label in the third column are skipped; the second column holds
+                // the range formula, and the entry is kept only when SetSelectionRange accepts it.
+                if (!string.IsNullOrEmpty(f.Value2))
+                {
+                    TMPickupSelectRangeItem item = new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, f.Value2);
+                    if (item.SetSelectionRange(n.Formula))
+                    {
+                        _selectionList.Add(item);
+                    }
+                }
+            }
+        }
+    }
+
+
+
+    /// <summary>
+    /// ピックアップ管理表開閉用分割ボタン。
+    /// </summary>
+    public class TMRibbonExpandView : ITMRibbonPartView
+    {
+        private Microsoft.Office.Tools.Ribbon.RibbonSplitButton _splBtn;
+        private Microsoft.Office.Tools.Ribbon.RibbonButton _expandTMButton;
+        private Microsoft.Office.Tools.Ribbon.RibbonButton _expandAllTMButton;
+
+        /// <summary>
+        /// 初期化処理
+        /// </summary>
+        /// <param name="ribbon"></param>
+        public void InitializeComponent(MIXDDPRibbon ribbon)
+        {
+            _expandTMButton = ribbon.Factory.CreateRibbonButton();
+            _expandTMButton.Label = "変更列のみの展開(1階層のみ)";
+            _expandTMButton.OfficeImageId = "OutlineExpand";
+            _expandAllTMButton = ribbon.Factory.CreateRibbonButton();
+            _expandAllTMButton.Label = "変更列のみの展開(全階層)";
+            _expandAllTMButton.OfficeImageId = "OutlineExpandAll";
+            ribbon.expandTMSplitButton.Items.Add(_expandTMButton);
+            ribbon.expandTMSplitButton.Items.Add(_expandAllTMButton);
+            ribbon.expandTMSplitButton.Tag = _expandTMButton;
+            ribbon.expandTMSplitButton.OfficeImageId = _expandTMButton.OfficeImageId;
+            _expandTMButton.Click += expandTMSplitButton_Click;
+            _expandAllTMButton.Click += expandTMSplitButton_Click;
+            ribbon.expandTMSplitButton.Click += expandTMSplitButton_Click;
+            _splBtn = ribbon.expandTMSplitButton;
+        }
+        /// <summary>
+        /// 廃棄処理
+        /// </summary>
+        public void Dispose()
+        {
+            _expandTMButton.Click -= expandTMSplitButton_Click;
+            _expandAllTMButton.Click -= expandTMSplitButton_Click;
+            _splBtn.Click -= expandTMSplitButton_Click;
+        }
+
+        /// <summary>
+        /// 開閉ボタン押下イベントです。
+        /// </summary>
+        private void expandTMSplitButton_Click(object sender, Microsoft.Office.Tools.Ribbon.RibbonControlEventArgs e)
+        {
+            // SplitButton_Click resolves which child button the click stands for, so a click on
+            // the split button face and a click on a child button take the same path.
+            Microsoft.Office.Tools.Ribbon.RibbonButton toolButton = TMRibbonView.SplitButton_Click(_splBtn, sender);
+            TMRibbonView view = TMRibbonView.Instance;
+            Excel.Range tmAllRr = null;
+            Excel.Range tmTargetRr = null;
+            try
+            {
+                if (toolButton == _expandTMButton)
+                {
+                    // One-level expansion returns two ranges: the target columns are hidden first,
+                    // then blank rows across the whole range are hidden.
+                    TMPickupProc.GetExpand1Range(view.SelectionState._selectTMRange, view.TmNameRange, out tmAllRr, out tmTargetRr);
+                    if (tmTargetRr != null)
+                    {
+                        tmTargetRr.EntireColumn.Hidden = true;
+                    }
+                    if (tmAllRr != null)
+                    {
+                        // Blank rows are searched row by row; the two flags are passed through
+                        // unchanged to TMBlankHidden.
+                        TMPickupProc.TMBlankHidden(tmAllRr, Excel.XlSearchOrder.xlByRows, false, true);
+                    }
+                }
+                else if (toolButton == _expandAllTMButton)
+                {
+                    tmAllRr = TMPickupProc.GetExpandAllRange(view.SelectionState._selectTMRange, view.TmNameRange);
+                    if (tmAllRr != null)
+                    {
+                        TMPickupProc.TMBlankHidden(tmAllRr, Excel.XlSearchOrder.xlByRows, false, true);
+                    }
+                }
+            }
+            finally
+            {
+                // The range references are dropped here so the COM objects are not held after the
+                // click, whether or not an exception was thrown.
+                tmAllRr = null;
+                tmTargetRr = null;
+            }
+        }
+
+        /// <summary>
+        /// リボンにシートアクティブ時の更新を行う。
+        /// </summary>
+        /// <param name="sender">送信元インスタンス</param>
+        /// <param name="e">イベントデータ</param>
+        public void UpdateChangeTMSheetEventHandler(object sender, EventArgs e)
+        {
+            TMRibbonView view = sender as TMRibbonView;
+            if (view != null)
+            {
+                _expandTMButton.Enabled = view.Active;
+                _expandAllTMButton.Enabled = view.Active;
+                // The split button's main face follows whichever child button is stored in Tag,
+                // which is the one-level button set in InitializeComponent.
+                _splBtn.ButtonEnabled = ((Microsoft.Office.Tools.Ribbon.RibbonButton)_splBtn.Tag).Enabled;
+            }
+        }
+
+        /// <summary>
+        /// リボンにセル更新時の更新を行う。
+        /// </summary>
+        /// <param name="sender">送信元インスタンス</param>
+        /// <param name="e">イベントデータ</param>
+        public void UpdateChangeTMCellEventHandler(object sender, EventArgs e)
+        {
+            TMRibbonView view = sender as TMRibbonView;
+            if (view != null)
+            {
+                bool enable = false;
+                // Expansion is offered only when a single cell in a change column is selected.
+                if (!view.SelectionState._multiCell && view.SelectionState._column)
+                {
+                    enable = true;
+                }
+                _expandTMButton.Enabled = enable;
+                _expandAllTMButton.Enabled = enable;
+                _splBtn.ButtonEnabled = ((Microsoft.Office.Tools.Ribbon.RibbonButton)_splBtn.Tag).Enabled;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,13 @@
+using EA;
+using System.Windows.Forms;
+using SYMERIX.ClassStructure;
+
+namespace SYMERIX.EAOutputClassStructure
+{
+    /// <summary>
+    /// Holds no members at present.
+    /// </summary>
+    class EAModuleController
+    {
+    }
+}
