@@ -136,7 +136,7 @@ namespace MelleMex
                 {
                     // Activator.GetObject only builds a proxy and does not contact the server, so
                     // the catch handles proxy-creation errors and not servers that have stopped.
-                    ServerObject serverObject = (ServerObject)Activator.GetObject(typeof(ServerObject), uri);
+                    ServerObject serverObject = (ServerObject)Activator.GetObject(InterProcessProc.GetObjectType(this, _serverObjectName, typeof(ServerObject)), uri);
                     serverObject._channelName = sName;
                     _serverObjectList.Add(serverObject);
                 }
@@ -169,7 +169,7 @@ namespace MelleMex
                         {
                             //自分が作成したクライアントオブジェクトなら閉じるように伝える
                             ClientObject clientObject = (ClientObject)Activator.GetObject(
-                                                             typeof(ClientObject),
+                                                             InterProcessProc.GetObjectType(this, entry.ObjectUri, typeof(ClientObject)),
                                                              InterProcessProc.GetIPCChannelURI(
                                                                 ChannelRegistry.PortName,
                                                                 entry.ObjectUri
@@ -204,7 +204,7 @@ namespace MelleMex
         public void AddServerObject(string portName)
         {
             string uri = InterProcessProc.GetIPCChannelURI(portName, _serverObjectName);
-            ServerObject serverObject = (ServerObject)Activator.GetObject(typeof(ServerObject), uri);
+            ServerObject serverObject = (ServerObject)Activator.GetObject(InterProcessProc.GetObjectType(this, _serverObjectName, typeof(ServerObject)), uri);
             serverObject._channelName = portName;
             _serverObjectList.Add(serverObject);
         }

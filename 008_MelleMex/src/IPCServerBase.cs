@@ -122,7 +122,7 @@ namespace MelleMex
                     // As with the client, building a proxy does not check that the remote object
                     // is alive.
                     string uri = InterProcessProc.GetIPCChannelURI(cName, _clientObjectName);
-                    ClientObject clientObject = (ClientObject)Activator.GetObject(typeof(ClientObject), uri);
+                    ClientObject clientObject = (ClientObject)Activator.GetObject(InterProcessProc.GetObjectType(this, _clientObjectName, typeof(ClientObject)), uri);
                     clientObject._portName = cName;
                     _clientObjectList.Add(clientObject);
                 }
@@ -148,7 +148,7 @@ namespace MelleMex
                     {
                         //自分が作成したサーバオブジェクトなら閉じるように伝える
                         ServerObject serverObject = (ServerObject)Activator.GetObject(
-                                                         typeof(ServerObject),
+                                                         InterProcessProc.GetObjectType(this, entry.ObjectUri, typeof(ServerObject)),
                                                          InterProcessProc.GetIPCChannelURI(
                                                             ChannelRegistry.PortName,
                                                             entry.ObjectUri
@@ -179,7 +179,7 @@ namespace MelleMex
             string uri = InterProcessProc.GetIPCChannelURI(portName, _clientObjectName);
             try
             {
-                ClientObject clientObject = (ClientObject)Activator.GetObject(typeof(ClientObject), uri);
+                ClientObject clientObject = (ClientObject)Activator.GetObject(InterProcessProc.GetObjectType(this, _clientObjectName, typeof(ClientObject)), uri);
                 // Any failure is swallowed; a port that cannot be reached is simply left out of
                 // the list.
                 if (clientObject != null)

@@ -116,5 +116,19 @@ namespace MelleMex
         {
             return string.Format(IPCCHANNELURIFORMAT, portName, objectName);
         }
+
+        /// <summary>
+        /// 通信クラスと同じ名前空間にあるオブジェクト名のクラスを取得する
+        /// プロキシをそのクラスで作ることで、派生クラスへのキャストが通る
+        /// </summary>
+        /// <param name="ipc">IPCServerBase/IPCClientBase の派生クラス</param>
+        /// <param name="objectName"></param>
+        /// <param name="baseType">見つからない時のクラス</param>
+        /// <returns></returns>
+        public static Type GetObjectType(object ipc, string objectName, Type baseType)
+        {
+            Type ipcType = ipc.GetType();
+            return ipcType.Assembly.GetType(ipcType.Namespace + "." + objectName) ?? baseType;
+        }
     }
 }
