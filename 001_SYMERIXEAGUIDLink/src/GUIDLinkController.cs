@@ -9,6 +9,7 @@ using System.Diagnostics;
 using System.Xml;
 using SYMERIX.EAGUIDLink.Properties;
 using SYMERIX.EAGUIDLinkInterProcess;
+using InterProcess = MelleMex;
 
 namespace SYMERIX.EAGUIDLink
 {

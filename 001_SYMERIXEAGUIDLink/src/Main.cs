@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Win32;
 using SYMERIX.EAGUIDLinkInterProcess;
+using InterProcess = MelleMex;
 using SYMERIX.Common;
 
 namespace SYMERIX.EAGUIDLink
