@@ -48,7 +48,7 @@ namespace SYMERIX.Tests
         {
             int from = Lines.Count;
             _process.StandardInput.WriteLine(line);
-            WaitFor(line == "quit" ? "[quit]" : "[done] " + line);
+            WaitFor(line == "quit" ? "[quit]" : "[done] " + line, from);
             return Lines.Skip(from).ToList();
         }
 

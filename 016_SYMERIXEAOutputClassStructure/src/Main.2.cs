@@ -270,7 +270,7 @@ namespace SYMERIX.EAOutputClassStructure
             // This reads from outputFileName, so it needs SetOutputFileName to have run first, and
             // it then asks for a second file to write the re-sorted copy to.
             LOADRESULT_TYPE ret = cSVStructureDataSource.Load(this.outputFileName, true, structureEA,  true, null);
-            if (ret == LOADRESULT_TYPE.NO_ERROR)
+            if (ret == LOADRESULT_TYPE.SUCCESS)
             {
                 storedStopWatch.Stop();
                 MessageBox.Show(storedStopWatch.ElapsedMilliseconds.ToString());
@@ -396,10 +396,10 @@ namespace SYMERIX.EAOutputClassStructure
             }
             if (deleteList.Count > 0)
             {
+                // Deleting from the last index down leaves the earlier indexes in place.
+                deleteList.Reverse();
                 foreach (Int16 d in deleteList)
                 {
-                    // Deleting in ascending order shifts the later items down, so each index after
-                    // the first points one place further past its original target.
                     repository.PropertyTypes.DeleteAt(d, false);
                 }
                 repository.PropertyTypes.Refresh();

@@ -13,9 +13,10 @@ namespace SYMERIX.Examples
     /// </summary>
     public static class EAHost
     {
-        static readonly string[] _addIns = { "SYMERIX.EAGUIDLink.Main, SYMERIX.EAGUIDLink" };
+        static readonly string[] _addIns = { "SYMERIX.EAGUIDLink.Main, SYMERIX.EAGUIDLink", "SYMERIX.EAOutputClassStructure.Main, SYMERIX.EAOutputClassStructure" };
         static readonly List<object> _loaded = new List<object>();
         static readonly EA.Repository _repository = new EA.Repository();
+        static string _propertyTypes = "";
 
         [STAThread]
         public static int Main(string[] args)
@@ -29,6 +30,7 @@ namespace SYMERIX.Examples
                 Call(addIn, "EA_Connect", _repository);
             }
             if (args.Length > 0) Open(args[0], "EA_FileOpen");
+            PrintPropertyTypes();
             Console.WriteLine("[ready]");
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -66,6 +68,7 @@ namespace SYMERIX.Examples
                 {
                     Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e));
                 }
+                PrintPropertyTypes();
                 Console.WriteLine("[done] " + line);
             }
             return 0;
@@ -83,7 +86,6 @@ namespace SYMERIX.Examples
             if (_repository.ConnectionString != "") Close();
             _repository.OpenFile(Path.GetFullPath(path));
             _loaded.ForEach(a => Call(a, entry, _repository));
-            PrintPropertyTypes();
         }
 
         static void Close()
@@ -91,12 +93,14 @@ namespace SYMERIX.Examples
             _loaded.ForEach(a => Call(a, "EA_FileClose", _repository));
             _repository.CloseFile();
             Console.WriteLine("[file] closed");
-            PrintPropertyTypes();
         }
 
+        /// <summary>The tagged-value types of the model, when an action has changed them.</summary>
         static void PrintPropertyTypes()
         {
-            Console.WriteLine("[property types] " + string.Join(", ", _repository.PropertyTypes.Cast<EA.PropertyType>().Select(p => p.Tag + "=" + p.Description)));
+            string types = string.Join(", ", _repository.PropertyTypes.Cast<EA.PropertyType>().Select(p => p.Tag + "=" + p.Description));
+            if (types != _propertyTypes) Console.WriteLine("[property types] " + types);
+            _propertyTypes = types;
         }
 
         /// <summary>Calls an add-in's entry if it has one, as the tool does; the tool's own error box becomes a line.</summary>
