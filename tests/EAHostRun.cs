@@ -37,10 +37,11 @@ namespace SYMERIX.Tests
             };
             info.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Dir, "cfg");
             info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Dir, "data");
+            int from = Lines.Count;
             _process = Process.Start(info);
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) _queue.Add(e.Data); };
             _process.BeginOutputReadLine();
-            WaitFor("[ready]");
+            WaitFor("[ready]", from);
         }
 
         /// <summary>Sends one user action and returns what the host printed for it.</summary>

@@ -105,5 +105,65 @@ namespace SYMERIX.Tests
                 Assert.Contains("[message] エラー: モジュール以外のパッケージが選択されています。操作を中止します。 [OK] -> OK", host.Send(Menu + "クラス出力(&2)"));
             }
         }
+
+        [Fact]
+        public void ClipboardTakesTheSelectedItemsGuidOrName()
+        {
+            using (EAHostRun host = Start())
+            {
+                host.Send("tree Foo");
+                Assert.Contains("[clipboard] e{E-FOO}", host.Send(Menu + "-クリップボード(&C)/GUID(&G)"));
+                Assert.Contains("[clipboard] <entity>Foo", host.Send(Menu + "-クリップボード(&C)/名前(&N)"));
+                host.Send("tree {M-RUN}");
+                Assert.Contains("[clipboard] Run(a:const int):void", host.Send(Menu + "-クリップボード(&C)/名前(&N)"));
+                host.Send("diagram Overview Foo");
+                Assert.Contains("[clipboard] e{E-FOO}", host.Send("menu Diagram -構造出力(&O)/-クリップボード(&C)/GUID(&G)"));
+                host.Send("diagram Overview call");
+                Assert.Contains("[message] エラー: 要素の出力に失敗しました [OK] -> OK", host.Send("menu Diagram -構造出力(&O)/-クリップボード(&C)/GUID(&G)"));
+                host.Send("diagram Overview Foo Sub");
+                Assert.Contains("[message] 警告: 何かしら複数が選択された状態です。 どれか一つを選択してください。  [OK] -> OK",
+                    host.Send("menu Diagram -構造出力(&O)/-クリップボード(&C)/名前(&N)"));
+            }
+        }
+
+        [Fact]
+        public void SettingsWindowIsSavedAndUsedByTheNextOutput()
+        {
+            using (EAHostRun host = Start())
+            {
+                string csv = Path.Combine(host.Dir, "module.csv");
+                host.Send("form ENV_SETTING_OUTPUTGUID_CLASS=False;ENV_SETTING_UNLOADPACKAGE_TAG=T-SKIP");
+                List<string> shown = host.Send(Menu + "出力設定(&O)...");
+                Assert.Contains(shown, l => l.StartsWith("[dialog] 出力設定: ") && l.Contains(" ENV_SETTING_OUTPUTGUID_CLASS=True ") && l.Contains(" ENV_SETTING_UNLOADPACKAGE_TAG=T-UNLOADPKG "));
+                Assert.Contains("[property types] T-SKIP=対象フォルダ配下の出力停止, T-UNLOADSUBPACKAGE=下位フォルダの出力停止, " +
+                    "T-NONNAMESUBPKG=パッケージ：空名のときに出力を停止, T-UNLOADPKGELEMENT=非ディレクトリ扱いフォルダ配下要素", shown);
+                host.Send("tree ModB");
+                host.Send("file " + csv);
+                host.Send(Menu + "クラス出力(&2)");
+                Assert.Equal("ModB/-/IFace Interface f{}", Load(csv)[0]);
+                host.Send("quit");
+                int from = host.Lines.Count;
+                host.Start(Path.Combine(host.Dir, "model.txt"));
+                Assert.StartsWith("[property types] T-SKIP=", host.WaitFor("[property types]", from));
+                host.Send("tree ModB");
+                host.Send("file " + csv);
+                host.Send(Menu + "クラス出力(&2)");
+                Assert.Equal("ModB/-/IFace Interface f{}", Load(csv)[0]);
+            }
+        }
+
+        [Fact]
+        public void TaggedValueTypesComeOnOpenAndNewAndGoOnClose()
+        {
+            using (EAHostRun host = Start())
+            {
+                const string types = "[property types] T-UNLOADPKG=対象フォルダ配下の出力停止, T-UNLOADSUBPACKAGE=下位フォルダの出力停止, " +
+                    "T-NONNAMESUBPKG=パッケージ：空名のときに出力を停止, T-UNLOADPKGELEMENT=非ディレクトリ扱いフォルダ配下要素";
+                Assert.Equal(types, host.WaitFor("[property types]"));
+                Assert.Contains("[property types] ", host.Send("close"));
+                Assert.Contains(types, host.Send("new " + Path.Combine(host.Dir, "new.txt")));
+                Assert.DoesNotContain(host.Send("open " + Path.Combine(host.Dir, "model.txt")), l => l.StartsWith("[property types]") || l.StartsWith("[error]"));
+            }
+        }
     }
 }
