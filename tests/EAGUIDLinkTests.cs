@@ -11,10 +11,12 @@ namespace SYMERIX.Tests
     public class EAGUIDLinkClientSide : MarshalByRefObject
     {
         EAGUIDLinkIPCClient _client = new EAGUIDLinkIPCClient();
+        public int _serverCloses;
 
         public void Connect(string appPortName, string model)
         {
             EAGUIDLinkClientHelperClass.GetInstance().ServerOpenEvent += name => _client.AddServerObject(name);
+            EAGUIDLinkClientHelperClass.GetInstance().ServerCloseEvent += name => { _client.DeleteServerObject(name); _serverCloses++; };
             EAGUIDLinkClientHelperClass.GetInstance().FileOpenEvent += conn =>
                 new GUIDLinkData { _connection = conn, _guid = conn == model ? "{M-RUN2}" : "{GONE}", _type = LinkType.METHOD };
             _client.Connect(appPortName, true);
@@ -24,6 +26,8 @@ namespace SYMERIX.Tests
         {
             return ((EAGUIDLinkServerObject)_client.ServerObjectList.Single()).LinkEAGUID(data);
         }
+
+        public int ServerCloses { get { return _serverCloses; } }
 
         public void Disconnect()
         {
@@ -92,7 +96,9 @@ namespace SYMERIX.Tests
 
                     // on the other model the pending GUID is not there: the warning
                     Assert.Contains(host.Send("open " + other), l => l.StartsWith("[message] 警告: SYMERIX.EAGUIDLinkInterProcess.LinkType{GONE} の情報が存在しません。"));
+                    // EA_Disconnect tells the client that the server goes
                     host.Send("quit");
+                    Assert.Equal(1, client.ServerCloses);
                 }
                 finally
                 {
