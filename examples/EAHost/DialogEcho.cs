@@ -21,6 +21,9 @@ namespace SYMERIX.Examples
 
         public static void Start()
         {
+            // Mono's file dialog starts in the desktop folder (its default, and the last folder it remembers)
+            // and refuses any file name while that folder is missing, as it is on a server.
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             _timer = new System.Threading.Timer(_ => Poll(), null, 100, 100);
         }
 
