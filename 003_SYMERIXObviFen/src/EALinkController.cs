@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using EnvDTE;
 using EnvDTE80;
 using SYMERIX.Common;

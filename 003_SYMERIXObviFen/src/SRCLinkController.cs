@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using System.Text.RegularExpressions;
 using EnvDTE;
 using EnvDTE80;
