@@ -54,7 +54,8 @@ namespace SYMERIX.Common
 
             m_hHook = WinAPI.SetWindowsHookEx(WinAPI.WH_CBT, new WinAPI.HOOKPROC(HookProc), hWnd, dwThreadId);
 
-            return MessageBox.Show(m_ownerWindow, messageBoxText, caption, button, icon);
+            // No window behind the handle (Mono reports none as the main window) means no owner.
+            return MessageBox.Show(m_ownerWindow.Handle == IntPtr.Zero ? null : m_ownerWindow, messageBoxText, caption, button, icon);
         }
 
         private IntPtr HookProc(int nCode, IntPtr wParam, IntPtr lParam)
