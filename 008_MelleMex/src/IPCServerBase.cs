@@ -104,7 +104,11 @@ namespace MelleMex
 
             // The service type must be registered before the name is published in the registry, so
             // clients never find a name with no object behind it.
-            RegisterWellKnownServiceType(_serverObjectName);
+            // A server started again in the same process keeps its first registration (Mono refuses a second one).
+            if (Array.Find(RemotingConfiguration.GetRegisteredWellKnownServiceTypes(), e => e.ObjectUri == _serverObjectName) == null)
+            {
+                RegisterWellKnownServiceType(_serverObjectName);
+            }
 
             //サーバポートのプロセス間通信情報を登録する
             ChannelRegistry.RegisterInterProcessPort(_interProcessName, true, ChannelRegistry._appPortName, ChannelRegistry._appPortIndex);
