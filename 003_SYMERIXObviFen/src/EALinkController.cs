@@ -76,7 +76,7 @@ namespace SYMERIX.ObviFen
 	#endregion
 				// 指定されたキーワードが見つからなかった
 				MSGBox.Show(hWndParent,
-					string.Format(Resources.ERROR_NO_KEYWORD_FORMAT, dtLink._connection),
+					string.Format(Resources.ERROR_NO_KEYWORD_FORMAT, dtLink._guid),
 					Resources.TITLE_WARNING,
 					System.Windows.Forms.MessageBoxButtons.OK,
 					System.Windows.Forms.MessageBoxIcon.Warning);
@@ -85,8 +85,8 @@ namespace SYMERIX.ObviFen
 		}
 
 		/// <summary>
-		/// The current file's full path is sent as the GUID and the connection stays null, so the
-		/// not-found message formats a null connection name.
+		/// The current file's full path is sent as the GUID, which the not-found message names; the
+		/// connection stays null.
 		/// </summary>
 		private GUIDLinkData GetDocumentTMLinkData(DTE2 dte)
 		{

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using EnvDTE;
+using SYMERIX.ClassStructure;
+using SYMERIX.EAGUIDLinkInterProcess;
+using SYMERIX.LinkInterProcess;
+using SYMERIX.VSClassStructure;
+using SYMERIX.XDDPExcelLinkInterProcess;
+using VisualStudioStandIn;
+using Xunit;
+
+namespace SYMERIX.Tests
+{
+    /// <summary>The VS package's jobs, driven through examples/VSHost as the user drives VS, against peers in another AppDomain.</summary>
+    public class VSPackageTests
+    {
+        static void WithPeer(Action<VSHostRun, VSPeer> test)
+        {
+            AppDomain domain;
+            VSPeer peer = VSPeer.Create(out domain);
+            try
+            {
+                using (VSHostRun vs = new VSHostRun()) test(vs, peer);
+            }
+            finally
+            {
+                peer.Stop();
+                AppDomain.Unload(domain);
+            }
+        }
+
+        const string AreaScale = "Area(scale:System.Double):System.Double";
+
+        [Fact]
+        public void ToggleStartsAndStopsTheSourceLinkServer() => WithPeer((vs, peer) =>
+        {
+            Assert.Contains("[menu] ObviFen 0x100 checked=True", vs.Send("command ObviFen 0x100"));
+            Assert.Equal(1, peer.ConnectSource());
+            Assert.Contains("[menu] ObviFen 0x100 checked=False", vs.Send("command ObviFen 0x100"));
+            Assert.Equal(0, peer.ConnectSource());
+            Assert.Contains("[menu] ObviFen 0x100 checked=True", vs.Send("command ObviFen 0x100"));
+            Assert.Equal(1, peer.ConnectSource());
+        });
+
+        [Fact]
+        public void SendsTheCodeAtTheCaretToExcel() => WithPeer((vs, peer) =>
+        {
+            peer.StartExcel(TMLinkResult.OK);
+            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 10 20", "command context 0x100");
+            Assert.Equal(new[] { vs.PathOf("Shapes.cs") + "|Circle|" + AreaScale + "|System.Double" }, peer.Received);
+            Assert.DoesNotContain(shown, l => l.StartsWith("[message]") || l.StartsWith("[error]"));
+        });
+
+        [Fact]
+        public void SendsTheFileSelectedInSolutionExplorerToExcel() => WithPeer((vs, peer) =>
+        {
+            peer.StartExcel(TMLinkResult.OK);
+            Assert.Contains("[message] 警告: ソリューション エクスプローラーで項目が選択されていません。 [OK] -> OK",
+                vs.Send("select", "command toolbar 0x100"));
+            Assert.Contains("[message] 警告: 複数の項目が選択されています。項目を1つだけ選択してください。 [OK] -> OK",
+                vs.Send("select Shapes.cs Use.cs", "command toolbar 0x100"));
+            Assert.Empty(peer.Received);
+            Assert.Contains("[caret] " + vs.PathOf("Use.cs") + ":1:1", vs.Send("select Use.cs", "command toolbar 0x100"));
+            Assert.Equal(new[] { vs.PathOf("Use.cs") + "|||" }, peer.Received);
+        });
+
+        [Fact]
+        public void PastesFindAllReferencesResultsToExcel() => WithPeer((vs, peer) =>
+        {
+            peer.StartExcel(TMLinkResult.OK);
+            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 8 24", "exec Edit.FindAllReferences", "command context 0x102");
+            Assert.Contains("[window] Find Symbol Results - 4 matches found", shown);
+            Assert.Equal(new[]
+            {
+                "Shapes.cs|Circle|" + AreaScale + "|23,8,-1",
+                "Shapes.cs|Circle|Area():System.Double|20,15,1",
+                "Use.cs|Use|Run(c:Demo.Shapes.Circle):System.Double|26,7,1 26,8,1",
+            }, peer.Received);
+            Assert.Contains("[message] 警告: シンボルの検索結果がありません。 [OK] -> OK",
+                vs.Send("caret 7 1", "exec Edit.FindAllReferences", "command context 0x102"));
+        });
+
+        [Fact]
+        public void LinksTheCodeAtTheCaretToTheModel() => WithPeer((vs, peer) =>
+        {
+            peer.StartModel(EAGUIDLinkResult.ERROR_NOEXISTGUID);
+            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 6 20", "command context 0x103");
+            Assert.Equal(new[] { "code||" + vs.PathOf("Shapes.cs") + "|Circle|radius:System.Double" }, peer.Received);
+            Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Shapes.cs") + " [OK] -> OK", shown);
+        });
+
+        [Fact]
+        public void LinksTheFileSelectedInSolutionExplorerToTheModel() => WithPeer((vs, peer) =>
+        {
+            peer.StartModel(EAGUIDLinkResult.SUCCESS);
+            Assert.Contains("[message] 警告: 選択された項目はリンクできません。ソリューション エクスプローラーでコード ファイルを選択してください。 [OK] -> OK",
+                vs.Send("select readme.txt", "command toolbar 0x103"));
+            List<string> shown = vs.Send("select Shapes.cs", "command toolbar 0x103");
+            Assert.Equal(new[] { "code||" + vs.PathOf("Shapes.cs") + "||" }, peer.Received);
+            Assert.DoesNotContain(shown, l => l.StartsWith("[message]"));
+        });
+
+        [Fact]
+        public void LinkVSSRCMovesTheCaretToTheMember() => WithPeer((vs, peer) =>
+        {
+            vs.Send("command ObviFen 0x100");
+            peer.ConnectSource();
+            Assert.Equal(VSSRCLinkResult.SUCCESS, peer.LinkVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Area():double"));
+            vs.WaitFor("[line] " + vs.PathOf("Shapes.cs") + ":13: public double Area()");
+            Assert.Contains("[caret] " + vs.PathOf("Shapes.cs") + ":14:1", vs.Send("state"));
+            Assert.Equal(VSSRCLinkResult.WARNING_NOATTRIBUTEMETHOD, peer.LinkVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Perimeter():double"));
+            vs.WaitFor("[message] 警告: 指定された要素が見つかりませんでした。 クラス: Circle 属性・メソッド: Perimeter():double");
+        });
+
+        [Fact]
+        public void FindRefVSSRCListsTheReferencesOfTheMember() => WithPeer((vs, peer) =>
+        {
+            vs.Send("command ObviFen 0x100");
+            peer.ConnectSource();
+            Assert.Equal(new[]
+            {
+                "success",
+                "Shapes.cs|Circle|" + AreaScale + "|23,8,-1",
+                "Shapes.cs|Circle|Area():System.Double|20,15,1",
+                "Use.cs|Use|Run(c:Demo.Shapes.Circle):System.Double|26,7,1 26,8,1",
+            }, peer.FindRefVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Area(scale:double):double"));
+        });
+
+        [Fact]
+        public void ClassStructureIsBuiltFromTheCodeModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "vsmodel-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSHostRun.Shapes);
+                VSStandIn vs = new VSStandIn();
+                vs.OpenSolution(dir);
+                FileCodeModel model = (FileCodeModel)vs.Solution.FindProjectItem("Shapes.cs").FileCodeModel.Face;
+                VSNameSpaceCreater creater = new VSNameSpaceCreater(model.CodeElements.Item(1), null);
+                Assert.True(creater.CreateNodeList());
+                NameSpace ns = (NameSpace)creater.OutputList.Single();
+                Assert.Equal("Demo.Shapes", ns.Name);
+                Dictionary<string, Class> classes = ns.Class.Values.SelectMany(l => l).Cast<Class>().ToDictionary(c => c.Name);
+                Assert.Equal(new[] { "Circle", "Color" }, classes.Keys.OrderBy(k => k));
+                Assert.Equal("Enumeration", classes["Color"].Sterotype);
+                Assert.Equal(new[] { "Green:", "Red:" }, classes["Color"].Attrbute.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Pi:const System.Double", "radius:System.Double" },
+                    classes["Circle"].Attrbute.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n, StringComparer.Ordinal));
+                Assert.Equal(new[] { "Area():System.Double", AreaScale },
+                    classes["Circle"].Operation.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n, StringComparer.Ordinal));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
