@@ -42,6 +42,8 @@ namespace SYMERIX.Tests
             Assert.Equal(0, peer.ConnectSource());
             Assert.Contains("[menu] ObviFen 0x100 checked=True", vs.Send("command ObviFen 0x100"));
             Assert.Equal(1, peer.ConnectSource());
+            Assert.Equal(VSSRCLinkResult.SUCCESS, peer.LinkVSSRC(vs.PathOf("Use.cs"), null, null));
+            vs.WaitFor("[open] " + vs.PathOf("Use.cs"));
         });
 
         [Fact]
