@@ -85,13 +85,21 @@ namespace SYMERIX.Tests
         });
 
         [Fact]
-        public void LinksTheCodeAtTheCaretToTheModel() => WithPeer((vs, peer) =>
+        public void LinksTheCodeAtTheCaretToTheModelInEAHost()
         {
-            peer.StartModel(EAGUIDLinkResult.ERROR_NOEXISTGUID);
-            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 6 20", "command context 0x103");
-            Assert.Equal(new[] { "code||" + vs.PathOf("Shapes.cs") + "|Circle|radius:System.Double" }, peer.Received);
-            Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Shapes.cs") + " [OK] -> OK", shown);
-        });
+            using (VSHostRun vs = new VSHostRun())
+            using (EAHostRun ea = new EAHostRun())
+            {
+                ea.Start(ea.File("model.txt", "package name=Model\n  package name=Demo\n    element name=Circle; type=Class; genfile=" + vs.PathOf("Shapes.cs") +
+                    "\n      attribute name=radius; type=double\n"));
+                int from = ea.Lines.Count;
+                Assert.DoesNotContain(vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 6 20", "command context 0x103"), l => l.StartsWith("[message]"));
+                Assert.StartsWith("[project view] Attribute radius", ea.WaitFor("[project view]", from));
+                // Code the model does not hold: the tool answers that the GUID is unknown.
+                Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Use.cs") + " [OK] -> OK",
+                    vs.Send("open " + vs.PathOf("Use.cs"), "caret 6 20", "command context 0x103"));
+            }
+        }
 
         [Fact]
         public void LinksTheFileSelectedInSolutionExplorerToTheModel() => WithPeer((vs, peer) =>
