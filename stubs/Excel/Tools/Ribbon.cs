@@ -140,19 +140,27 @@ namespace Microsoft.Office.Tools.Ribbon
         public RibbonDropDownItem CreateRibbonDropDownItem() { return new RibbonDropDownItem(); }
     }
 
-    /// <summary>Base of a ribbon class; the host raises Load once the ribbon is built.</summary>
+    /// <summary>Base of a ribbon class; the host raises Load once the ribbon is built and Close when it goes.</summary>
     public class RibbonBase : Component
     {
         protected RibbonBase(RibbonFactory factory) { Factory = factory; }
 
         public RibbonFactory Factory { get; }
+        public string Name { get; set; } = "";
 
         public event RibbonUIEventHandler Load;
+        public event EventHandler Close;
 
         /// <summary>Office loads the ribbon: raises Load.</summary>
         public void PerformLoad()
         {
             Load?.Invoke(this, new RibbonUIEventArgs());
+        }
+
+        /// <summary>Office closes the ribbon (add-in unloaded): raises Close.</summary>
+        public void PerformClose()
+        {
+            Close?.Invoke(this, EventArgs.Empty);
         }
     }
 }
