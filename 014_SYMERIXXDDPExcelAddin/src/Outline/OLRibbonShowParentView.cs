@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Tools.Ribbon;
 using SYMERIX.Common;
-using MelleMexExtension;
 
 namespace SYMERIX.XDDPExcelAddin.Outline
 {

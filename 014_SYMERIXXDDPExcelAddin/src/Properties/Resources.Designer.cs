@@ -384,6 +384,18 @@ namespace SYMERIX.XDDPExcelAddin.Properties {
             }
         }
         
+        internal static string TM_FOLDERGROUP_MAKETMLABEL {
+            get {
+                return ResourceManager.GetString("TM_FOLDERGROUP_MAKETMLABEL", resourceCulture);
+            }
+        }
+        
+        internal static string TM_FOLDERGROUP_OUTPUTLABEL {
+            get {
+                return ResourceManager.GetString("TM_FOLDERGROUP_OUTPUTLABEL", resourceCulture);
+            }
+        }
+        
         internal static string TMPICKUPSELECTITEM_SELECT {
             get {
                 return ResourceManager.GetString("TMPICKUPSELECTITEM_SELECT", resourceCulture);

@@ -7,8 +7,6 @@ using Microsoft.Office.Tools.Excel;
 using System.Net.Sockets;
 using SYMERIX.LinkInterProcess;
 using SYMERIX.UMLProc;
-using XDDPExcelAddin.VB;
-using UTILITY = SYMERIX.Utility.UTILITY;
 
 
 namespace SYMERIX.XDDPExcelAddin.TM {

@@ -7,6 +7,7 @@ namespace SYMERIX.XDDPExcelAddin.TM {
     /// through Dispose.
     /// </summary>
     internal interface ITMRibbonPartView : IDisposable {
+        void InitializeComponent(MIXDDPRibbon ribbon);
         void UpdateChangeTMSheetEventHandler(object sender, EventArgs e);
         void UpdateChangeTMCellEventHandler(object sender, EventArgs e);
     }

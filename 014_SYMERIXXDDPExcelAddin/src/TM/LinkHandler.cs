@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 using SYMERIX.Common;
-using MI.InterProcecss;
 using System.Diagnostics;
 using SYMERIX.VSSRCLinkInterProcess;
 using SYMERIX.LinkInterProcess;

@@ -4,8 +4,6 @@ using System.Linq;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using SYMERIX.CL;
-using SYMERIX.XDDPExcelAddin.LineInterProcess;
 using SYMERIX.XDDPExcelAddin.Properties;
 
 namespace SYMERIX.XDDPExcelAddin.TM

@@ -409,6 +409,18 @@ namespace SYMERIX.XDDPExcelAddin.TM
 		}
 
 		/// <summary>
+		/// 挿入元の列を用意する（挿入元の列に書式を記入する）
+		/// </summary>
+		public bool MakeStructureColumn()
+		{
+			if (BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState.TMINSERTSTATE_COLUMN))
+			{
+				return false;
+			}
+			return SetStructureColumnDefalutFormat();
+		}
+
+		/// <summary>
 		/// 最も多い挿入列種別の書式で一度記入し、原点設定を取り直す
 		/// </summary>
 		bool SetStructureColumnDefalutFormat()

@@ -85,7 +85,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     _loadError = null;
                     return true;
 
-                case LOADRESULT_TYPE.FAILURE:
+                case LOADRESULT_TYPE.ERROR_FORMAT:
                     _loadError = ri.LoadError;
                     return false;
             }

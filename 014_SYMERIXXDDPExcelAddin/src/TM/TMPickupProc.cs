@@ -1,8 +1,6 @@
 using System;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Collections.Generic;
-using SYMERIX.XDDPExcelAddin.Config;
-using SYMERIX.XDDPExcelAddin.Common;
 using SYMERIX.XDDPExcelAddin.Outline;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 

@@ -127,7 +127,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             WinDirController windir = new WinDirController();
 
             // フォルダー構造の初回取得か（アーカイブに該当するフォルダー位置）
-            if (windir.SetFolderList(false) == SETWINDIRMODULEERROR_TYPE.SETWINDIRMODULEERROR_TYPE_NONE)
+            if (windir.SetFolderList(false) == SETWINDIRMODULEERROR_TYPE.NO_ERROR)
             {
                 // 出力ボタン＝フォルダーの構造出力
                 if (button == _outputFolderDataButton)

@@ -63,6 +63,31 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
         // ■メソッド
         /// <summary>
+        /// リボンのボタンを取得しイベントを設定
+        /// </summary>
+        /// <param name="ribbon">リボン</param>
+        public void InitializeComponent(MIXDDPRibbon ribbon)
+        {
+            _splBtn = ribbon.tmLinkSplitButton;
+            _modelLinkButton = ribbon.modelLinkButton;
+            _srcLinkButton = ribbon.srcLinkButton;
+            _srcFindRefButton = ribbon.srcFindRefButton;
+            _srcFindRefResultSrcButton = ribbon.srcFindRefResultSrcButton;
+            _srcRefResultClearButton = ribbon.srcRefResultClearButton;
+            _splBtn.Tag = _modelLinkButton;
+            _splBtn.OfficeImageId = _modelLinkButton.OfficeImageId;
+
+            _modelLinkButton.Click += new RibbonControlEventHandler(tmLinkSplitButton_Click);
+            _srcLinkButton.Click += new RibbonControlEventHandler(tmLinkSplitButton_Click);
+            _splBtn.Click += new RibbonControlEventHandler(tmLinkSplitButton_Click);
+            _srcFindRefButton.Click += new RibbonControlEventHandler(_srcFindRefButton_Click);
+            _srcFindRefResultSrcButton.Click += new RibbonControlEventHandler(_srcRefResultSrcButton_Click);
+            _srcRefResultClearButton.Click += new RibbonControlEventHandler(_srcRefResultClearButton_Click);
+
+            EventDel_SheetSelectionChange = new AppEvents_SheetSelectionChangeEventHandler(SheetSelectionChangeEventHandler);
+        }
+
+        /// <summary>
         /// Dispose
         /// </summary>
         public void Dispose()
@@ -77,8 +102,6 @@ namespace SYMERIX.XDDPExcelAddin.TM
             _srcLinkButton.Click -= new RibbonControlEventHandler(tmLinkSplitButton_Click);
             _splBtn.Click -= new RibbonControlEventHandler(tmLinkSplitButton_Click);
 
-            // These three handlers are attached outside this file but are removed here all the
-            // same.
             _srcFindRefButton.Click -= new RibbonControlEventHandler(_srcFindRefButton_Click);
             _srcFindRefResultSrcButton.Click -= new RibbonControlEventHandler(_srcRefResultSrcButton_Click);
             _srcRefResultClearButton.Click -= new RibbonControlEventHandler(_srcRefResultClearButton_Click);
@@ -87,11 +110,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // the flag tracks.
             if (_eventSheetSelectionChange)
             {
-                // The COM event is removed through ComAwareEventInfo so it matches the way
-                // UpdateChangeTMSheetEventHandler attached it.
                 AppEvents_Event ThisApp = (AppEvents_Event)Globals.ThisAddIn.Application.Application;
-                ComAwareEventInfo e = new ComAwareEventInfo(typeof(AppEvents_Event), "SheetSelectionChange");
-                e.RemoveEventHandler(ThisApp, EventDel_SheetSelectionChange);
+                ThisApp.SheetSelectionChange -= EventDel_SheetSelectionChange;
                 _eventSheetSelectionChange = false;
             }
         }
@@ -225,8 +245,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         AppEvents_Event ThisApp = (AppEvents_Event)Globals.ThisAddIn.Application.Application;
                         // Subscribes to every selection change in the application while a GUID
                         // sheet is active.
-                        ComAwareEventInfo e1 = new ComAwareEventInfo(typeof(AppEvents_Event), "SheetSelectionChange");
-                        e1.AddEventHandler(ThisApp, EventDel_SheetSelectionChange);
+                        ThisApp.SheetSelectionChange += EventDel_SheetSelectionChange;
                         _eventSheetSelectionChange = true;
 
                         // 現在の選択セルでリンクセルを確認
@@ -242,8 +261,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         AppEvents_Event ThisApp = (AppEvents_Event)Globals.ThisAddIn.Application.Application;
                         // Detach when leaving a GUID sheet so selection changes on other sheets
                         // stop updating the link state.
-                        ComAwareEventInfo e1 = new ComAwareEventInfo(typeof(AppEvents_Event), "SheetSelectionChange");
-                        e1.RemoveEventHandler(ThisApp, EventDel_SheetSelectionChange);
+                        ThisApp.SheetSelectionChange -= EventDel_SheetSelectionChange;
                         _eventSheetSelectionChange = false;
 
                         // ボタンの有効無効

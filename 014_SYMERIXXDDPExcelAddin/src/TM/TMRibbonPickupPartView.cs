@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using SYMERIX.Common.Data;
-using SYMERIX.Common.Log;
 using Excel = Microsoft.Office.Interop.Excel;
 
-using SYMERIX.XDDPExcelLinkInterProcess.CC;
 
 namespace SYMERIX.XDDPExcelAddin.TM
 {
@@ -159,7 +156,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
             _selectionList.Clear();
             _selectionList.Add(new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Properties.Resources.TMPICKUPSELECTITEM_SELECT));
-            _selectionList.Add(new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Properties.Resources.TMPICKUPSELECTITEM_ALLTM));
+            _selectionList.Add(new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMALL, Properties.Resources.TMPICKUPSELECTITEM_ALLTM));
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
         private RibbonDropDown _searchConditionItemDropDown;
         private Microsoft.Office.Interop.Excel.Range _tmNameRange;
 
-        public void InitializeComponent(LANLABEXRibbon ribbon)
+        public void InitializeComponent(MIXDDPRibbon ribbon)
         {
             _searchConditionItemDropDown = ribbon.tmSearchConditoinItemDropDown;
             _searchConditionItemDropDown.SelectionChanged += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(_searchConditionItemDropDown_SelectionChanged);

@@ -84,6 +84,21 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
             Event_ChangeTMSheet += this.UpdateChangeTMSheetEventHandler;
             Event_ChangeTMCell += this.UpdateChangeTMCellEventHandler;
+
+            // Excelのイベント
+            this.EventDel_SheetActivate = new Excel.AppEvents_SheetActivateEventHandler(this.SheetActivateEventHandler);
+            this.EventDel_WorkbookActivate = new Excel.AppEvents_WorkbookActivateEventHandler(this.WorkbookActivateEventHandler);
+            this.EventDel_SheetSelectionChange = new Excel.AppEvents_SheetSelectionChangeEventHandler(this.SheetSelectionChangeEventHandler);
+            this.EventDel_WorkbookOpen = new Excel.AppEvents_WorkbookOpenEventHandler(this.WorkbookOpenEventsHandler);
+            this.EventDel_NewWorkbook = new Excel.AppEvents_NewWorkbookEventHandler(this.NewWorkbookEventsHandler);
+            ((Excel.AppEvents_Event)Globals.ThisAddIn.Application).SheetActivate += this.EventDel_SheetActivate;
+            ((Excel.AppEvents_Event)Globals.ThisAddIn.Application.Application).WorkbookActivate += this.EventDel_WorkbookActivate;
+            ((Excel.AppEvents_Event)Globals.ThisAddIn.Application.Application).SheetSelectionChange += this.EventDel_SheetSelectionChange;
+            ((Excel.AppEvents_Event)Globals.ThisAddIn.Application.Application).WorkbookOpen += this.EventDel_WorkbookOpen;
+            ((Excel.AppEvents_Event)Globals.ThisAddIn.Application.Application).NewWorkbook += this.EventDel_NewWorkbook;
+
+            // リボンの読込み時に開いているシートで初期化
+            CheckTMActive();
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 += new TMRefLinkDelegate(OnRefTMLink);
             // Clients already registered are told the server port is open, so they can send link
             // requests right away.
-            foreach (InterProcess.ClientObject obj in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject obj in _serverIPC.ClientObjectList)
             {
                 obj.ServerOpen(_serverIPC.PortName);
             }
@@ -54,7 +54,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
         {
             // Every client is told the server is closing; a failure for one client is ignored so
             // the rest are still told and the handlers are still removed.
-            foreach (InterProcess.ClientObject obj in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject obj in _serverIPC.ClientObjectList)
             {
                 try
                 {
