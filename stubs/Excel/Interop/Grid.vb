@@ -245,32 +245,33 @@ Namespace Microsoft.Office.Interop.Excel
 
         ''' <summary>Unions areas, dropping covered ones and joining neighbours that make a rectangle.</summary>
         Public Function Normalize(areas As IEnumerable(Of Area)) As List(Of Area)
-            Dim list As New List(Of Area)(areas)
-            Dim changed = True
-            While changed
-                changed = False
-                For i = 0 To list.Count - 1
-                    For j = 0 To list.Count - 1
-                        If i = j Then Continue For
-                        Dim a = list(i), b = list(j)
-                        Dim joined As Area, ok = False
-                        If a.Covers(b) Then
-                            joined = a : ok = True
-                        ElseIf a.R1 = b.R1 AndAlso a.R2 = b.R2 AndAlso b.C1 = a.C2 + 1 Then
-                            joined = New Area(a.R1, a.C1, a.R2, b.C2) : ok = True
-                        ElseIf a.C1 = b.C1 AndAlso a.C2 = b.C2 AndAlso b.R1 = a.R2 + 1 Then
-                            joined = New Area(a.R1, a.C1, b.R2, a.C2) : ok = True
-                        End If
-                        If ok Then
-                            list(i) = joined
-                            list.RemoveAt(j)
-                            changed = True
-                            Exit For
-                        End If
-                    Next
-                    If changed Then Exit For
-                Next
-            End While
+            Dim list As New List(Of Area)
+            For Each item In areas
+                Dim a = item
+                Dim i = 0
+                While i < list.Count
+                    Dim b = list(i)
+                    If b.Covers(a) Then Exit While
+                    Dim joined As Area, ok = True
+                    If a.Covers(b) Then
+                        joined = a
+                    ElseIf a.R1 = b.R1 AndAlso a.R2 = b.R2 AndAlso (b.C1 = a.C2 + 1 OrElse a.C1 = b.C2 + 1) Then
+                        joined = New Area(a.R1, Math.Min(a.C1, b.C1), a.R2, Math.Max(a.C2, b.C2))
+                    ElseIf a.C1 = b.C1 AndAlso a.C2 = b.C2 AndAlso (b.R1 = a.R2 + 1 OrElse a.R1 = b.R2 + 1) Then
+                        joined = New Area(Math.Min(a.R1, b.R1), a.C1, Math.Max(a.R2, b.R2), a.C2)
+                    Else
+                        ok = False
+                    End If
+                    If ok Then
+                        list.RemoveAt(i)
+                        a = joined
+                        i = 0
+                    Else
+                        i += 1
+                    End If
+                End While
+                If i >= list.Count Then list.Add(a)
+            Next
             Return list
         End Function
 

@@ -203,8 +203,7 @@ Namespace Microsoft.Office.Interop.Excel
             Dim dc = If(Grid.IsMissing(ColumnOffset), 0, Grid.ToInt(ColumnOffset))
             Dim moved As New List(Of Area)
             For Each a In AreaList
-                Dim n = New Area(a.R1 + If(a.WholeColumns, 0, dr), a.C1 + If(a.WholeRows, 0, dc), a.R2 + If(a.WholeColumns, 0, dr), a.C2 + If(a.WholeRows, 0, dc))
-                moved.Add(Checked(n, Mode).First)
+                moved.Add(Checked(New Area(a.R1 + dr, a.C1 + dc, a.R2 + dr, a.C2 + dc), Mode).First)
             Next
             Return New RangeClass(Sheet, moved, Mode)
         End Function
@@ -254,7 +253,7 @@ Namespace Microsoft.Office.Interop.Excel
                 Return Read(Function(r, c) Sheet.ValueAt(r, c, 0))
             End Get
             Set(v As Object)
-                Write(v, False)
+                Write(v)
             End Set
         End Property
 
@@ -263,7 +262,7 @@ Namespace Microsoft.Office.Interop.Excel
                 Return Read(Function(r, c) Sheet.FormulaAt(r, c))
             End Get
             Set(v As Object)
-                Write(v, False)
+                Write(v)
             End Set
         End Property
 
@@ -287,7 +286,7 @@ Namespace Microsoft.Office.Interop.Excel
             Return arr
         End Function
 
-        Private Sub Write(v As Object, unused As Boolean)
+        Private Sub Write(v As Object)
             Dim arr = TryCast(v, Array)
             If arr IsNot Nothing AndAlso Not TypeOf v Is String Then
                 Dim a = First
@@ -330,7 +329,7 @@ Namespace Microsoft.Office.Interop.Excel
         End Property
 
         Public Function ClearContents() As Object Implements Range.ClearContents
-            Write(Nothing, False)
+            Write(Nothing)
             Return True
         End Function
 
@@ -539,8 +538,10 @@ Namespace Microsoft.Office.Interop.Excel
         End Function
 
         ''' <summary>The next matching cell after After (or the first cell), wrapping around. Looking in
-        ''' values skips cells in hidden rows and columns, as Excel does.</summary>
+        ''' values skips cells in hidden rows and columns, and a one-cell range searches the whole
+        ''' sheet, as in Excel.</summary>
         Private Function Search(after As Object) As Range
+            If CellCount = 1 Then Return CType(Sheet.Cells, RangeClass).Search(If(Grid.IsMissing(after), Me, after))
             Dim s = Sheet.Book.App.Search
             Dim pattern = "^" & Regex.Replace(s.What, "~[*?~]|[*?]|[^*?~]+|~", Function(m) If(m.Value = "*", ".*", If(m.Value = "?", ".", Regex.Escape(If(m.Value.Length = 2 AndAlso m.Value(0) = "~"c, m.Value.Substring(1), m.Value))))) & "$"
             If s.LookAt = XlLookAt.xlPart Then pattern = pattern.Substring(1, pattern.Length - 2)
@@ -571,8 +572,11 @@ Namespace Microsoft.Office.Interop.Excel
             Return New RangeClass(Sheet, New Area(Grid.KeyRow(pick), Grid.KeyCol(pick), Grid.KeyRow(pick), Grid.KeyCol(pick)))
         End Function
 
-        ''' <summary>Constant cells of the range; with xlTextValues only those holding text.</summary>
+        ''' <summary>Constant cells of the range (of the used range for one cell, as in Excel); with
+        ''' xlTextValues only those holding text.</summary>
         Public Function SpecialCells(Type As XlCellType, Optional Value As Object = Nothing) As Range Implements Range.SpecialCells
+            Dim used = CType(Sheet.UsedRange, RangeClass)
+            If CellCount = 1 AndAlso used.CellCount > 1 Then Return used.SpecialCells(Type, Value)
             Dim textOnly = Not Grid.IsMissing(Value) AndAlso Grid.ToInt(Value) = XlSpecialCellsValue.xlTextValues
             Dim found = StoredCells().Where(Function(p) p.Value.Formula Is Nothing AndAlso p.Value.Value IsNot Nothing AndAlso (Not textOnly OrElse TypeOf p.Value.Value Is String)).Select(Function(p) New Area(Grid.KeyRow(p.Key), Grid.KeyCol(p.Key), Grid.KeyRow(p.Key), Grid.KeyCol(p.Key))).ToList()
             If found.Count = 0 Then Throw Grid.Fail("No cells were found.")

@@ -305,12 +305,12 @@ Namespace Microsoft.Office.Interop.Excel
 
         ''' <summary>Reads "Sheet1!$B$3", "B3:D5", "C:C", a defined name or "Sheet1!Name", against a
         ''' sheet; Nothing when it names nothing.</summary>
-        Friend Function Resolve(text As String, context As WorksheetClass, Optional depth As Integer = 0) As RangeClass
+        Friend Function Resolve(text As String, context As WorksheetClass) As RangeClass
             text = text.Trim()
             If text.StartsWith("=") Then text = text.Substring(1).Trim()
-            If text = "" OrElse depth > 20 Then Return Nothing
+            If text = "" Then Return Nothing
             If text.Contains(",") Then
-                Dim parts = text.Split(","c).Select(Function(p) Resolve(p, context, depth + 1)).ToList()
+                Dim parts = text.Split(","c).Select(Function(p) Resolve(p, context)).ToList()
                 If parts.Any(Function(p) p Is Nothing OrElse p.Sheet IsNot parts(0).Sheet) Then Return Nothing
                 Return New RangeClass(parts(0).Sheet, parts.SelectMany(Function(p) p.AreaList))
             End If
@@ -325,7 +325,7 @@ Namespace Microsoft.Office.Interop.Excel
             If Grid.ParseArea(text, a) Then Return If(sh Is Nothing, Nothing, New RangeClass(sh, a))
             Dim n = NameList.Find(text, sh)
             If n Is Nothing Then Return Nothing
-            Return n.Target(depth)
+            Return n.Target()
         End Function
 
         Friend Sub Load(lines As IEnumerable(Of String))
@@ -596,13 +596,13 @@ Namespace Microsoft.Office.Interop.Excel
 
         Public ReadOnly Property RefersToRange As Range Implements Name.RefersToRange
             Get
-                Dim r = Target(0)
+                Dim r = Target()
                 If r Is Nothing Then Throw Grid.Fail("The name '" & _name & "' is not a reference.")
                 Return r
             End Get
         End Property
 
-        Friend Function Target(depth As Integer) As RangeClass
+        Friend Function Target() As RangeClass
             If Sheet IsNot Nothing Then Return New RangeClass(Sheet, Areas)
             Return Nothing
         End Function
