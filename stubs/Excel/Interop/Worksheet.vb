@@ -171,7 +171,7 @@ Namespace Microsoft.Office.Interop.Excel
             If existing Is Nothing Then Return
             existing.Value = value
             existing.Formula = Nothing
-            If value Is Nothing Then Prune()
+            If value Is Nothing AndAlso existing.Style Is Nothing AndAlso existing.Note Is Nothing Then Data.Remove(Grid.Key(r, c))
         End Sub
 
         ''' <summary>A cell's value; a formula that is a reference gives the referred cell's value.</summary>
