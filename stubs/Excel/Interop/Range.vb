@@ -194,11 +194,18 @@ Namespace Microsoft.Office.Interop.Excel
 
         Private ReadOnly Property IOffset(Optional RowOffset As Object = Nothing, Optional ColumnOffset As Object = Nothing) As Range Implements Range.Offset
             Get
-                Return get_Offset(RowOffset, ColumnOffset)
+                Return OffsetBy(RowOffset, ColumnOffset)
             End Get
         End Property
 
-        Public Function get_Offset(Optional RowOffset As Object = Nothing, Optional ColumnOffset As Object = Nothing) As Range
+        ''' <summary>Offset[r, c] for callers that reach the range late-bound.</summary>
+        Public ReadOnly Property Offset As RangeIndexer
+            Get
+                Return New RangeIndexer(AddressOf OffsetBy)
+            End Get
+        End Property
+
+        Private Function OffsetBy(RowOffset As Object, ColumnOffset As Object) As Range
             Dim dr = If(Grid.IsMissing(RowOffset), 0, Grid.ToInt(RowOffset))
             Dim dc = If(Grid.IsMissing(ColumnOffset), 0, Grid.ToInt(ColumnOffset))
             Dim moved As New List(Of Area)
@@ -210,11 +217,18 @@ Namespace Microsoft.Office.Interop.Excel
 
         Private ReadOnly Property IResize(Optional RowSize As Object = Nothing, Optional ColumnSize As Object = Nothing) As Range Implements Range.Resize
             Get
-                Return get_Resize(RowSize, ColumnSize)
+                Return ResizeTo(RowSize, ColumnSize)
             End Get
         End Property
 
-        Public Function get_Resize(Optional RowSize As Object = Nothing, Optional ColumnSize As Object = Nothing) As Range
+        ''' <summary>Resize[r, c] for callers that reach the range late-bound.</summary>
+        Public ReadOnly Property Resize As RangeIndexer
+            Get
+                Return New RangeIndexer(AddressOf ResizeTo)
+            End Get
+        End Property
+
+        Private Function ResizeTo(RowSize As Object, ColumnSize As Object) As Range
             Dim a = First
             Dim rows = If(Grid.IsMissing(RowSize), a.Rows, Grid.ToInt(RowSize))
             Dim cols = If(Grid.IsMissing(ColumnSize), a.Cols, Grid.ToInt(ColumnSize))
@@ -595,6 +609,21 @@ Namespace Microsoft.Office.Interop.Excel
         Public Overrides Function ToString() As String
             Return Sheet.Name & "!" & get_Address()
         End Function
+    End Class
+
+    ''' <summary>What a late-bound Offset or Resize gives: indexed by [rows, columns].</summary>
+    Public Class RangeIndexer
+        Private ReadOnly _f As Func(Of Object, Object, Range)
+
+        Friend Sub New(f As Func(Of Object, Object, Range))
+            _f = f
+        End Sub
+
+        Default Public ReadOnly Property Item(First As Object, Optional Second As Object = Nothing) As Range
+            Get
+                Return _f(First, Second)
+            End Get
+        End Property
     End Class
 
     Public Class AreasClass
