@@ -105,10 +105,12 @@ Namespace Microsoft.Office.Interop.Excel
         Public Property ScreenUpdating As Boolean = True Implements Application.ScreenUpdating
         Public Property Cursor As XlMousePointer = XlMousePointer.xlDefault Implements Application.Cursor
 
-        ''' <summary>There is no window here.</summary>
+        ''' <summary>The window the host gives as Excel's main window (0: none).</summary>
+        Public WindowHandle As Integer
+
         Public ReadOnly Property Hwnd As Integer Implements Application.Hwnd
             Get
-                Return 0
+                Return WindowHandle
             End Get
         End Property
 
