@@ -34,9 +34,9 @@ namespace SYMERIX.Examples
             }
             MessageBoxEcho.Start();
             DialogEcho.Start();
-            Start(args[0]);
-            _ui = new Control();
+            _ui = new Form();
             _ui.CreateControl();
+            Start(args[0]);
             new Thread(ReadLoop) { IsBackground = true }.Start();
             System.Windows.Forms.Application.Run();
             return 0;
@@ -46,6 +46,9 @@ namespace SYMERIX.Examples
         public static void Start(string workbook)
         {
             App = new ApplicationClass();
+            // Excel's main window, the owner of the add-in's message boxes
+            if (_ui == null) { _ui = new Form(); _ui.CreateControl(); }
+            App.WindowHandle = (int)_ui.Handle;
             App.Workbooks.Open(Path.GetFullPath(workbook));
             AddIn = new ThisAddIn(App);
             AddIn.OnStartup();
@@ -93,7 +96,7 @@ namespace SYMERIX.Examples
         {
             Console.WriteLine("> " + line);
             try { Execute(line); }
-            catch (Exception e) { Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e).Message); }
+            catch (Exception e) { Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e).Message); if (Environment.GetEnvironmentVariable("EXCELHOST_TRACE") != null) Console.WriteLine(e); }
         }
 
         /// <summary>
