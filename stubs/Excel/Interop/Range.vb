@@ -367,8 +367,9 @@ Namespace Microsoft.Office.Interop.Excel
                 Dim kind = LineKind()
                 If kind = 0 Then Throw Grid.Fail("Unable to set the Hidden property of the Range class: the range is not whole rows or columns.")
                 Dim h = Grid.ToBool(v)
+                Dim known = If(kind = 2, Sheet.ColLines, Sheet.RowLines)
                 For Each i In Lines(kind)
-                    Sheet.Line(kind = 2, i, True).Hidden = h
+                    If h OrElse known.ContainsKey(i) Then Sheet.Line(kind = 2, i, True).Hidden = h
                 Next
             End Set
         End Property
@@ -598,12 +599,25 @@ Namespace Microsoft.Office.Interop.Excel
             Return New RangeClass(Sheet, Grid.Normalize(found))
         End Function
 
-        Public Function GetEnumerator() As IEnumerator Implements IEnumerable.GetEnumerator
-            Dim items As New List(Of Object)
-            For Each k In CellKeys()
-                items.Add(New RangeClass(Sheet, New Area(Grid.KeyRow(k), Grid.KeyCol(k), Grid.KeyRow(k), Grid.KeyCol(k))))
+        ''' <summary>Each cell, or each row (column) of a range taken as rows (columns).</summary>
+        Public Iterator Function GetEnumerator() As IEnumerator Implements IEnumerable.GetEnumerator
+            For Each a In AreaList
+                If Mode = ModeRows Then
+                    For r = a.R1 To a.R2
+                        Yield New RangeClass(Sheet, New Area(r, a.C1, r, a.C2), ModeRows)
+                    Next
+                ElseIf Mode = ModeColumns Then
+                    For c = a.C1 To a.C2
+                        Yield New RangeClass(Sheet, New Area(a.R1, c, a.R2, c), ModeColumns)
+                    Next
+                Else
+                    For r = a.R1 To a.R2
+                        For c = a.C1 To a.C2
+                            Yield New RangeClass(Sheet, New Area(r, c, r, c))
+                        Next
+                    Next
+                End If
             Next
-            Return items.GetEnumerator()
         End Function
 
         Public Overrides Function ToString() As String
