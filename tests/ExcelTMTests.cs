@@ -1,0 +1,111 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+using static SYMERIX.Tests.ExcelRun;
+
+namespace SYMERIX.Tests
+{
+    /// <summary>The matrix commands of the Excel add-in (014), clicked on its ribbon as ExcelHost does.</summary>
+    [Collection("Excel")]
+    public class ExcelTMTests
+    {
+        const string Header = "Non,Type,Stereotype,Module,Name Space,Class,Attribute,Operation,Data";
+
+        // A matrix: name row 3 (module, classes on level 3, members on 4), calc row 4 (blank = unchanged),
+        // per-row calc column B, requirements in rows 5-7 (6-7 grouped).
+        static readonly string Matrix = File("matrix.txt",
+            "Sheet1!", "Sheet1!B3\tTM", "Sheet1!C3\tCore", "Sheet1!D3\tShape", "Sheet1!E3\tarea()", "Sheet1!F3\tPoint", "Sheet1!G3\tx",
+            "Sheet1!C4\t1", "Sheet1!D4\t1", "Sheet1!E4\t1",
+            "Sheet1!A5\treq1", "Sheet1!B5\t1", "Sheet1!E5\to", "Sheet1!A6\treq2", "Sheet1!B6\t0", "Sheet1!G6\to",
+            "Sheet1!A7\treq3", "Sheet1!B7\t2", "Sheet1!D7\to",
+            "Sheet1!D:D\toutline=3", "Sheet1!E:E\toutline=4", "Sheet1!F:F\toutline=3", "Sheet1!G:G\toutline=4", "Sheet1!6:7\toutline=2",
+            "TM\t=Sheet1!$B$3", "Sheet2!", "Sheet2!A1\tplain");
+
+        // An empty matrix with a GUID row, for the imports.
+        static readonly string Empty = File("empty.txt", "Sheet1!", "Sheet1!A2\tGUID", "Sheet1!A3\tTM", "Sheet1!B3\tend", "TM\t=Sheet1!$A$3", "GUID\t=Sheet1!$A$2");
+
+        static string Of(string[] output, string action)
+        {
+            return output.Last(o => o.StartsWith(action + "\n"));
+        }
+
+        [Fact]
+        public void CsvImportWritesTheStructureIntoTheMatrix()
+        {
+            string csv = File("model.csv", Header, ",,,Core,,,,,p{M1}", ",,,Core,-,,,,p{N1}",
+                ",abstract,Interface,Core,-,Shape,,,e{C1}", ",static,,Core,-,Shape,count:const int,,a{A1}", ",,,Core,-,Shape,,area():double,m{O1}");
+            string[] o = Run(Empty, "file " + csv, "click tmImportButton");
+            string shown = Of(o, "click tmImportButton");
+            Assert.Contains("TMに挿入しました。 モジュール:1 ネームスペース:1 クラス:1 属性:2 操作:2", shown);
+            Assert.Contains("|p{M1}|p{N1}|e{C1}           |a{A1}", shown);
+            Assert.Contains("|Core |-    |<Interface>Shape|count:const int|新規属性|area():double|新規操作|新規クラス|新規ネームスペース|end|", shown);
+            Assert.Contains("outline columns: B=2 C=3 D=4 E=4 F=4 G=4 H=3 I=2", shown);
+            Assert.Contains("format C3: italic=1", shown);
+            Assert.Contains("format D3: color=#FF0000 underline=2", shown);
+        }
+
+        [Fact]
+        public void FolderImportAndOutput()
+        {
+            File("tree/app/main.cs");
+            File("tree/app/sub/util.cs");
+            string tree = Path.Combine(Dir, "tree"), csv = Path.Combine(Dir, "tree.csv");
+            string[] o = Run(Empty, "file " + tree, "click フォルダーからTM作成", "file " + tree, "file " + csv, "click フォルダーの構造を出力");
+            string shown = Of(o, "click フォルダーからTM作成");
+            Assert.Contains("|tree|app|main.cs|新規属性|新規操作|新規クラス|app.sub|util.cs|", shown);
+            Assert.Contains("outline columns: B=2 C=3 D=4 E=4 F=3 G=2 H=3", shown);
+            Assert.Contains("[message] 情報: フォルダーの構造を出力しました。", Of(o, "click フォルダーの構造を出力"));
+            Assert.Contains(",,,tree,app.sub,util.cs,,,", System.IO.File.ReadAllText(csv));
+        }
+
+        [Fact]
+        public void PickupColumnsShowsOnlyChangedColumns()
+        {
+            string[] o = Run(Matrix, "pick tmSelectItemDropDown TM全体", "click 変更列のみ表示", "click 全列表示");
+            Assert.Contains("hidden columns: F G\n", Of(o, "click 変更列のみ表示"));
+            Assert.DoesNotContain("hidden columns", Of(o, "click 全列表示"));
+        }
+
+        [Fact]
+        public void PickupRowsShowsOnlyChangedRows()
+        {
+            string[] o = Run(Matrix, "pick tmSelectItemDropDown TM全体", "click 変更仕様のみ表示");
+            Assert.Contains("hidden rows: 6 ", Of(o, "click 変更仕様のみ表示"));
+        }
+
+        [Fact]
+        public void GroupAndAllGroupPickups()
+        {
+            string[] o = Run(Matrix, "select F5", "click 選択列グループ変更列のみ表示", "click 選択列グループ全表示", "click グループ3の変更列のみ表示");
+            Assert.Contains("hidden columns: F\n", Of(o, "click 選択列グループ変更列のみ表示"));
+            Assert.DoesNotContain("hidden columns", Of(o, "click 選択列グループ全表示"));
+            Assert.Contains("hidden columns: F\n", Of(o, "click グループ3の変更列のみ表示"));
+        }
+
+        [Fact]
+        public void ExpandShowsTheChangedChildren()
+        {
+            string[] o = Run(Matrix, "select D5", "click グループ3の列まで表示", "click 変更列のみの展開(1階層のみ)");
+            Assert.Contains("hidden columns: E G\n", Of(o, "click グループ3の列まで表示"));
+            Assert.Contains("hidden columns: G\n", Of(o, "click 変更列のみの展開(1階層のみ)"));
+        }
+
+        [Fact]
+        public void OutlineLevelsAndParents()
+        {
+            string[] o = Run(Matrix, "select D5", "click グループ1の行表示", "click グループ2の行まで表示", "select C7", "click 行親表示・移動");
+            Assert.Contains("hidden rows: 6 7\n", Of(o, "click グループ1の行表示"));
+            Assert.DoesNotContain("hidden rows", Of(o, "click グループ2の行まで表示"));
+            Assert.Contains("selection: C5 ", Of(o, "click 行親表示・移動"));
+        }
+
+        [Fact]
+        public void CommandsAreDisabledOffTheMatrix()
+        {
+            string[] o = Run(Matrix, "sheet Sheet2", "click 変更列のみ表示", "click tmImportButton", "sheet Sheet1", "pick tmSelectItemDropDown TM全体", "click 変更列のみ表示");
+            Assert.Contains("[disabled] 変更列のみ表示", o[1]);
+            Assert.Contains("[disabled] tmImportButton", Of(o, "click tmImportButton"));
+            Assert.Contains("hidden columns: F G\n", o.Last());
+        }
+    }
+}
