@@ -97,39 +97,28 @@ Namespace Microsoft.Office.Interop.Excel
 
     <ComImport, Guid("ab0de11e-78c5-43ba-9b8d-6e4f0f2e2e2c")>
     Public Interface Workbooks
-        Inherits IEnumerable
-        ReadOnly Property Count As Integer
-        Default ReadOnly Property Item(Index As Object) As Workbook
         Function Add(Optional Template As Object = Nothing) As Workbook
         Function Open(Filename As String) As Workbook
     End Interface
 
     <ComImport, Guid("d7354c32-1800-41f6-886a-c90f65c743ce")>
     Public Interface Workbook
-        ReadOnly Property Application As Application
         ReadOnly Property Name As String
         ReadOnly Property FullName As String
         ReadOnly Property Worksheets As Sheets
         ReadOnly Property Names As Names
-        <Dynamic> ReadOnly Property ActiveSheet As <Dynamic> Object
-        Sub Activate()
         Sub Save()
         Sub SaveAs(Filename As Object)
     End Interface
 
     <ComImport, Guid("a90c8e9f-9586-48e1-83b0-9b3fd4263d8c")>
     Public Interface Sheets
-        Inherits IEnumerable
-        ReadOnly Property Count As Integer
         <Dynamic> Default ReadOnly Property Item(Index As Object) As <Dynamic> Object
-        Function Add(Optional Before As Object = Nothing, Optional After As Object = Nothing) As <Dynamic> Object
     End Interface
 
     <ComImport, Guid("7f09659f-d048-4651-86b3-95bdaca2cc0a")>
     Public Interface Worksheet
-        ReadOnly Property Application As Application
-        ReadOnly Property Parent As Workbook
-        Property Name As String
+        ReadOnly Property Name As String
         ReadOnly Property Cells As Range
         ReadOnly Property UsedRange As Range
         ReadOnly Property Range(Cell1 As Object, Optional Cell2 As Object = Nothing) As Range
@@ -140,7 +129,6 @@ Namespace Microsoft.Office.Interop.Excel
     <ComImport, Guid("6ffdf0da-76c4-4447-95e7-a0e600a24a7b")>
     Public Interface Range
         Inherits IEnumerable
-        ReadOnly Property Application As Application
         ReadOnly Property Worksheet As Worksheet
         <Dynamic> Default ReadOnly Property _Default(RowIndex As Object, Optional ColumnIndex As Object = Nothing) As <Dynamic> Object
         <Dynamic> ReadOnly Property Item(RowIndex As Object, Optional ColumnIndex As Object = Nothing) As <Dynamic> Object
@@ -216,18 +204,13 @@ Namespace Microsoft.Office.Interop.Excel
 
     <ComImport, Guid("59893316-812c-4e2f-b955-1a9ff2dcf4f0")>
     Public Interface Names
-        Inherits IEnumerable
-        ReadOnly Property Count As Integer
         Function Add(Optional Name As Object = Nothing, Optional RefersTo As Object = Nothing) As Name
-        Function Item(Optional Index As Object = Nothing) As Name
     End Interface
 
     <ComImport, Guid("3b1d1f0e-5a4e-4c1b-9f57-4d0c2b8e6a71")>
     Public Interface Name
         ReadOnly Property Name As String
         ReadOnly Property RefersTo As Object
-        ReadOnly Property RefersToRange As Range
-        Sub Delete()
     End Interface
 
 End Namespace

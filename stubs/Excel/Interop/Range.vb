@@ -78,12 +78,6 @@ Namespace Microsoft.Office.Interop.Excel
             End Get
         End Property
 
-        Public ReadOnly Property Application As Application Implements Range.Application
-            Get
-                Return Sheet.Book.App
-            End Get
-        End Property
-
         Public ReadOnly Property Worksheet As Worksheet Implements Range.Worksheet
             Get
                 Return Sheet

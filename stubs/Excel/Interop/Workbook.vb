@@ -6,7 +6,6 @@
 '   TM<TAB>=Sheet1!$B$3         a workbook name (Sheet1!TM<TAB>... for a sheet's own name)
 ' Formats: outline=N hidden color=#RRGGBB bold=1 italic=1 underline=N fill=#RRGGBB|none halign=N valign=N.
 ' Tabs, line breaks and backslashes in values are written \t \n \\.
-Imports System.Collections
 Imports System.Collections.Generic
 Imports System.IO
 Imports System.Linq
@@ -171,19 +170,6 @@ Namespace Microsoft.Office.Interop.Excel
             _app = app
         End Sub
 
-        Public ReadOnly Property Count As Integer Implements Workbooks.Count
-            Get
-                Return List.Count
-            End Get
-        End Property
-
-        Default Public ReadOnly Property Item(Index As Object) As Workbook Implements Workbooks.Item
-            Get
-                If TypeOf Index Is String Then Return List.First(Function(b) b.Name = CStr(Index))
-                Return List(Grid.ToInt(Index) - 1)
-            End Get
-        End Property
-
         ''' <summary>A new workbook with one sheet; raises NewWorkbook and WorkbookActivate.</summary>
         Public Function Add(Optional Template As Object = Nothing) As Workbook Implements Workbooks.Add
             Dim wb = NewBook()
@@ -212,10 +198,6 @@ Namespace Microsoft.Office.Interop.Excel
             wb.Activate()
             Return wb
         End Function
-
-        Public Function GetEnumerator() As IEnumerator Implements IEnumerable.GetEnumerator
-            Return List.GetEnumerator()
-        End Function
     End Class
 
     Public Class WorkbookClass
@@ -231,12 +213,6 @@ Namespace Microsoft.Office.Interop.Excel
             Me.App = app
             _name = name
         End Sub
-
-        Public ReadOnly Property Application As Application Implements Workbook.Application
-            Get
-                Return App
-            End Get
-        End Property
 
         Public ReadOnly Property Name As String Implements Workbook.Name
             Get
@@ -262,14 +238,8 @@ Namespace Microsoft.Office.Interop.Excel
             End Get
         End Property
 
-        Public ReadOnly Property ActiveSheet As Object Implements Workbook.ActiveSheet
-            Get
-                Return Active
-            End Get
-        End Property
-
         ''' <summary>Makes this the active workbook and raises WorkbookActivate when it was not.</summary>
-        Public Sub Activate() Implements Workbook.Activate
+        Friend Sub Activate()
             If App.ActiveBook Is Me Then Return
             App.ActiveBook = Me
             App.OnWorkbookActivate(Me)
@@ -470,12 +440,6 @@ Namespace Microsoft.Office.Interop.Excel
             _book = book
         End Sub
 
-        Public ReadOnly Property Count As Integer Implements Sheets.Count
-            Get
-                Return _book.SheetList.Count
-            End Get
-        End Property
-
         Default Public ReadOnly Property Item(Index As Object) As Object Implements Sheets.Item
             Get
                 If TypeOf Index Is String Then
@@ -486,23 +450,6 @@ Namespace Microsoft.Office.Interop.Excel
                 Return _book.SheetList(Grid.ToInt(Index) - 1)
             End Get
         End Property
-
-        ''' <summary>A new empty sheet before Before, after After, or before the active sheet.</summary>
-        Public Function Add(Optional Before As Object = Nothing, Optional After As Object = Nothing) As Object Implements Sheets.Add
-            Dim n = 1
-            While _book.FindSheet("Sheet" & n) IsNot Nothing
-                n += 1
-            End While
-            Dim at = _book.SheetList.IndexOf(If(TryCast(After, WorksheetClass), If(TryCast(Before, WorksheetClass), _book.Active)))
-            If TypeOf After Is WorksheetClass Then at += 1
-            Dim sh = _book.AddSheet("Sheet" & n, Math.Max(at, 0))
-            sh.Activate()
-            Return sh
-        End Function
-
-        Public Function GetEnumerator() As IEnumerator Implements IEnumerable.GetEnumerator
-            Return _book.SheetList.GetEnumerator()
-        End Function
     End Class
 
     Public Class NamesClass
@@ -513,12 +460,6 @@ Namespace Microsoft.Office.Interop.Excel
         Friend Sub New(book As WorkbookClass)
             _book = book
         End Sub
-
-        Public ReadOnly Property Count As Integer Implements Names.Count
-            Get
-                Return List.Count
-            End Get
-        End Property
 
         ''' <summary>Defines (or redefines) a name. "Sheet1!Name" is the sheet's own name. RefersTo is a
         ''' range or a text such as "=Sheet1!$B$3", read against the active sheet.</summary>
@@ -532,7 +473,7 @@ Namespace Microsoft.Office.Interop.Excel
                 text = text.Substring(bang + 1)
             End If
             If text = "" Then Throw Grid.Fail("A name cannot be empty.")
-            Dim n As New NameClass(Me, text, scope)
+            Dim n As New NameClass(text, scope)
             Dim r = TryCast(RefersTo, RangeClass)
             If r Is Nothing AndAlso TypeOf RefersTo Is String Then r = _book.Resolve(CStr(RefersTo), If(scope, _book.Active))
             If r IsNot Nothing Then
@@ -546,29 +487,15 @@ Namespace Microsoft.Office.Interop.Excel
             Return n
         End Function
 
-        Public Function Item(Optional Index As Object = Nothing) As Name Implements Names.Item
-            If TypeOf Index Is String Then
-                Dim n = Find(CStr(Index), _book.Active)
-                If n Is Nothing Then Throw Grid.Fail("No name '" & CStr(Index) & "'.")
-                Return n
-            End If
-            Return List(Grid.ToInt(Index) - 1)
-        End Function
-
         ''' <summary>The sheet's own name first, then the workbook's.</summary>
         Friend Function Find(text As String, sheet As WorksheetClass) As NameClass
             Return If(List.FirstOrDefault(Function(x) x.Scope IsNot Nothing AndAlso x.Scope Is sheet AndAlso String.Equals(x.Name, text, StringComparison.OrdinalIgnoreCase)),
                       List.FirstOrDefault(Function(x) x.Scope Is Nothing AndAlso String.Equals(x.Name, text, StringComparison.OrdinalIgnoreCase)))
         End Function
-
-        Public Function GetEnumerator() As IEnumerator Implements IEnumerable.GetEnumerator
-            Return List.GetEnumerator()
-        End Function
     End Class
 
     Public Class NameClass
         Implements Name
-        Private ReadOnly _owner As NamesClass
         Private ReadOnly _name As String
         Friend ReadOnly Scope As WorksheetClass
         ''' <summary>The cells named, or Nothing and a Formula when the name is not a reference.</summary>
@@ -576,8 +503,7 @@ Namespace Microsoft.Office.Interop.Excel
         Friend ReadOnly Areas As New List(Of Area)
         Friend Formula As String
 
-        Friend Sub New(owner As NamesClass, name As String, scope As WorksheetClass)
-            _owner = owner
+        Friend Sub New(name As String, scope As WorksheetClass)
             _name = name
             Me.Scope = scope
         End Sub
@@ -596,22 +522,10 @@ Namespace Microsoft.Office.Interop.Excel
             End Get
         End Property
 
-        Public ReadOnly Property RefersToRange As Range Implements Name.RefersToRange
-            Get
-                Dim r = Target()
-                If r Is Nothing Then Throw Grid.Fail("The name '" & _name & "' is not a reference.")
-                Return r
-            End Get
-        End Property
-
         Friend Function Target() As RangeClass
             If Sheet IsNot Nothing Then Return New RangeClass(Sheet, Areas)
             Return Nothing
         End Function
-
-        Public Sub Delete() Implements Name.Delete
-            _owner.List.Remove(Me)
-        End Sub
     End Class
 
 End Namespace

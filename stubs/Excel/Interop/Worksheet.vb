@@ -26,25 +26,10 @@ Namespace Microsoft.Office.Interop.Excel
             Current = Selected
         End Sub
 
-        Public ReadOnly Property Application As Application Implements Worksheet.Application
-            Get
-                Return Book.App
-            End Get
-        End Property
-
-        Public ReadOnly Property Parent As Workbook Implements Worksheet.Parent
-            Get
-                Return Book
-            End Get
-        End Property
-
-        Public Property Name As String Implements Worksheet.Name
+        Public ReadOnly Property Name As String Implements Worksheet.Name
             Get
                 Return _name
             End Get
-            Set(v As String)
-                _name = v
-            End Set
         End Property
 
         Public ReadOnly Property Cells As Range Implements Worksheet.Cells
@@ -73,7 +58,8 @@ Namespace Microsoft.Office.Interop.Excel
             If Grid.IsMissing(Cell2) Then Return a
             Dim b = ToRange(Cell2)
             Dim all = a.AreaList.Concat(b.AreaList).ToList()
-            Return New RangeClass(Me, New Area(all.Min(Function(x) x.R1), all.Min(Function(x) x.C1), all.Max(Function(x) x.R2), all.Max(Function(x) x.C2)))
+            If b.Sheet IsNot a.Sheet Then Throw Grid.Fail("Method 'Range' failed: the two cells are on different sheets.")
+            Return New RangeClass(a.Sheet, New Area(all.Min(Function(x) x.R1), all.Min(Function(x) x.C1), all.Max(Function(x) x.R2), all.Max(Function(x) x.C2)))
         End Function
 
         Private Function ToRange(o As Object) As RangeClass
@@ -121,7 +107,7 @@ Namespace Microsoft.Office.Interop.Excel
             Next
             For Each n In Book.NameList.List.ToList()
                 If n.Scope Is Me OrElse (n.Scope Is Nothing AndAlso n.Sheet Is Me) Then
-                    Dim c As New NameClass(target.NameList, n.Name, copy) With {.Sheet = If(n.Sheet Is Me, copy, n.Sheet), .Formula = n.Formula}
+                    Dim c As New NameClass(n.Name, copy) With {.Sheet = If(n.Sheet Is Me, copy, n.Sheet), .Formula = n.Formula}
                     c.Areas.AddRange(n.Areas)
                     target.NameList.List.Add(c)
                 End If
