@@ -389,7 +389,14 @@ namespace SYMERIX.XDDPExcelAddin.Properties
         [UserScopedSetting()]
         public LocalPassList ENV_SETTING_LOCALPASS_DATA
         {
-            get { return ((LocalPassList)(this["ENV_SETTING_LOCALPASS_DATA"])); }
+            get
+            {
+                if (this["ENV_SETTING_LOCALPASS_DATA"] == null)
+                {
+                    this["ENV_SETTING_LOCALPASS_DATA"] = new LocalPassList();
+                }
+                return ((LocalPassList)(this["ENV_SETTING_LOCALPASS_DATA"]));
+            }
             set { this["ENV_SETTING_LOCALPASS_DATA"] = value; }
         }
 

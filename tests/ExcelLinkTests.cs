@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using MelleMex;
+using SYMERIX.EAGUIDLinkInterProcess;
+using SYMERIX.LinkInterProcess;
+using SYMERIX.VSSRCLinkInterProcess;
+using SYMERIX.XDDPExcelLinkInterProcess;
+using Xunit;
+using static SYMERIX.Tests.ExcelRun;
+
+namespace SYMERIX.Tests
+{
+    /// <summary>
+    /// A peer of the Excel add-in in an AppDomain of its own (one app port name each): the modelling
+    /// tool's EAGUIDLink server (as 001), or Visual Studio's VSSRCLink server and XDDPExcelLink client (as 003).
+    /// </summary>
+    public class ExcelPeers : MarshalByRefObject
+    {
+        EAGUIDLinkIPCServer _model;
+        VSSRCLinkIPCServer _vs;
+        List<string> _log = new List<string>();
+
+        public void Start(bool model)
+        {
+            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += name => _model.AddClientObject(name);
+            _model = new EAGUIDLinkIPCServer();
+            _vs = new VSSRCLinkIPCServer();
+            EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent += data =>
+            {
+                lock (_log) _log.Add("model " + data._type + " " + data._guid + " " + data._linkClassName + " " + data._linkAttributeMethod);
+                return data._guid == "{KNOWN}" ? EAGUIDLinkResult.SUCCESS : EAGUIDLinkResult.ERROR_NOEXISTGUID;
+            };
+            VSSRCLinkServerHelperClass.GetInstance().LinkVSSRCEvent += data =>
+            {
+                lock (_log) _log.Add("source " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName + " " + data._linkAttributeMethod);
+                return VSSRCLinkResult.SUCCESS;
+            };
+            if (model) _model = Started(_model, "MIEA"); else _vs = Started(_vs, "MIVS");
+        }
+
+        static T Started<T>(T server, string appPortName) where T : IPCServerBase
+        {
+            server.Start(appPortName);
+            return server;
+        }
+
+        public string[] Log() { lock (_log) return _log.ToArray(); }
+
+        /// <summary>As 003's send-to-Excel: LinkTM to each Excel.</summary>
+        public string SendToExcel(string key, string className)
+        {
+            XDDPExcelLinkIPCClient client = new XDDPExcelLinkIPCClient();
+            client.Connect("MIVS", false);
+            try
+            {
+                return string.Join(",", client.ServerObjectList.Cast<ServerObject>()
+                    .Select(s => ((XDDPExcelLinkServerObject)s).LinkTM(new TMLinkData { _linkKeyName = key, _linkClassName = className }).ToString()));
+            }
+            finally { client.Disconnect(); }
+        }
+
+        /// <summary>As 001's EA_FileOpen: each client is asked for the link it left pending.</summary>
+        public string FileOpen(string connection)
+        {
+            foreach (ClientObject client in _model.ClientObjectList)
+            {
+                GUIDLinkData data = ((EAGUIDLinkClientObject)client).FileOpen(connection);
+                if (data != null) return data._guid;
+            }
+            return null;
+        }
+
+        public void Stop()
+        {
+            if (_model.PortName != null) _model.Stop(); else _vs.Stop();
+            ChannelRegistry.UnRegisterChannel();
+        }
+    }
+
+    /// <summary>The Excel add-in's links, with ExcelHost in a process of its own and the peers in this one.</summary>
+    [Collection("Excel")]
+    public class ExcelLinkTests
+    {
+        // Class Shape (model GUID) with member area(), class Point (source file) with member x.
+        static readonly string Links = File("links/links.txt", "Sheet1!", "Sheet1!A2\tGUID", "Sheet1!A3\tTM",
+            "Sheet1!B2\te{KNOWN}", "Sheet1!B3\tShape", "Sheet1!C3\tarea():double", "Sheet1!D2\tf{src/point.cs}", "Sheet1!D3\tPoint",
+            "Sheet1!E3\tx:int", "Sheet1!F2\te{OTHER}", "Sheet1!F3\tLine", "Sheet1!G3\tend", "Sheet1!A4\tcalc", "Sheet1!A5\treq1", "Sheet1!A6\treq2",
+            "Sheet1!B:B\toutline=3", "Sheet1!C:C\toutline=4", "Sheet1!D:D\toutline=3", "Sheet1!E:E\toutline=4", "Sheet1!F:F\toutline=3",
+            "TM\t=Sheet1!$A$3", "GUID\t=Sheet1!$A$2");
+
+        /// <summary>ExcelHost as a process; Do returns what it printed for one action.</summary>
+        class Host : IDisposable
+        {
+            Process _process;
+            public Host(string workbook)
+            {
+                string exe = typeof(SYMERIX.Examples.ExcelHost).Assembly.Location;
+                _process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + workbook + "\"")
+                {
+                    UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
+                    StandardOutputEncoding = Encoding.UTF8, WorkingDirectory = Path.GetDirectoryName(workbook)
+                });
+                Do("print");
+            }
+
+            public string Do(string action)
+            {
+                _process.StandardInput.WriteLine(action);
+                // An unknown action answers with one error line once the action before it is done.
+                _process.StandardInput.WriteLine("sync");
+                StringBuilder output = new StringBuilder();
+                string line;
+                while ((line = _process.StandardOutput.ReadLine()) != null && line != "> sync")
+                {
+                    output.AppendLine(line);
+                }
+                _process.StandardOutput.ReadLine();
+                return output.ToString();
+            }
+
+            public void Dispose()
+            {
+                _process.StandardInput.WriteLine("quit");
+                if (!_process.WaitForExit(10000)) _process.Kill();
+            }
+        }
+
+        static void WithPeers(Action<ExcelPeers, ExcelPeers> test)
+        {
+            AppDomain modelDomain = AppDomain.CreateDomain("model", null, AppDomain.CurrentDomain.SetupInformation);
+            AppDomain vsDomain = AppDomain.CreateDomain("vs", null, AppDomain.CurrentDomain.SetupInformation);
+            ExcelPeers model = (ExcelPeers)modelDomain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
+            ExcelPeers vs = (ExcelPeers)vsDomain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
+            model.Start(true);
+            vs.Start(false);
+            try { test(model, vs); }
+            finally { model.Stop(); vs.Stop(); AppDomain.Unload(modelDomain); AppDomain.Unload(vsDomain); }
+        }
+
+        [Fact]
+        public void LinkCommandsReachTheModelAndTheSource()
+        {
+            WithPeers((model, vs) =>
+            {
+                using (Host excel = new Host(Links))
+                {
+                    excel.Do("select B5");
+                    excel.Do("click モデルへリンク");
+                    excel.Do("select E5");
+                    excel.Do("click ソースへリンク");
+                    excel.Do("select F5");
+                    excel.Do("click モデルへリンク");
+                    Assert.Equal(new[] { "model ELEMENT {KNOWN}  ", "model ELEMENT {OTHER}  " }, model.Log());
+                    Assert.Equal(new[] { "source point.cs Point x:int" }, vs.Log());
+                    Assert.Contains("[disabled]", excel.Do("select G5\nclick モデルへリンク"));
+                }
+            });
+        }
+
+        [Fact]
+        public void VisualStudioSelectsTheCellOfItsKey()
+        {
+            WithPeers((model, vs) =>
+            {
+                using (Host excel = new Host(Links))
+                {
+                    excel.Do("select B6");
+                    Assert.Equal("TM_NORMAL", vs.SendToExcel("point.cs", "Point"));
+                    Assert.Equal("selection: D6  active cell: D6", excel.Do("print").Split('\n').First(l => l.StartsWith("selection:")));
+                    Assert.Equal("TM_NOTFOUND", vs.SendToExcel("none.cs", "None"));
+                }
+            });
+        }
+    }
+}
