@@ -40,6 +40,7 @@ namespace SYMERIX.Tests
                 return VSSRCLinkResult.SUCCESS;
             };
             if (model) _model = Started(_model, "MIEA"); else _vs = Started(_vs, "MIVS");
+            if (model) foreach (ClientObject client in _model.ClientObjectList) client.ServerOpen(_model.PortName);
         }
 
         static T Started<T>(T server, string appPortName) where T : IPCServerBase
@@ -129,14 +130,18 @@ namespace SYMERIX.Tests
             }
         }
 
+        static ExcelPeers StartPeer(AppDomain domain, bool model)
+        {
+            ExcelPeers peer = (ExcelPeers)domain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
+            peer.Start(model);
+            return peer;
+        }
+
         static void WithPeers(Action<ExcelPeers, ExcelPeers> test)
         {
             AppDomain modelDomain = AppDomain.CreateDomain("model", null, AppDomain.CurrentDomain.SetupInformation);
             AppDomain vsDomain = AppDomain.CreateDomain("vs", null, AppDomain.CurrentDomain.SetupInformation);
-            ExcelPeers model = (ExcelPeers)modelDomain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
-            ExcelPeers vs = (ExcelPeers)vsDomain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
-            model.Start(true);
-            vs.Start(false);
+            ExcelPeers model = StartPeer(modelDomain, true), vs = StartPeer(vsDomain, false);
             try { test(model, vs); }
             finally { model.Stop(); vs.Stop(); AppDomain.Unload(modelDomain); AppDomain.Unload(vsDomain); }
         }
@@ -173,6 +178,60 @@ namespace SYMERIX.Tests
                     Assert.Equal("selection: D6  active cell: D6", excel.Do("print").Split('\n').First(l => l.StartsWith("selection:")));
                     Assert.Equal("TM_NOTFOUND", vs.SendToExcel("none.cs", "None"));
                 }
+            });
+        }
+
+        [Fact]
+        public void ModelLinkWithNoToolOpensTheProjectAndLinksWhenTheToolAsks()
+        {
+            string links = File("links/project.txt", System.IO.File.ReadAllLines(Links).Concat(new[] { "Sheet1!I2\t/bin/true", "MIXDDPTMLINK\t=Sheet1!$I$2" }).ToArray());
+            string noProject = File("links/noproject.txt", System.IO.File.ReadAllLines(Links));
+            using (Host excel = new Host(noProject))
+            {
+                Assert.Contains("[message] エラー: が見つかりません。", excel.Do("select B5\nclick モデルへリンク"));
+            }
+            using (Host excel = new Host(links))
+            {
+                Assert.Contains("[message] 情報: /bin/trueを開きました。", excel.Do("select B5\nclick モデルへリンク"));
+                AppDomain domain = AppDomain.CreateDomain("model", null, AppDomain.CurrentDomain.SetupInformation);
+                ExcelPeers model = StartPeer(domain, true);
+                try
+                {
+                    Assert.Null(model.FileOpen("/bin/false"));
+                    Assert.Equal("{KNOWN}", model.FileOpen("/bin/true"));
+                }
+                finally { model.Stop(); AppDomain.Unload(domain); }
+            }
+        }
+
+        [Fact]
+        public void SettingsWindowSavesAndTheNextLinkFollows()
+        {
+            WithPeers((model, vs) =>
+            {
+                using (Host excel = new Host(Links))
+                {
+                    excel.Do("click 設定\nset selectSrcToolComboBox 3\npress okBtn");
+                }
+                try
+                {
+                    using (Host excel = new Host(Links))
+                    {
+                        Assert.Contains("[disabled] ソースへリンク", excel.Do("select E5\nclick ソースへリンク"));
+                    }
+                }
+                finally
+                {
+                    using (Host excel = new Host(Links))
+                    {
+                        excel.Do("click 設定\nset selectSrcToolComboBox 1\npress okBtn");
+                    }
+                }
+                using (Host excel = new Host(Links))
+                {
+                    excel.Do("select E5\nclick ソースへリンク");
+                }
+                Assert.Equal(new[] { "source point.cs Point x:int" }, vs.Log());
             });
         }
     }

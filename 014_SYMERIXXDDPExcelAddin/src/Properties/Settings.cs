@@ -16,6 +16,18 @@ namespace SYMERIX.XDDPExcelAddin.Properties
             get { return defaultInstance; }
         }
 
+        /// <summary>
+        /// 全設定の値を設定し直してから保存する（Monoは既定値のままの設定を空の値で保存するため）
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsProperty property in Properties)
+            {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+
         /// <summary>TMセル名</summary>
         [UserScopedSetting()]
         [DefaultSettingValue("TM")]
