@@ -36,8 +36,14 @@ namespace SYMERIX.Tests
             };
             VSSRCLinkServerHelperClass.GetInstance().LinkVSSRCEvent += data =>
             {
-                lock (_log) _log.Add("source " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName + " " + data._linkAttributeMethod);
+                lock (_log) _log.Add("source " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName + " " + data._linkAttributeMethod
+                    + (data._linkLinePoint == null ? "" : " line " + data._linkLinePoint.GetPointString()));
                 return VSSRCLinkResult.SUCCESS;
+            };
+            VSSRCLinkServerHelperClass.GetInstance().FindRefVSSRCEvent += (data, before) =>
+            {
+                lock (_log) _log.Add("find " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName);
+                return References();
             };
             if (model) _model = Started(_model, "MIEA"); else _vs = Started(_vs, "MIVS");
             if (model) foreach (ClientObject client in _model.ClientObjectList) client.ServerOpen(_model.PortName);
@@ -60,6 +66,29 @@ namespace SYMERIX.Tests
             {
                 return string.Join(",", client.ServerObjectList.Cast<ServerObject>()
                     .Select(s => ((XDDPExcelLinkServerObject)s).LinkTM(new TMLinkData { _linkKeyName = key, _linkClassName = className }).ToString()));
+            }
+            finally { client.Disconnect(); }
+        }
+
+        /// <summary>Two references to class Point in point.cs, as VS's Find All References gives them.</summary>
+        static VSSRCFindRefResult References()
+        {
+            VSSRCFindRefData point = new VSSRCFindRefData { _srcFileName = "point.cs", _className = "Point" };
+            VSSRCFindRefPointData lines = new VSSRCFindRefPointData("", null, new RefPoint(12, 4));
+            lines._lineList.Add(new RefPoint(30, 8));
+            point._lineDataDic.Add("", lines);
+            return new VSSRCFindRefResult { _result = VSSRCLinkResult.SUCCESS, _refDataList = new List<VSSRCFindRefData> { point } };
+        }
+
+        /// <summary>As 003's paste-references: RefLinkTM to each Excel.</summary>
+        public string PasteReferences()
+        {
+            XDDPExcelLinkIPCClient client = new XDDPExcelLinkIPCClient();
+            client.Connect("MIVS", false);
+            try
+            {
+                return string.Join(",", client.ServerObjectList.Cast<ServerObject>()
+                    .Select(s => ((XDDPExcelLinkServerObject)s).RefLinkTM(References()).ToString()));
             }
             finally { client.Disconnect(); }
         }
@@ -91,7 +120,7 @@ namespace SYMERIX.Tests
             "Sheet1!B2\te{KNOWN}", "Sheet1!B3\tShape", "Sheet1!C3\tarea():double", "Sheet1!D2\tf{src/point.cs}", "Sheet1!D3\tPoint",
             "Sheet1!E3\tx:int", "Sheet1!F2\te{OTHER}", "Sheet1!F3\tLine", "Sheet1!G3\tend", "Sheet1!A4\tcalc", "Sheet1!A5\treq1", "Sheet1!A6\treq2",
             "Sheet1!B:B\toutline=3", "Sheet1!C:C\toutline=4", "Sheet1!D:D\toutline=3", "Sheet1!E:E\toutline=4", "Sheet1!F:F\toutline=3",
-            "TM\t=Sheet1!$A$3", "GUID\t=Sheet1!$A$2");
+            "Sheet1!A1\tREF", "TM\t=Sheet1!$A$3", "GUID\t=Sheet1!$A$2", "REF\t=Sheet1!$A$1");
 
         /// <summary>ExcelHost as a process; Do returns what it printed for one action.</summary>
         class Host : IDisposable
@@ -232,6 +261,32 @@ namespace SYMERIX.Tests
                     excel.Do("select E5\nclick ソースへリンク");
                 }
                 Assert.Equal(new[] { "source point.cs Point x:int" }, vs.Log());
+            });
+        }
+
+        static string RefRow(string shown)
+        {
+            return shown.Split('\n').Last(l => l.StartsWith("    1|"));
+        }
+
+        [Fact]
+        public void ReferencesFromVisualStudioFillTheRefRowAndAreJumpedToAndCleared()
+        {
+            WithPeers((model, vs) =>
+            {
+                using (Host excel = new Host(Links))
+                {
+                    string found = excel.Do("select D5\nclick 参照を検索\nprint");
+                    Assert.Equal("    1|    |        |             |2              |     |        |   |", RefRow(found));
+                    Assert.Contains("format D1: bold=1", found);
+                    Assert.Contains("comment D1 (hidden): 12,4\\n30,8", found);
+                    File("links/src/point.cs", "class Point { }");
+                    excel.Do("select D1\nclick 次の参照へ\nclick 次の参照へ");
+                    Assert.Equal(new[] { "find point.cs Point", "source point.cs   line 12,4", "source point.cs   line 30,8" }, vs.Log());
+                    Assert.DoesNotContain("|2", RefRow(excel.Do("click 参照をクリア")));
+                    Assert.Equal("TM_NORMAL", vs.PasteReferences());
+                    Assert.Contains("|2 ", RefRow(excel.Do("print")));
+                }
             });
         }
     }

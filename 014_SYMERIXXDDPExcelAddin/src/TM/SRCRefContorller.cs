@@ -359,7 +359,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     {
                         if (key > 0)
                         {
-                            refReleationRnageDic[key].Interior.Color = squiggleColor;
+                            refReleationRnageDic[key].Interior.Color = ColorTranslator.ToOle(squiggleColor);
                         }
                     }
                     refReleationRnageDic.Clear();
