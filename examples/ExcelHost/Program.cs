@@ -96,7 +96,7 @@ namespace SYMERIX.Examples
         {
             Console.WriteLine("> " + line);
             try { Execute(line); }
-            catch (Exception e) { Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e).Message); if (Environment.GetEnvironmentVariable("EXCELHOST_TRACE") != null) Console.WriteLine(e); }
+            catch (Exception e) { Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e).Message); }
         }
 
         /// <summary>
