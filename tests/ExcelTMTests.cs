@@ -107,5 +107,15 @@ namespace SYMERIX.Tests
             Assert.Contains("[disabled] tmImportButton", Of(o, "click tmImportButton"));
             Assert.Contains("hidden columns: F G\n", o.Last());
         }
+
+        [Fact]
+        public void SearchConditionFromTheSheetTableDecidesThePickup()
+        {
+            string table = File("condition.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
+                "Sheet1!I9\tSEARCHCONDITIONTABLE", "Sheet1!I10\tno", "Sheet1!I11\t1", "Sheet1!J11\t^1$", "Sheet1!K11\tones",
+                "Sheet1!L11\tFALSE", "Sheet1!M11\tOR", "SEARCHCONDITIONTABLE\t=Sheet1!$I$9" }).ToArray());
+            string[] o = Run(table, "pick tmSelectItemDropDown TM全体", "pick tmSearchConditoinItemDropDown ones", "click 変更仕様のみ表示");
+            Assert.Contains("hidden rows: 6 7 ", Of(o, "click 変更仕様のみ表示"));
+        }
     }
 }
