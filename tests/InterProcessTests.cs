@@ -82,6 +82,9 @@ namespace SYMERIX.Tests
                     Assert.Equal(new[] { "ClientOpen " + client.PortName }, server.Notices());
                     Assert.Equal("{PENDING}", server.FileOpen("model.txt"));
                     Assert.Null(server.FileOpen("other.txt"));
+                    // Connecting again in the same process, as the Excel add-in does on each matrix sheet, reuses its client object.
+                    client.Disconnect();
+                    Assert.Equal(1, client.Connect("TC" + suffix, true));
                 }
                 finally
                 {

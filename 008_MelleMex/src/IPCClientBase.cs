@@ -116,7 +116,10 @@ namespace MelleMex
 
             if (createClientObject)
             {
-                RegisterWellKnownServiceType(_clientObjectName);
+                if (!InterProcessProc.IsRegisteredObject(_clientObjectName))
+                {
+                    RegisterWellKnownServiceType(_clientObjectName);
+                }
 
                 //クライアントポートのプロセス間通信情報を登録する
                 ChannelRegistry.RegisterInterProcessPort(_interProcessName, false, ChannelRegistry._appPortName, ChannelRegistry._appPortIndex);

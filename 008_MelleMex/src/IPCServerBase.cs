@@ -104,8 +104,7 @@ namespace MelleMex
 
             // The service type must be registered before the name is published in the registry, so
             // clients never find a name with no object behind it.
-            // A server started again in the same process keeps its first registration (Mono refuses a second one).
-            if (Array.Find(RemotingConfiguration.GetRegisteredWellKnownServiceTypes(), e => e.ObjectUri == _serverObjectName) == null)
+            if (!InterProcessProc.IsRegisteredObject(_serverObjectName))
             {
                 RegisterWellKnownServiceType(_serverObjectName);
             }

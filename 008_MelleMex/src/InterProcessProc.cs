@@ -118,6 +118,17 @@ namespace MelleMex
         }
 
         /// <summary>
+        /// オブジェクト名がこのプロセスで既に公開されているか
+        /// 再び開始したサーバ・接続したクライアントは最初の登録を使う（同じ名前の二度目の登録はできない）
+        /// </summary>
+        /// <param name="objectName"></param>
+        /// <returns></returns>
+        public static bool IsRegisteredObject(string objectName)
+        {
+            return Array.Exists(System.Runtime.Remoting.RemotingConfiguration.GetRegisteredWellKnownServiceTypes(), e => e.ObjectUri == objectName);
+        }
+
+        /// <summary>
         /// 通信クラスと同じ名前空間にあるオブジェクト名のクラスを取得する
         /// プロキシをそのクラスで作ることで、派生クラスへのキャストが通る
         /// </summary>
