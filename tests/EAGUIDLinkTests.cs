@@ -39,6 +39,9 @@ namespace SYMERIX.Tests
     /// <summary>001 in EAHost (its own process) and the client above, as the Excel add-in and the VS package are.</summary>
     public class EAGUIDLinkTests
     {
+        /// <summary>The paths.txt that the tool keeps in the user's application data (read by 006 and 016).</summary>
+        public const string PathsTxt = "cfg\\Sparx Systems\\EA\\paths.txt";
+
         const string Model =
             "package name=Model; guid={P-ROOT}\n" +
             "  package name=ModA; guid={P-A}\n" +
@@ -54,11 +57,11 @@ namespace SYMERIX.Tests
         [Fact]
         public void LinksFromAClientShowTheItemInTheTool()
         {
-            using (var host = new EAHostRun())
+            using (var host = new HostRun("EAHost.exe"))
             {
                 string model = host.File("model.txt", Model);
                 string other = host.File("other.txt", Model);
-                host.PathsTxt("id=SRC;path=" + host.Dir + "/src\n");
+                host.File(PathsTxt, "id=SRC;path=" + host.Dir + "/src\n");
                 AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
                 var client = (EAGUIDLinkClientSide)domain.CreateInstanceAndUnwrap(typeof(EAGUIDLinkClientSide).Assembly.FullName, typeof(EAGUIDLinkClientSide).FullName);
                 try

@@ -68,10 +68,10 @@ namespace SYMERIX.Tests
             return lines;
         }
 
-        static EAHostRun Start()
+        static HostRun Start()
         {
-            var host = new EAHostRun();
-            host.PathsTxt("id=SRC;path=/src\n");
+            var host = new HostRun("EAHost.exe");
+            host.File(EAGUIDLinkTests.PathsTxt, "id=SRC;path=/src\n");
             host.Start(host.File("model.txt", Model));
             return host;
         }
@@ -79,7 +79,7 @@ namespace SYMERIX.Tests
         [Fact]
         public void StructureOutputWritesTheCsvThatClassStructureLoads()
         {
-            using (EAHostRun host = Start())
+            using (HostRun host = Start())
             {
                 host.Send("tree Model");
                 host.Send("file " + Path.Combine(host.Dir, "modules.csv"));
@@ -109,7 +109,7 @@ namespace SYMERIX.Tests
         [Fact]
         public void ClipboardTakesTheSelectedItemsGuidOrName()
         {
-            using (EAHostRun host = Start())
+            using (HostRun host = Start())
             {
                 host.Send("tree Foo");
                 Assert.Contains("[clipboard] e{E-FOO}", host.Send(Menu + "-クリップボード(&C)/GUID(&G)"));
@@ -129,7 +129,7 @@ namespace SYMERIX.Tests
         [Fact]
         public void SettingsWindowIsSavedAndUsedByTheNextOutput()
         {
-            using (EAHostRun host = Start())
+            using (HostRun host = Start())
             {
                 string csv = Path.Combine(host.Dir, "module.csv");
                 host.Send("form ENV_SETTING_OUTPUTGUID_CLASS=False;ENV_SETTING_UNLOADPACKAGE_TAG=T-SKIP");
@@ -155,7 +155,7 @@ namespace SYMERIX.Tests
         [Fact]
         public void TaggedValueTypesComeOnOpenAndNewAndGoOnClose()
         {
-            using (EAHostRun host = Start())
+            using (HostRun host = Start())
             {
                 const string types = "[property types] T-UNLOADPKG=対象フォルダ配下の出力停止, T-UNLOADSUBPACKAGE=下位フォルダの出力停止, " +
                     "T-NONNAMESUBPKG=パッケージ：空名のときに出力を停止, T-UNLOADPKGELEMENT=非ディレクトリ扱いフォルダ配下要素";

@@ -1,293 +1,146 @@
-using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text;
-using MelleMex;
-using SYMERIX.EAGUIDLinkInterProcess;
-using SYMERIX.LinkInterProcess;
-using SYMERIX.VSSRCLinkInterProcess;
-using SYMERIX.XDDPExcelLinkInterProcess;
 using Xunit;
-using static SYMERIX.Tests.ExcelRun;
 
 namespace SYMERIX.Tests
 {
-    /// <summary>
-    /// A peer of the Excel add-in in an AppDomain of its own (one app port name each): the modelling
-    /// tool's EAGUIDLink server (as 001), or Visual Studio's VSSRCLink server and XDDPExcelLink client (as 003).
-    /// </summary>
-    public class ExcelPeers : MarshalByRefObject
-    {
-        EAGUIDLinkIPCServer _model;
-        VSSRCLinkIPCServer _vs;
-        List<string> _log = new List<string>();
-
-        public void Start(bool model)
-        {
-            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += name => _model.AddClientObject(name);
-            _model = new EAGUIDLinkIPCServer();
-            _vs = new VSSRCLinkIPCServer();
-            EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent += data =>
-            {
-                lock (_log) _log.Add("model " + data._type + " " + data._guid + " " + data._linkClassName + " " + data._linkAttributeMethod);
-                return data._guid == "{KNOWN}" ? EAGUIDLinkResult.SUCCESS : EAGUIDLinkResult.ERROR_NOEXISTGUID;
-            };
-            VSSRCLinkServerHelperClass.GetInstance().LinkVSSRCEvent += data =>
-            {
-                lock (_log) _log.Add("source " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName + " " + data._linkAttributeMethod
-                    + (data._linkLinePoint == null ? "" : " line " + data._linkLinePoint.GetPointString()));
-                return VSSRCLinkResult.SUCCESS;
-            };
-            VSSRCLinkServerHelperClass.GetInstance().FindRefVSSRCEvent += (data, before) =>
-            {
-                lock (_log) _log.Add("find " + Path.GetFileName(data._srcFileName) + " " + data._linkClassName);
-                return References();
-            };
-            if (model) _model = Started(_model, "MIEA"); else _vs = Started(_vs, "MIVS");
-            if (model) foreach (ClientObject client in _model.ClientObjectList) client.ServerOpen(_model.PortName);
-        }
-
-        static T Started<T>(T server, string appPortName) where T : IPCServerBase
-        {
-            server.Start(appPortName);
-            return server;
-        }
-
-        public string[] Log() { lock (_log) return _log.ToArray(); }
-
-        /// <summary>As 003's send-to-Excel: LinkTM to each Excel.</summary>
-        public string SendToExcel(string key, string className)
-        {
-            XDDPExcelLinkIPCClient client = new XDDPExcelLinkIPCClient();
-            client.Connect("MIVS", false);
-            try
-            {
-                return string.Join(",", client.ServerObjectList.Cast<ServerObject>()
-                    .Select(s => ((XDDPExcelLinkServerObject)s).LinkTM(new TMLinkData { _linkKeyName = key, _linkClassName = className }).ToString()));
-            }
-            finally { client.Disconnect(); }
-        }
-
-        /// <summary>Two references to class Point in point.cs, as VS's Find All References gives them.</summary>
-        static VSSRCFindRefResult References()
-        {
-            VSSRCFindRefData point = new VSSRCFindRefData { _srcFileName = "point.cs", _className = "Point" };
-            VSSRCFindRefPointData lines = new VSSRCFindRefPointData("", null, new RefPoint(12, 4));
-            lines._lineList.Add(new RefPoint(30, 8));
-            point._lineDataDic.Add("", lines);
-            return new VSSRCFindRefResult { _result = VSSRCLinkResult.SUCCESS, _refDataList = new List<VSSRCFindRefData> { point } };
-        }
-
-        /// <summary>As 003's paste-references: RefLinkTM to each Excel.</summary>
-        public string PasteReferences()
-        {
-            XDDPExcelLinkIPCClient client = new XDDPExcelLinkIPCClient();
-            client.Connect("MIVS", false);
-            try
-            {
-                return string.Join(",", client.ServerObjectList.Cast<ServerObject>()
-                    .Select(s => ((XDDPExcelLinkServerObject)s).RefLinkTM(References()).ToString()));
-            }
-            finally { client.Disconnect(); }
-        }
-
-        /// <summary>As 001's EA_FileOpen: each client is asked for the link it left pending.</summary>
-        public string FileOpen(string connection)
-        {
-            foreach (ClientObject client in _model.ClientObjectList)
-            {
-                GUIDLinkData data = ((EAGUIDLinkClientObject)client).FileOpen(connection);
-                if (data != null) return data._guid;
-            }
-            return null;
-        }
-
-        public void Stop()
-        {
-            if (_model.PortName != null) _model.Stop(); else _vs.Stop();
-            ChannelRegistry.UnRegisterChannel();
-        }
-    }
-
-    /// <summary>The Excel add-in's links, with ExcelHost in a process of its own and the peers in this one.</summary>
+    /// <summary>The Excel add-in's links, with ExcelHost, EAHost and VSHost each in its own process.</summary>
     [Collection("Excel")]
     public class ExcelLinkTests
     {
-        // Class Shape (model GUID) with member area(), class Point (source file) with member x.
-        static readonly string Links = File("links/links.txt", "Sheet1!", "Sheet1!A2\tGUID", "Sheet1!A3\tTM",
-            "Sheet1!B2\te{KNOWN}", "Sheet1!B3\tShape", "Sheet1!C3\tarea():double", "Sheet1!D2\tf{src/point.cs}", "Sheet1!D3\tPoint",
-            "Sheet1!E3\tx:int", "Sheet1!F2\te{OTHER}", "Sheet1!F3\tLine", "Sheet1!G3\tend", "Sheet1!A4\tcalc", "Sheet1!A5\treq1", "Sheet1!A6\treq2",
-            "Sheet1!B:B\toutline=3", "Sheet1!C:C\toutline=4", "Sheet1!D:D\toutline=3", "Sheet1!E:E\toutline=4", "Sheet1!F:F\toutline=3",
-            "Sheet1!A1\tREF", "TM\t=Sheet1!$A$3", "GUID\t=Sheet1!$A$2", "REF\t=Sheet1!$A$1");
+        // A matrix: REF row 1, GUID row 2, name row 3 (classes on outline level 3, members on 4), requirements in rows 5-6.
+        const string Matrix = "Sheet1!\nSheet1!A1\tREF\nSheet1!A2\tGUID\nSheet1!A3\tTM\nSheet1!A4\tcalc\nSheet1!A5\treq1\nSheet1!A6\treq2\n" +
+            "REF\t=Sheet1!$A$1\nGUID\t=Sheet1!$A$2\nTM\t=Sheet1!$A$3\nSheet1!B:B\toutline=3\nSheet1!C:D\toutline=4\nSheet1!E:E\toutline=3\n";
 
-        /// <summary>ExcelHost as a process; Do returns what it printed for one action.</summary>
-        class Host : IDisposable
+        // Class Shape and its method area() in the model; class Line, whose GUID the model does not hold; end, with no link.
+        const string ModelColumns = "Sheet1!B2\te{E-SHAPE}\nSheet1!B3\tShape\nSheet1!C2\tm{M-AREA}\nSheet1!C3\tarea():double\n" +
+            "Sheet1!E2\te{E-NONE}\nSheet1!E3\tLine\nSheet1!F3\tend\n";
+
+        const string Model = "package name=Model\n  package name=Core\n    element name=Shape; guid={E-SHAPE}\n" +
+            "      method name=area; return=double; guid={M-AREA}\n";
+
+        static HostRun Excel(string workbook)
         {
-            Process _process;
-            public Host(string workbook)
-            {
-                string exe = typeof(SYMERIX.Examples.ExcelHost).Assembly.Location;
-                _process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + workbook + "\"")
-                {
-                    UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
-                    StandardOutputEncoding = Encoding.UTF8, WorkingDirectory = Path.GetDirectoryName(workbook)
-                });
-                Do("print");
-            }
-
-            public string Do(string action)
-            {
-                _process.StandardInput.WriteLine(action);
-                // An unknown action answers with one error line once the action before it is done.
-                _process.StandardInput.WriteLine("sync");
-                StringBuilder output = new StringBuilder();
-                string line;
-                while ((line = _process.StandardOutput.ReadLine()) != null && line != "> sync")
-                {
-                    output.AppendLine(line);
-                }
-                _process.StandardOutput.ReadLine();
-                return output.ToString();
-            }
-
-            public void Dispose()
-            {
-                _process.StandardInput.WriteLine("quit");
-                if (!_process.WaitForExit(10000)) _process.Kill();
-            }
+            HostRun excel = new HostRun("ExcelHost.exe");
+            excel.Start(excel.File("book.txt", workbook));
+            return excel;
         }
 
-        static ExcelPeers StartPeer(AppDomain domain, bool model)
-        {
-            ExcelPeers peer = (ExcelPeers)domain.CreateInstanceAndUnwrap(typeof(ExcelPeers).Assembly.FullName, typeof(ExcelPeers).FullName);
-            peer.Start(model);
-            return peer;
-        }
+        static bool Message(string line) { return line.StartsWith("[message]"); }
 
-        static void WithPeers(Action<ExcelPeers, ExcelPeers> test)
+        /// <summary>The REF row as printed, its cells trimmed.</summary>
+        static string RefRow(List<string> shown)
         {
-            AppDomain modelDomain = AppDomain.CreateDomain("model", null, AppDomain.CurrentDomain.SetupInformation);
-            AppDomain vsDomain = AppDomain.CreateDomain("vs", null, AppDomain.CurrentDomain.SetupInformation);
-            ExcelPeers model = StartPeer(modelDomain, true), vs = StartPeer(vsDomain, false);
-            try { test(model, vs); }
-            finally { model.Stop(); vs.Stop(); AppDomain.Unload(modelDomain); AppDomain.Unload(vsDomain); }
+            return string.Join("|", shown.Last(l => l.StartsWith("    1|")).Split('|').Select(c => c.Trim()));
         }
 
         [Fact]
-        public void LinkCommandsReachTheModelAndTheSource()
+        public void ModelLinkMakesEAHostShowTheItem()
         {
-            WithPeers((model, vs) =>
+            using (HostRun ea = new HostRun("EAHost.exe"))
+            using (HostRun excel = Excel(Matrix + ModelColumns))
             {
-                using (Host excel = new Host(Links))
-                {
-                    excel.Do("select B5");
-                    excel.Do("click モデルへリンク");
-                    excel.Do("select E5");
-                    excel.Do("click ソースへリンク");
-                    excel.Do("select F5");
-                    excel.Do("click モデルへリンク");
-                    Assert.Equal(new[] { "model ELEMENT {KNOWN}  ", "model ELEMENT {OTHER}  " }, model.Log());
-                    Assert.Equal(new[] { "source point.cs Point x:int" }, vs.Log());
-                    Assert.Contains("[disabled]", excel.Do("select G5\nclick モデルへリンク"));
-                }
-            });
-        }
-
-        [Fact]
-        public void VisualStudioSelectsTheCellOfItsKey()
-        {
-            WithPeers((model, vs) =>
-            {
-                using (Host excel = new Host(Links))
-                {
-                    excel.Do("select B6");
-                    Assert.Equal("TM_NORMAL", vs.SendToExcel("point.cs", "Point"));
-                    Assert.Equal("selection: D6  active cell: D6", excel.Do("print").Split('\n').First(l => l.StartsWith("selection:")));
-                    Assert.Equal("TM_NOTFOUND", vs.SendToExcel("none.cs", "None"));
-                }
-            });
-        }
-
-        [Fact]
-        public void ModelLinkWithNoToolOpensTheProjectAndLinksWhenTheToolAsks()
-        {
-            string links = File("links/project.txt", System.IO.File.ReadAllLines(Links).Concat(new[] { "Sheet1!I2\t/bin/true", "MIXDDPTMLINK\t=Sheet1!$I$2" }).ToArray());
-            string noProject = File("links/noproject.txt", System.IO.File.ReadAllLines(Links));
-            using (Host excel = new Host(noProject))
-            {
-                Assert.Contains("[message] エラー: が見つかりません。", excel.Do("select B5\nclick モデルへリンク"));
-            }
-            using (Host excel = new Host(links))
-            {
-                Assert.Contains("[message] 情報: /bin/trueを開きました。", excel.Do("select B5\nclick モデルへリンク"));
-                AppDomain domain = AppDomain.CreateDomain("model", null, AppDomain.CurrentDomain.SetupInformation);
-                ExcelPeers model = StartPeer(domain, true);
-                try
-                {
-                    Assert.Null(model.FileOpen("/bin/false"));
-                    Assert.Equal("{KNOWN}", model.FileOpen("/bin/true"));
-                }
-                finally { model.Stop(); AppDomain.Unload(domain); }
+                // No tool runs and no project file is named: the project file is not found.
+                Assert.Contains("[message] エラー: が見つかりません。 [OK] -> OK", excel.Send("select C5", "click モデルへリンク"));
+                ea.Start(ea.File("model.txt", Model));
+                Assert.DoesNotContain(excel.Send("select C5", "click モデルへリンク"), Message);
+                Assert.StartsWith("[project view] Method area {M-AREA}", ea.WaitFor("[project view]"));
+                excel.Send("select B6", "click モデルへリンク");
+                ea.WaitFor("[project view] Element Shape {E-SHAPE}");
+                // A GUID the model does not hold: 001 answers ERROR_NOEXISTGUID, for which the add-in shows nothing.
+                Assert.DoesNotContain(excel.Send("select E5", "click モデルへリンク"), Message);
+                Assert.DoesNotContain(ea.Send(""), l => l.StartsWith("[project view]"));
+                // A cell with no link: the command is disabled.
+                Assert.Contains("[disabled] モデルへリンク", excel.Send("select F5", "click モデルへリンク"));
             }
         }
 
         [Fact]
-        public void SettingsWindowSavesAndTheNextLinkFollows()
+        public void ModelLinkWithNoToolStartsTheProjectAndLinksWhenEAHostOpensIt()
         {
-            WithPeers((model, vs) =>
+            using (HostRun ea = new HostRun("EAHost.exe"))
             {
-                using (Host excel = new Host(Links))
+                // The shell "starts" the project file: the model file runs /bin/true ('#' starts a comment in the model).
+                string model = ea.File("model.txt", "#!/bin/true\n" + Model);
+                Process.Start("chmod", "+x " + model).WaitForExit();
+                using (HostRun excel = Excel(Matrix + ModelColumns + "Sheet1!I2\t" + model + "\nMIXDDPTMLINK\t=Sheet1!$I$2\n"))
                 {
-                    excel.Do("click 設定\nset selectSrcToolComboBox 3\npress okBtn");
+                    Assert.Contains("[message] 情報: " + model + "を開きました。 [OK] -> OK", excel.Send("select B5", "click モデルへリンク"));
+                    ea.Start(model);
+                    ea.WaitFor("[project view] Element Shape {E-SHAPE}");
                 }
-                try
-                {
-                    using (Host excel = new Host(Links))
-                    {
-                        Assert.Contains("[disabled] ソースへリンク", excel.Do("select E5\nclick ソースへリンク"));
-                    }
-                }
-                finally
-                {
-                    using (Host excel = new Host(Links))
-                    {
-                        excel.Do("click 設定\nset selectSrcToolComboBox 1\npress okBtn");
-                    }
-                }
-                using (Host excel = new Host(Links))
-                {
-                    excel.Do("select E5\nclick ソースへリンク");
-                }
-                Assert.Equal(new[] { "source point.cs Point x:int" }, vs.Log());
-            });
+            }
         }
 
-        static string RefRow(string shown)
+        // Class Circle of Shapes.cs with its two Area methods and a method the source lacks, class Use of Use.cs with its method.
+        static string SourceColumns(HostRun vs)
         {
-            return shown.Split('\n').Last(l => l.StartsWith("    1|"));
+            return "Sheet1!B2\tf{" + vs.PathOf("Shapes.cs") + "}\nSheet1!B3\tCircle\nSheet1!C3\tArea(scale:double):double\nSheet1!D3\tArea():double\n" +
+                "Sheet1!E3\tPerimeter():double\nSheet1!F2\tf{" + vs.PathOf("Use.cs") + "}\nSheet1!F3\tUse\nSheet1!G3\tRun(c:Circle):double\n" +
+                "Sheet1!H3\tend\nSheet1!E:E\toutline=4\nSheet1!F:F\toutline=3\nSheet1!G:G\toutline=4\n";
+        }
+
+        /// <summary>VSHost with its source-link server on, and ExcelHost on the matrix of its sources.</summary>
+        static void WithVS(System.Action<HostRun, HostRun> test)
+        {
+            using (HostRun vs = VSSolution.Start())
+            {
+                vs.Send("command ObviFen 0x100");
+                using (HostRun excel = Excel(Matrix + SourceColumns(vs))) test(vs, excel);
+            }
         }
 
         [Fact]
-        public void ReferencesFromVisualStudioFillTheRefRowAndAreJumpedToAndCleared()
+        public void SourceLinkMovesVSHostsCaretToTheMember() => WithVS((vs, excel) =>
         {
-            WithPeers((model, vs) =>
-            {
-                using (Host excel = new Host(Links))
-                {
-                    string found = excel.Do("select D5\nclick 参照を検索\nprint");
-                    Assert.Equal("    1|    |        |             |2              |     |        |   |", RefRow(found));
-                    Assert.Contains("format D1: bold=1", found);
-                    Assert.Contains("comment D1 (hidden): 12,4\\n30,8", found);
-                    File("links/src/point.cs", "class Point { }");
-                    excel.Do("select D1\nclick 次の参照へ\nclick 次の参照へ");
-                    Assert.Equal(new[] { "find point.cs Point", "source point.cs   line 12,4", "source point.cs   line 30,8" }, vs.Log());
-                    Assert.DoesNotContain("|2", RefRow(excel.Do("click 参照をクリア")));
-                    Assert.Equal("TM_NORMAL", vs.PasteReferences());
-                    Assert.Contains("|2 ", RefRow(excel.Do("print")));
-                }
-            });
-        }
+            excel.Send("select D5", "click ソースへリンク");
+            vs.WaitFor("[line] " + vs.PathOf("Shapes.cs") + ":13: public double Area()");
+            Assert.Contains("[caret] " + vs.PathOf("Shapes.cs") + ":14:1", vs.Send("state"));
+            excel.Send("select E5", "click ソースへリンク");
+            vs.WaitFor("[message] 警告: 指定された要素が見つかりませんでした。 クラス: Circle 属性・メソッド: Perimeter():double");
+        });
+
+        [Fact]
+        public void VisualStudioSendsTheCodeAtTheCaretToItsCell() => WithVS((vs, excel) =>
+        {
+            excel.Send("select B6");
+            Assert.DoesNotContain(vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 10 20", "command context 0x100"), Message);
+            Assert.Contains("selection: C6  active cell: C6", excel.Send("print"));
+            // Enum Color has no column: Excel answers TM_NOTFOUND.
+            Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Shapes.cs") + " [OK] -> OK",
+                vs.Send("caret 19 20", "command context 0x100"));
+        });
+
+        [Fact]
+        public void ReferencesThroughVisualStudioFillTheRefRowAndAreJumpedToAndCleared() => WithVS((vs, excel) =>
+        {
+            const string refs = "1|||1|1|||2||";
+            List<string> found = excel.Send("select C5", "click 参照を検索");
+            Assert.Equal(refs, RefRow(found));
+            Assert.Contains("format C1: bold=1 fill=#FFB6C1", found);
+            Assert.Contains("comment G1 (hidden): 26,7,1\\n26,8,1", found);
+            excel.Send("select G1", "click 次の参照へ");
+            Assert.Contains("[caret] " + vs.PathOf("Use.cs") + ":7:26", vs.Send("state"));
+            excel.Send("click 次の参照へ");
+            Assert.Contains("[caret] " + vs.PathOf("Use.cs") + ":8:26", vs.Send("state"));
+            Assert.Equal("1|||||||||", RefRow(excel.Send("click 参照をクリア")));
+            // VS's paste-references of its Find All References results, and of none.
+            vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 8 24", "exec Edit.FindAllReferences", "command context 0x102");
+            Assert.Equal(refs, RefRow(excel.Send("print")));
+            Assert.Contains("[message] 警告: シンボルの検索結果がありません。 [OK] -> OK", vs.Send("caret 7 1", "exec Edit.FindAllReferences", "command context 0x102"));
+        });
+
+        [Fact]
+        public void SettingsWindowSavesAndTheNextLinkFollows() => WithVS((vs, excel) =>
+        {
+            excel.Send("click 設定", "set selectSrcToolComboBox 3", "press okBtn", "quit");
+            excel.Start(excel.PathOf("book.txt"));
+            Assert.Contains("[disabled] ソースへリンク", excel.Send("select D5", "click ソースへリンク"));
+            excel.Send("click 設定", "set selectSrcToolComboBox 1", "press okBtn", "quit");
+            excel.Start(excel.PathOf("book.txt"));
+            excel.Send("select D5", "click ソースへリンク");
+            vs.WaitFor("[line] " + vs.PathOf("Shapes.cs") + ":13: public double Area()");
+        });
     }
 }

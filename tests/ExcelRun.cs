@@ -21,7 +21,8 @@ namespace SYMERIX.Tests
             MessageBoxEcho.Start();
             DialogEcho.Start();
             // In this process the add-in runs without its IPC links (the link tests run ExcelHost as a
-            // process of its own): 008 registers a client's remoting object once per process only.
+            // process of its own): their channel would stay registered under the app port "MIXDDPExcel"
+            // for the rest of the process, where the IPC tests connect under other app port names.
             Settings["ENV_SETTING_LINK_MODELTOOLINDEX"] = 0;
             Settings["ENV_SETTING_LINK_SRCTOOLINDEX"] = 0;
             Settings["ENV_SETTING_LINK_OTHERAPP_ACCEPT"] = false;

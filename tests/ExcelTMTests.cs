@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -9,8 +10,6 @@ namespace SYMERIX.Tests
     [Collection("Excel")]
     public class ExcelTMTests
     {
-        const string Header = "Non,Type,Stereotype,Module,Name Space,Class,Attribute,Operation,Data";
-
         // A matrix: name row 3 (module, classes on level 3, members on 4), calc row 4 (blank = unchanged),
         // per-row calc column B, requirements in rows 5-7 (6-7 grouped).
         static readonly string Matrix = File("matrix.txt",
@@ -30,18 +29,24 @@ namespace SYMERIX.Tests
         }
 
         [Fact]
-        public void CsvImportWritesTheStructureIntoTheMatrix()
+        public void CsvThatEAHostWroteIsImportedIntoTheMatrix()
         {
-            string csv = File("model.csv", Header, ",,,Core,,,,,p{M1}", ",,,Core,-,,,,p{N1}",
-                ",abstract,Interface,Core,-,Shape,,,e{C1}", ",static,,Core,-,Shape,count:const int,,a{A1}", ",,,Core,-,Shape,,area():double,m{O1}");
-            string[] o = Run(Empty, "file " + csv, "click tmImportButton");
-            string shown = Of(o, "click tmImportButton");
-            Assert.Contains("TMに挿入しました。 モジュール:1 ネームスペース:1 クラス:1 属性:2 操作:2", shown);
-            Assert.Contains("|p{M1}|p{N1}|e{C1}           |a{A1}", shown);
-            Assert.Contains("|Core |-    |<Interface>Shape|count:const int|新規属性|area():double|新規操作|新規クラス|新規ネームスペース|end|", shown);
-            Assert.Contains("outline columns: B=2 C=3 D=4 E=4 F=4 G=4 H=3 I=2", shown);
-            Assert.Contains("format C3: italic=1", shown);
-            Assert.Contains("format D3: color=#FF0000 underline=2", shown);
+            using (HostRun ea = new HostRun("EAHost.exe"))
+            using (HostRun excel = new HostRun("ExcelHost.exe"))
+            {
+                ea.Start(ea.File("model.txt", "package name=Model\n  package name=Core; stereotype=module; guid={P-CORE}\n" +
+                    "    element name=Shape; type=Interface; guid={E-SHAPE}\n      attribute name=count; type=int; static=1; const=1; guid={A-COUNT}\n" +
+                    "      method name=area; return=double; guid={M-AREA}\n"));
+                string csv = ea.PathOf("model.csv");
+                ea.Send("tree Core", "file " + csv, "menu TreeView -構造出力(&O)/クラス出力(&2)");
+                excel.Start(excel.File("empty.txt", System.IO.File.ReadAllText(Empty)));
+                List<string> shown = excel.Send("file " + csv, "click tmImportButton");
+                Assert.Contains("[message] 情報: TMに挿入しました。 モジュール:1 ネームスペース:1 クラス:1 属性:2 操作:2 [OK] -> OK", shown);
+                Assert.Contains(shown, l => l.StartsWith("    2|p{P-CORE}   |p{P-CORE}|e{E-SHAPE}f{}   |a{A-COUNT}     |GUID|m{M-AREA}    |"));
+                Assert.Contains("    3|<module>Core|<module>-|<Interface>Shape|count:const int|新規属性|area():double|新規操作|新規クラス|新規ネームスペース|end|", shown);
+                Assert.Contains("outline columns: B=2 C=3 D=4 E=4 F=4 G=4 H=3 I=2", shown);
+                Assert.Contains(shown, l => l.StartsWith("format D3: color=#FF0000 underline=2"));
+            }
         }
 
         [Fact]

@@ -16,13 +16,13 @@ namespace SYMERIX.Tests
     /// <summary>The VS package's jobs, driven through examples/VSHost as the user drives VS, against peers in another AppDomain.</summary>
     public class VSPackageTests
     {
-        static void WithPeer(Action<VSHostRun, VSPeer> test)
+        static void WithPeer(Action<HostRun, VSPeer> test)
         {
             AppDomain domain;
             VSPeer peer = VSPeer.Create(out domain);
             try
             {
-                using (VSHostRun vs = new VSHostRun()) test(vs, peer);
+                using (HostRun vs = VSSolution.Start()) test(vs, peer);
             }
             finally
             {
@@ -47,15 +47,6 @@ namespace SYMERIX.Tests
         });
 
         [Fact]
-        public void SendsTheCodeAtTheCaretToExcel() => WithPeer((vs, peer) =>
-        {
-            peer.StartExcel(TMLinkResult.OK);
-            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 10 20", "command context 0x100");
-            Assert.Equal(new[] { vs.PathOf("Shapes.cs") + "|Circle|" + AreaScale + "|System.Double" }, peer.Received);
-            Assert.DoesNotContain(shown, l => l.StartsWith("[message]") || l.StartsWith("[error]"));
-        });
-
-        [Fact]
         public void SendsTheFileSelectedInSolutionExplorerToExcel() => WithPeer((vs, peer) =>
         {
             peer.StartExcel(TMLinkResult.OK);
@@ -69,26 +60,10 @@ namespace SYMERIX.Tests
         });
 
         [Fact]
-        public void PastesFindAllReferencesResultsToExcel() => WithPeer((vs, peer) =>
-        {
-            peer.StartExcel(TMLinkResult.OK);
-            List<string> shown = vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 8 24", "exec Edit.FindAllReferences", "command context 0x102");
-            Assert.Contains("[window] Find Symbol Results - 4 matches found", shown);
-            Assert.Equal(new[]
-            {
-                "Shapes.cs|Circle|" + AreaScale + "|23,8,-1",
-                "Shapes.cs|Circle|Area():System.Double|20,15,1",
-                "Use.cs|Use|Run(c:Demo.Shapes.Circle):System.Double|26,7,1 26,8,1",
-            }, peer.Received);
-            Assert.Contains("[message] 警告: シンボルの検索結果がありません。 [OK] -> OK",
-                vs.Send("caret 7 1", "exec Edit.FindAllReferences", "command context 0x102"));
-        });
-
-        [Fact]
         public void LinksTheCodeAtTheCaretToTheModelInEAHost()
         {
-            using (VSHostRun vs = new VSHostRun())
-            using (EAHostRun ea = new EAHostRun())
+            using (HostRun vs = VSSolution.Start())
+            using (HostRun ea = new HostRun("EAHost.exe"))
             {
                 ea.Start(ea.File("model.txt", "package name=Model\n  package name=Demo\n    element name=Circle; type=Class; genfile=" + vs.PathOf("Shapes.cs") +
                     "\n      attribute name=radius; type=double\n"));
@@ -113,39 +88,13 @@ namespace SYMERIX.Tests
         });
 
         [Fact]
-        public void LinkVSSRCMovesTheCaretToTheMember() => WithPeer((vs, peer) =>
-        {
-            vs.Send("command ObviFen 0x100");
-            peer.ConnectSource();
-            Assert.Equal(VSSRCLinkResult.SUCCESS, peer.LinkVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Area():double"));
-            vs.WaitFor("[line] " + vs.PathOf("Shapes.cs") + ":13: public double Area()");
-            Assert.Contains("[caret] " + vs.PathOf("Shapes.cs") + ":14:1", vs.Send("state"));
-            Assert.Equal(VSSRCLinkResult.WARNING_NOATTRIBUTEMETHOD, peer.LinkVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Perimeter():double"));
-            vs.WaitFor("[message] 警告: 指定された要素が見つかりませんでした。 クラス: Circle 属性・メソッド: Perimeter():double");
-        });
-
-        [Fact]
-        public void FindRefVSSRCListsTheReferencesOfTheMember() => WithPeer((vs, peer) =>
-        {
-            vs.Send("command ObviFen 0x100");
-            peer.ConnectSource();
-            Assert.Equal(new[]
-            {
-                "success",
-                "Shapes.cs|Circle|" + AreaScale + "|23,8,-1",
-                "Shapes.cs|Circle|Area():System.Double|20,15,1",
-                "Use.cs|Use|Run(c:Demo.Shapes.Circle):System.Double|26,7,1 26,8,1",
-            }, peer.FindRefVSSRC(vs.PathOf("Shapes.cs"), "Circle", "Area(scale:double):double"));
-        });
-
-        [Fact]
         public void ClassStructureIsBuiltFromTheCodeModel()
         {
             string dir = Path.Combine(Path.GetTempPath(), "vsmodel-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             try
             {
-                File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSHostRun.Shapes);
+                File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSSolution.Shapes);
                 VSStandIn vs = new VSStandIn();
                 vs.OpenSolution(dir);
                 FileCodeModel model = (FileCodeModel)vs.Solution.FindProjectItem("Shapes.cs").FileCodeModel.Face;

@@ -37,6 +37,7 @@ namespace SYMERIX.Examples
             _ui = new Form();
             _ui.CreateControl();
             Start(args[0]);
+            Console.WriteLine("[ready]");
             new Thread(ReadLoop) { IsBackground = true }.Start();
             System.Windows.Forms.Application.Run();
             return 0;
@@ -63,8 +64,8 @@ namespace SYMERIX.Examples
         }
 
         /// <summary>
-        /// Each line runs on the UI thread; the next is read when it is done, or when it has opened
-        /// a window of the add-in that the next lines work on.
+        /// Each line runs on the UI thread; the next is read, after "[done] line", when it is done, or
+        /// when it has opened a window of the add-in that the next lines work on.
         /// </summary>
         static void ReadLoop()
         {
@@ -75,8 +76,10 @@ namespace SYMERIX.Examples
                 Form[] before = OpenForms();
                 IAsyncResult done = _ui.BeginInvoke((MethodInvoker)(() => Run(line)));
                 while (!done.AsyncWaitHandle.WaitOne(50) && !OpenForms().Except(before).Any(IsAddInWindow)) { }
+                Console.WriteLine("[done] " + line);
             }
             _ui.Invoke((MethodInvoker)(() => { Stop(); System.Windows.Forms.Application.ExitThread(); }));
+            Console.WriteLine("[quit]");
         }
 
         /// <summary>A window of the add-in that waits for the user (not the self-closing progress window).</summary>

@@ -8,29 +8,40 @@ using System.Text;
 
 namespace SYMERIX.Tests
 {
-    /// <summary>examples/EAHost in its own process, on files made for the run in a fresh folder (also its config folders).</summary>
-    public sealed class EAHostRun : IDisposable
+    /// <summary>
+    /// A console host of examples/ (EAHost.exe, VSHost.exe, ExcelHost.exe, beside the test dll) in its own process, on files
+    /// made for the run in a fresh folder, which is also its config and data folder (user settings, paths.txt). The host
+    /// prints "[ready]" when started, "[done] &lt;action&gt;" after each action and "[quit]" when it ends.
+    /// </summary>
+    public sealed class HostRun : IDisposable
     {
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "eahost-" + Guid.NewGuid().ToString("N"));
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Lines = new List<string>();
         readonly BlockingCollection<string> _queue = new BlockingCollection<string>();
+        readonly string _exe;
         Process _process;
 
-        public EAHostRun() { Directory.CreateDirectory(Dir); }
+        public HostRun(string exe)
+        {
+            _exe = exe;
+            Directory.CreateDirectory(Dir);
+        }
 
+        public string PathOf(string name) { return Path.Combine(Dir, name); }
+
+        /// <summary>Writes a file of the run (UTF-8) and returns its full path.</summary>
         public string File(string name, string text)
         {
-            string path = Path.Combine(Dir, name);
+            string path = PathOf(name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             System.IO.File.WriteAllText(path, text, new UTF8Encoding(false));
             return path;
         }
 
-        /// <summary>The paths.txt that the tool keeps in the user's application data (read by 006 and 016).</summary>
-        public void PathsTxt(string text) { File("cfg\\Sparx Systems\\EA\\paths.txt", text); }
-
-        public void Start(string model)
+        /// <summary>Starts the host (again after quit) on the argument and waits until it is ready.</summary>
+        public void Start(string arg)
         {
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EAHost.exe") + "\" \"" + model + "\"")
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, _exe) + "\" \"" + arg + "\"")
             {
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = Dir,
                 StandardOutputEncoding = Encoding.UTF8,
@@ -44,12 +55,15 @@ namespace SYMERIX.Tests
             WaitFor("[ready]", from);
         }
 
-        /// <summary>Sends one user action and returns what the host printed for it.</summary>
-        public List<string> Send(string line)
+        /// <summary>Sends user actions, one a line, and returns what the host printed until the last was done.</summary>
+        public List<string> Send(params string[] lines)
         {
             int from = Lines.Count;
-            _process.StandardInput.WriteLine(line);
-            WaitFor(line == "quit" ? "[quit]" : "[done] " + line, from);
+            foreach (string line in lines)
+            {
+                _process.StandardInput.WriteLine(line);
+                WaitFor(line == "quit" ? "[quit]" : "[done] " + line, Lines.Count);
+            }
             return Lines.Skip(from).ToList();
         }
 
@@ -58,7 +72,7 @@ namespace SYMERIX.Tests
         {
             string found = Lines.Skip(from).FirstOrDefault(l => l.StartsWith(start));
             string line;
-            while (found == null && _queue.TryTake(out line, 30000))
+            while (found == null && _queue.TryTake(out line, 60000))
             {
                 Lines.Add(line);
                 if (line.StartsWith(start)) found = line;
