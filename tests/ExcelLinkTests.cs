@@ -82,7 +82,7 @@ namespace SYMERIX.Tests
         }
 
         /// <summary>VSHost with its source-link server on, and ExcelHost on the matrix of its sources.</summary>
-        static void WithVS(System.Action<HostRun, HostRun> test)
+        internal static void WithVS(System.Action<HostRun, HostRun> test)
         {
             using (HostRun vs = VSSolution.Start())
             {

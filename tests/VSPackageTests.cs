@@ -4,87 +4,72 @@ using System.IO;
 using System.Linq;
 using EnvDTE;
 using SYMERIX.ClassStructure;
-using SYMERIX.EAGUIDLinkInterProcess;
-using SYMERIX.LinkInterProcess;
 using SYMERIX.VSClassStructure;
-using SYMERIX.XDDPExcelLinkInterProcess;
 using VisualStudioStandIn;
 using Xunit;
 
 namespace SYMERIX.Tests
 {
-    /// <summary>The VS package's jobs, driven through examples/VSHost as the user drives VS, against peers in another AppDomain.</summary>
+    /// <summary>The VS package's jobs, driven through examples/VSHost as the user drives VS, against ExcelHost and EAHost.</summary>
+    [Collection("Excel")]
     public class VSPackageTests
     {
-        static void WithPeer(Action<HostRun, VSPeer> test)
-        {
-            AppDomain domain;
-            VSPeer peer = VSPeer.Create(out domain);
-            try
-            {
-                using (HostRun vs = VSSolution.Start()) test(vs, peer);
-            }
-            finally
-            {
-                peer.Stop();
-                AppDomain.Unload(domain);
-            }
-        }
-
         const string AreaScale = "Area(scale:System.Double):System.Double";
 
         [Fact]
-        public void ToggleStartsAndStopsTheSourceLinkServer() => WithPeer((vs, peer) =>
+        public void ToggleStartsAndStopsTheSourceLinkServer() => ExcelLinkTests.WithVS((vs, excel) =>
         {
-            Assert.Contains("[menu] ObviFen 0x100 checked=True", vs.Send("command ObviFen 0x100"));
-            Assert.Equal(1, peer.ConnectSource());
             Assert.Contains("[menu] ObviFen 0x100 checked=False", vs.Send("command ObviFen 0x100"));
-            Assert.Equal(0, peer.ConnectSource());
+            // No VS server: the add-in asks whether to open the file itself (the answer No leaves it).
+            Assert.Contains("[message] 情報: Visual Studioで" + vs.PathOf("Shapes.cs") + "が見つかりません。ファイルを開きますか？ [Yes/No] -> No",
+                excel.Send("select D5", "answer No", "click ソースへリンク"));
             Assert.Contains("[menu] ObviFen 0x100 checked=True", vs.Send("command ObviFen 0x100"));
-            Assert.Equal(1, peer.ConnectSource());
-            Assert.Equal(VSSRCLinkResult.SUCCESS, peer.LinkVSSRC(vs.PathOf("Use.cs"), null, null));
-            vs.WaitFor("[open] " + vs.PathOf("Use.cs"));
+            excel.Send("select D5", "click ソースへリンク");
+            vs.WaitFor("[line] " + vs.PathOf("Shapes.cs") + ":13: public double Area()");
         });
 
         [Fact]
-        public void SendsTheFileSelectedInSolutionExplorerToExcel() => WithPeer((vs, peer) =>
+        public void SendsTheFileSelectedInSolutionExplorerToExcel() => ExcelLinkTests.WithVS((vs, excel) =>
         {
-            peer.StartExcel(TMLinkResult.OK);
+            excel.Send("select B6");
             Assert.Contains("[message] 警告: ソリューション エクスプローラーで項目が選択されていません。 [OK] -> OK",
                 vs.Send("select", "command toolbar 0x100"));
             Assert.Contains("[message] 警告: 複数の項目が選択されています。項目を1つだけ選択してください。 [OK] -> OK",
                 vs.Send("select Shapes.cs Use.cs", "command toolbar 0x100"));
-            Assert.Empty(peer.Received);
+            Assert.Contains("selection: B6  active cell: B6", excel.Send("print"));
             Assert.Contains("[caret] " + vs.PathOf("Use.cs") + ":1:1", vs.Send("select Use.cs", "command toolbar 0x100"));
-            Assert.Equal(new[] { vs.PathOf("Use.cs") + "|||" }, peer.Received);
+            Assert.Contains("selection: F6  active cell: F6", excel.Send("print"));
         });
 
-        [Fact]
-        public void LinksTheCodeAtTheCaretToTheModelInEAHost()
+        /// <summary>VSHost, and EAHost on a model whose class Circle is generated to Shapes.cs.</summary>
+        static void WithModel(Action<HostRun, HostRun> test)
         {
             using (HostRun vs = VSSolution.Start())
             using (HostRun ea = new HostRun("EAHost.exe"))
             {
                 ea.Start(ea.File("model.txt", "package name=Model\n  package name=Demo\n    element name=Circle; type=Class; genfile=" + vs.PathOf("Shapes.cs") +
                     "\n      attribute name=radius; type=double\n"));
-                int from = ea.Lines.Count;
-                Assert.DoesNotContain(vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 6 20", "command context 0x103"), l => l.StartsWith("[message]"));
-                Assert.StartsWith("[project view] Attribute radius", ea.WaitFor("[project view]", from));
-                // Code the model does not hold: the tool answers that the GUID is unknown.
-                Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Use.cs") + " [OK] -> OK",
-                    vs.Send("open " + vs.PathOf("Use.cs"), "caret 6 20", "command context 0x103"));
+                test(vs, ea);
             }
         }
 
         [Fact]
-        public void LinksTheFileSelectedInSolutionExplorerToTheModel() => WithPeer((vs, peer) =>
+        public void LinksTheCodeAtTheCaretToTheModelInEAHost() => WithModel((vs, ea) =>
         {
-            peer.StartModel(EAGUIDLinkResult.SUCCESS);
+            Assert.DoesNotContain(vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 6 20", "command context 0x103"), l => l.StartsWith("[message]"));
+            Assert.StartsWith("[project view] Attribute radius", ea.WaitFor("[project view]"));
+            // Code the model does not hold: the tool answers that the GUID is unknown.
+            Assert.Contains("[message] 警告: 指定されたキーワードが見つかりませんでした。 " + vs.PathOf("Use.cs") + " [OK] -> OK",
+                vs.Send("open " + vs.PathOf("Use.cs"), "caret 6 20", "command context 0x103"));
+        });
+
+        [Fact]
+        public void LinksTheFileSelectedInSolutionExplorerToTheModel() => WithModel((vs, ea) =>
+        {
             Assert.Contains("[message] 警告: 選択された項目はリンクできません。ソリューション エクスプローラーでコード ファイルを選択してください。 [OK] -> OK",
                 vs.Send("select readme.txt", "command toolbar 0x103"));
-            List<string> shown = vs.Send("select Shapes.cs", "command toolbar 0x103");
-            Assert.Equal(new[] { "code||" + vs.PathOf("Shapes.cs") + "||" }, peer.Received);
-            Assert.DoesNotContain(shown, l => l.StartsWith("[message]"));
+            Assert.DoesNotContain(vs.Send("select Shapes.cs", "command toolbar 0x103"), l => l.StartsWith("[message]"));
+            Assert.StartsWith("[project view] Element Circle", ea.WaitFor("[project view]"));
         });
 
         [Fact]
