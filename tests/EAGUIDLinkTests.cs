@@ -7,7 +7,8 @@ using Xunit;
 
 namespace SYMERIX.Tests
 {
-    /// <summary>A client of 007 in its own AppDomain, as the Excel add-in is one: it leaves link data pending for a model.</summary>
+    /// <summary>A client of 007 in its own AppDomain, as the Excel add-in is one: it leaves link data pending for models other than the one given
+    /// (the pending link that EAHost shows on EA_FileOpen is the Excel add-in's in ExcelLinkTests).</summary>
     public class EAGUIDLinkClientSide : MarshalByRefObject
     {
         EAGUIDLinkIPCClient _client = new EAGUIDLinkIPCClient();
@@ -18,7 +19,7 @@ namespace SYMERIX.Tests
             EAGUIDLinkClientHelperClass.GetInstance().ServerOpenEvent += name => _client.AddServerObject(name);
             EAGUIDLinkClientHelperClass.GetInstance().ServerCloseEvent += name => { _client.DeleteServerObject(name); _serverCloses++; };
             EAGUIDLinkClientHelperClass.GetInstance().FileOpenEvent += conn =>
-                new GUIDLinkData { _connection = conn, _guid = conn == model ? "{M-RUN2}" : "{GONE}", _type = LinkType.METHOD };
+                conn == model ? null : new GUIDLinkData { _connection = conn, _guid = "{GONE}", _type = LinkType.METHOD };
             _client.Connect(appPortName, true);
         }
 
@@ -68,8 +69,6 @@ namespace SYMERIX.Tests
                 {
                     client.Connect("TC" + Guid.NewGuid().ToString("N").Substring(0, 8), model);
                     host.Start(model);
-                    // EA_FileOpen links what the client left pending for this model
-                    host.WaitFor("[project view] Method Run {M-RUN2}");
                     Func<LinkType, string, string, string, EAGUIDLinkResult> link = (type, guid, cls, member) =>
                         client.Link(new GUIDLinkData { _connection = model, _guid = guid, _type = type, _linkClassName = cls, _linkAttributeMethod = member });
 

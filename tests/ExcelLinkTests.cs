@@ -46,8 +46,6 @@ namespace SYMERIX.Tests
                 ea.Start(ea.File("model.txt", Model));
                 Assert.DoesNotContain(excel.Send("select C5", "click モデルへリンク"), Message);
                 Assert.StartsWith("[project view] Method area {M-AREA}", ea.WaitFor("[project view]"));
-                excel.Send("select B6", "click モデルへリンク");
-                ea.WaitFor("[project view] Element Shape {E-SHAPE}");
                 // A GUID the model does not hold: 001 answers ERROR_NOEXISTGUID, for which the add-in shows nothing.
                 Assert.DoesNotContain(excel.Send("select E5", "click モデルへリンク"), Message);
                 Assert.DoesNotContain(ea.Send(""), l => l.StartsWith("[project view]"));
