@@ -11,7 +11,6 @@ using Xunit;
 namespace SYMERIX.Tests
 {
     /// <summary>The VS package's jobs, driven through examples/VSHost as the user drives VS, against ExcelHost and EAHost.</summary>
-    [Collection("Excel")]
     public class VSPackageTests
     {
         const string AreaScale = "Area(scale:System.Double):System.Double";
