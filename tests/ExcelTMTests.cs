@@ -114,6 +114,18 @@ namespace SYMERIX.Tests
         }
 
         [Fact]
+        public void SelectionFromTheSheetTableBoundsThePickup()
+        {
+            string table = File("selection.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
+                "Sheet1!A8\treq4", "Sheet1!B8\t0", "Sheet1!I13\tSELECTTABLE", "Sheet1!I14\tno", "Sheet1!J14\trange", "Sheet1!K14\tlabel",
+                "Sheet1!I15\t1", "Sheet1!J15\t=$A$7:$B$8", "Sheet1!K15\treq3-4", "SELECTTABLE\t=Sheet1!$I$13" }).ToArray());
+            string[] o = Run(table, "pick tmSelectItemDropDown req3-4", "click 変更仕様のみ表示");
+            // Only rows 7-8 of the table's range are looked at: unchanged row 6 stays, and the pick is kept in the name cell.
+            Assert.Contains("hidden rows: 8\n", Of(o, "click 変更仕様のみ表示"));
+            Assert.Contains("   13|    |   |    |     |      |     |   |   |2  ", Of(o, "click 変更仕様のみ表示"));
+        }
+
+        [Fact]
         public void SearchConditionFromTheSheetTableDecidesThePickup()
         {
             string table = File("condition.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
