@@ -19,7 +19,6 @@ namespace SYMERIX.Tests
         {
             Directory.CreateDirectory(Dir);
             MessageBoxEcho.Start();
-            DialogEcho.Start();
             // In this process the add-in runs without its IPC links (the link tests run ExcelHost as a
             // process of its own): their channel would stay registered under the app port "MIXDDPExcel"
             // for the rest of the process, where the IPC tests connect under other app port names.

@@ -22,7 +22,6 @@ namespace SYMERIX.Examples
         public static int Main(string[] args)
         {
             MessageBoxEcho.Start();
-            DialogEcho.Start();
             foreach (string name in _addIns)
             {
                 object addIn = Activator.CreateInstance(Type.GetType(name, true));

@@ -33,7 +33,6 @@ namespace SYMERIX.Examples
                 return 2;
             }
             MessageBoxEcho.Start();
-            DialogEcho.Start();
             _ui = new Form();
             _ui.CreateControl();
             Start(args[0]);

@@ -10,39 +10,27 @@ namespace SYMERIX.Examples
     /// Does a user's part for the other dialogs an add-in opens, as MessageBoxEcho does for message boxes. A file or folder
     /// dialog takes the next of Answers as its path and is confirmed, or is cancelled ("cancel", or nothing queued). Any other
     /// modal window waits for an answer: "name=value;name=value" edits its controls (a check box takes true/false) and presses
-    /// its accept button, "cancel" its cancel button. Mono draws these dialogs itself, so they are found among the open forms.
+    /// its accept button, "cancel" its cancel button. Mono draws these dialogs itself: MessageBoxEcho finds them among the open forms.
     /// </summary>
     public static class DialogEcho
     {
         public static readonly Queue<string> Answers = new Queue<string>();
-        static readonly HashSet<Form> _seen = new HashSet<Form>();
-        static System.Threading.Timer _timer;
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-        public static void Start()
+        /// <summary>Answers a window MessageBoxEcho found, if it is a dialog that has its answer; false when it waits.</summary>
+        internal static bool Answer(Form form)
         {
-            _timer = new System.Threading.Timer(_ => Poll(), null, 100, 100);
-        }
-
-        static void Poll()
-        {
-            Form[] forms;
-            try { forms = Application.OpenForms.Cast<Form>().ToArray(); }
-            catch (InvalidOperationException) { return; }
-            foreach (Form form in forms)
+            if (!form.Modal) return false;
+            FieldInfo owner = form.GetType().GetField("owner", Any);
+            CommonDialog dialog = owner == null ? null : owner.GetValue(form) as CommonDialog;
+            string answer;
+            lock (Answers)
             {
-                if (!form.Visible || !form.Modal || form.GetType().GetField("msgbox_text", Any) != null || _seen.Contains(form)) continue;
-                FieldInfo owner = form.GetType().GetField("owner", Any);
-                CommonDialog dialog = owner == null ? null : owner.GetValue(form) as CommonDialog;
-                string answer;
-                lock (Answers)
-                {
-                    if (Answers.Count == 0 && dialog == null) continue;
-                    answer = Answers.Count > 0 ? Answers.Dequeue() : "cancel";
-                }
-                _seen.Add(form);
-                form.BeginInvoke((MethodInvoker)(() => { if (dialog != null) Answer(form, dialog, answer); else Answer(form, answer); }));
+                if (Answers.Count == 0 && dialog == null) return false;
+                answer = Answers.Count > 0 ? Answers.Dequeue() : "cancel";
             }
+            form.BeginInvoke((MethodInvoker)(() => { if (dialog != null) Answer(form, dialog, answer); else Answer(form, answer); }));
+            return true;
         }
 
         static void Answer(Form form, CommonDialog dialog, string answer)

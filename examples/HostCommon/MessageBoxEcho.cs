@@ -8,7 +8,8 @@ namespace SYMERIX.Examples
 {
     /// <summary>
     /// Does a user's part for the message boxes an add-in shows: prints each one and presses a button,
-    /// the next of Answers (a button's text) or else the first, on whichever thread shows it.
+    /// the next of Answers (a button's text) or else the first, on whichever thread shows it. Other windows
+    /// go to DialogEcho.
     /// </summary>
     public static class MessageBoxEcho
     {
@@ -29,7 +30,13 @@ namespace SYMERIX.Examples
             foreach (Form form in forms)
             {
                 FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                if (text == null || !form.Visible || !_seen.Add(form)) continue;
+                if (!form.Visible || _seen.Contains(form)) continue;
+                if (text == null)
+                {
+                    if (DialogEcho.Answer(form)) _seen.Add(form);
+                    continue;
+                }
+                _seen.Add(form);
                 Button[] buttons = form.Controls.OfType<Button>().ToArray();
                 string answer = null;
                 lock (Answers) { if (Answers.Count > 0) answer = Answers.Dequeue(); }
