@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
 using Xunit;
 
 namespace SYMERIX.Tests
@@ -68,6 +71,76 @@ namespace SYMERIX.Tests
                     ea.Start(model);
                     ea.WaitFor("[project view] Element Shape {E-SHAPE}");
                 }
+            }
+        }
+
+        /// <summary>An executable shell script of the run.</summary>
+        static string Script(HostRun run, string name, string body)
+        {
+            string path = run.File(name, "#!/bin/sh\n" + body + "\n");
+            Process.Start("chmod", "+x '" + path + "'").WaitForExit();
+            return path;
+        }
+
+        /// <summary>What a started program wrote to the file of the run, once it is there.</summary>
+        static string Written(HostRun run, string name)
+        {
+            for (int i = 0; i < 200 && !File.Exists(run.PathOf(name)); i++) Thread.Sleep(100);
+            Thread.Sleep(200);
+            return File.ReadAllText(run.PathOf(name));
+        }
+
+        [Fact]
+        public void SourceLinkWithTheDefaultProgramOpensTheFile()
+        {
+            // The file, relative to the workbook, is a script: opening it runs it.
+            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{open.sh}\nSheet1!B3\tShape\n"))
+            {
+                Script(excel, "open.sh", "echo \"$0\" > opened.txt");
+                excel.Send("click 設定", "set selectSrcToolComboBox 0", "press okBtn", "quit");
+                excel.Start(excel.PathOf("book.txt"));
+                excel.Send("select B5", "click ソースへリンク");
+                Assert.Equal(excel.PathOf("open.sh") + "\n", Written(excel, "opened.txt"));
+            }
+        }
+
+        [Fact]
+        public void SourceLinkWithAnyProgramPassesTheParameterOfTheLinkedKind()
+        {
+            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{Shapes.cs}\nSheet1!B3\tCircle\nSheet1!C3\tArea(scale:double):double\n"))
+            {
+                string file = excel.File("Shapes.cs", "");
+                string exe = Script(excel, "args.sh", "printf '%s\\n' \"$@\" > args.txt");
+                // The program and the parameter of a method link (find_method); the other kinds keep "%FILENAME%".
+                excel.Send("click 設定", "set selectSrcToolComboBox 2", "press srcToolSettingButton", "set exeFileNameTextBox " + exe,
+                    "set parameterTypeComboBox 2", "set parameterTextBox \"%FILENAME%\" %CLASSNAME% %METHODNAME% %ARGUMENTNUM% %METHODRETURNTYPE%",
+                    "press okBtn", "press okBtn", "quit");
+                excel.Start(excel.PathOf("book.txt"));
+                excel.Send("select C5", "click ソースへリンク");
+                Assert.Equal(file + "\nCircle\nArea\n1\ndouble\n", Written(excel, "args.txt"));
+                File.Delete(excel.PathOf("args.txt"));
+                excel.Send("select B5", "click ソースへリンク");
+                Assert.Equal(file + "\n", Written(excel, "args.txt"));
+            }
+        }
+
+        [Fact]
+        public void ModelLinkWithTheProtocolStartsTheURLOfTheGUID()
+        {
+            using (HostRun excel = Excel(Matrix + ModelColumns))
+            {
+                // Model tool index 2 is no choice of the settings window but a value of the saved settings.
+                excel.Send("click 設定", "press okBtn", "quit");
+                string config = Directory.GetFiles(excel.PathOf("data"), "user.config", SearchOption.AllDirectories).Single();
+                XDocument xml = XDocument.Load(config);
+                foreach (string[] setting in new[] { new[] { "MODELTOOLINDEX", "2" }, new[] { "PROJECT_USECELLNAME", "False" }, new[] { "PROJECT_NAMEURL", "model:open?" } })
+                    xml.Descendants("setting").Single(e => (string)e.Attribute("name") == "ENV_SETTING_LINK_" + setting[0]).Element("value").Value = setting[1];
+                xml.Save(config);
+                excel.Start(excel.PathOf("book.txt"));
+                // Mono starts a URL as the program of that name (no URL handlers here): a script named by the URL records the call.
+                Script(excel, "model:open?e=ESHAPE", "echo \"$0\" > url.txt");
+                excel.Send("select B5", "click モデルへリンク");
+                Assert.Equal(excel.PathOf("model:open?e=ESHAPE") + "\n", Written(excel, "url.txt"));
             }
         }
 

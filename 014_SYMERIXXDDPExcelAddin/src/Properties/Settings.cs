@@ -154,12 +154,18 @@ namespace SYMERIX.XDDPExcelAddin.Properties
             set { this["ENV_SETTING_LINKAEXE_EXEFILENAME"] = value; }
         }
 
-        /// <summary>任意実行形式のパラメーター</summary>
+        /// <summary>任意実行形式のパラメーター（リンク先の種別 EXELINKPARAMETER_TYPE の順）</summary>
         [UserScopedSetting()]
-        [DefaultSettingValue("\"%FILENAME%\"")]
-        public string ENV_SETTING_LINKAEXE_PARAMETERDATA
+        public string[] ENV_SETTING_LINKAEXE_PARAMETERDATA
         {
-            get { return ((string)(this["ENV_SETTING_LINKAEXE_PARAMETERDATA"])); }
+            get
+            {
+                if (this["ENV_SETTING_LINKAEXE_PARAMETERDATA"] == null)
+                {
+                    this["ENV_SETTING_LINKAEXE_PARAMETERDATA"] = new string[] { "\"%FILENAME%\"", "\"%FILENAME%\"", "\"%FILENAME%\"", "\"%FILENAME%\"", "\"%FILENAME%\"" };
+                }
+                return ((string[])(this["ENV_SETTING_LINKAEXE_PARAMETERDATA"]));
+            }
             set { this["ENV_SETTING_LINKAEXE_PARAMETERDATA"] = value; }
         }
 
