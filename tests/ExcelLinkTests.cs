@@ -39,6 +39,14 @@ namespace SYMERIX.Tests
         }
 
         [Fact]
+        public void ClosingExcelFreesItsPort()
+        {
+            using (HostRun excel = Excel(Matrix + ModelColumns)) excel.Send("select C5");
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(MelleMex.ChannelRegistry._CHANNEL_PORT_KEYNAME))
+                Assert.Null(key.GetValue("MIXDDPExcel"));
+        }
+
+        [Fact]
         public void ModelLinkMakesEAHostShowTheItem()
         {
             using (HostRun ea = new HostRun("EAHost.exe"))

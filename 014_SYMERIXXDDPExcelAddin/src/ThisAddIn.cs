@@ -14,12 +14,13 @@ namespace SYMERIX.XDDPExcelAddin
         }
 
         /// <summary>
-        /// リボンのViewを終了する
+        /// リボンのViewを終了し、プロセス間通信のチャネルを開放する
         /// </summary>
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
         {
             TMRibbonView.Instance.Dispose();
             OLRibbonView.Instance.Dispose();
+            MelleMex.ChannelRegistry.UnRegisterChannel();
         }
 
         private void InternalStartup()
