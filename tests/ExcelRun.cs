@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -19,12 +18,6 @@ namespace SYMERIX.Tests
         {
             Directory.CreateDirectory(Dir);
             MessageBoxEcho.Start();
-            // In this process the add-in runs without its IPC links (the link tests run ExcelHost as a
-            // process of its own): their channel would stay registered under the app port "MIXDDPExcel"
-            // for the rest of the process, where the IPC tests connect under other app port names.
-            Settings["ENV_SETTING_LINK_MODELTOOLINDEX"] = 0;
-            Settings["ENV_SETTING_LINK_SRCTOOLINDEX"] = 0;
-            Settings["ENV_SETTING_LINK_OTHERAPP_ACCEPT"] = false;
         }
 
         /// <summary>Writes a file of the run (UTF-8 with BOM, as 016 writes CSV) and returns its path.</summary>
@@ -53,12 +46,6 @@ namespace SYMERIX.Tests
                 finally { Console.SetOut(console); }
                 return ("\n" + output).Split(new[] { "\n> " }, StringSplitOptions.RemoveEmptyEntries);
             }
-        }
-
-        /// <summary>The add-in's user settings.</summary>
-        public static ApplicationSettingsBase Settings
-        {
-            get { return (ApplicationSettingsBase)Type.GetType("SYMERIX.XDDPExcelAddin.Properties.Settings, SYMERIX.XDDPExcelAddin").GetProperty("Default").GetValue(null); }
         }
     }
 }
