@@ -115,14 +115,18 @@ namespace SYMERIX.Tests
         [Fact]
         public void SourceLinkWithAnyProgramPassesTheParameterOfTheLinkedKind()
         {
-            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{Shapes.cs}\nSheet1!B3\tCircle\nSheet1!C3\tArea(scale:double):double\n"))
+            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{%SRC%/Shapes.cs}\nSheet1!B3\tCircle\nSheet1!C3\tArea(scale:double):double\n"))
             {
-                string file = excel.File("Shapes.cs", "");
+                string file = excel.File("src/Shapes.cs", "");
                 string exe = Script(excel, "args.sh", "printf '%s\\n' \"$@\" > args.txt");
                 // The program and the parameter of a method link (find_method); the other kinds keep "%FILENAME%".
                 excel.Send("click 設定", "set selectSrcToolComboBox 2", "press srcToolSettingButton", "set exeFileNameTextBox " + exe,
                     "set parameterTypeComboBox 2", "set parameterTextBox \"%FILENAME%\" %CLASSNAME% %METHODNAME% %ARGUMENTNUM% %METHODRETURNTYPE%",
-                    "press okBtn", "press okBtn", "quit");
+                    "press okBtn", "set localPassIDTextBox SRC", "set localPassTextBox " + excel.Dir, "press localPassSaveButton");
+                // The local path %SRC%: a row edited and not saved keeps the window open on OK.
+                Assert.Contains("[message] 警告: ローカルパスが保存されていません。 [OK] -> OK",
+                    excel.Send("set localPassTextBox " + excel.PathOf("src"), "press okBtn"));
+                excel.Send("press localPassSaveButton", "press okBtn", "quit");
                 excel.Start(excel.PathOf("book.txt"));
                 excel.Send("select C5", "click ソースへリンク");
                 Assert.Equal(file + "\nCircle\nArea\n1\ndouble\n", Written(excel, "args.txt"));

@@ -57,7 +57,6 @@ namespace SYMERIX.XDDPExcelAddin
             Place(localPassDelButton, "削除", 170, 295, 70);
             Place(okBtn, "OK", 250, 328, 75);
             Place(cancelBtn, "キャンセル", 335, 328, 75);
-            okBtn.DialogResult = DialogResult.OK;
             cancelBtn.DialogResult = DialogResult.Cancel;
             AcceptButton = okBtn;
             CancelButton = cancelBtn;
@@ -66,6 +65,8 @@ namespace SYMERIX.XDDPExcelAddin
             {
                 view.InitializeComponent(this);
             }
+            // [OK]で閉じるのは各ビューの[OK]処理（保存・未保存の確認）の後
+            okBtn.Click += delegate { DialogResult = DialogResult.OK; };
         }
 
         /// <summary>
