@@ -20,6 +20,8 @@ namespace SYMERIX.Tests
             "      element name=Inner; guid={E-INNER}\n" +
             "      diagram name=FooSeq; type=Sequence; guid={D-SEQ}\n" +
             "    element name=Note; type=Note\n" +
+            "    element name=Comp; type=Component\n" +
+            "      element name=Part; guid={E-PART}\n" +
             "    diagram name=Overview; guid={D-OV}\n" +
             "      object ref=Foo\n" +
             "      object ref=Sub\n" +
@@ -84,10 +86,11 @@ namespace SYMERIX.Tests
                 host.Send("tree Model");
                 host.Send("file " + Path.Combine(host.Dir, "modules.csv"));
                 Assert.Contains("[message] 処理完了: 情報の出力に成功しました。  出力にかかった時間は0秒です。 [OK] -> OK", host.Send(Menu + "モジュール一括クラス出力(&1)"));
-                // Flat's subpackage classes join its namespace; Skip, NoSub's subpackages and NoElem's own elements are left out
+                // Flat's subpackage classes join its namespace; Skip, NoSub's subpackages and NoElem's own elements are left out;
+                // the class nested in the component Comp is written, though Comp itself is not a class
                 Assert.Equal(new[] {
                     "ModA/-/Foo entity e{E-FOO}f{/src/Foo.cs}", "ModA/-/Foo/count:int a{A-COUNT}", "ModA/-/Foo/Run(a:const int):void m{M-RUN}",
-                    "ModA/-/Foo.Inner  e{E-INNER}f{}", "ModA/Flat/Qux  e{E-QUX}f{}", "ModA/NoElem.Below/Shown  e{E-SHOWN}f{}",
+                    "ModA/-/Foo.Inner  e{E-INNER}f{}", "ModA/-/Comp.Part  e{E-PART}f{}", "ModA/Flat/Qux  e{E-QUX}f{}", "ModA/NoElem.Below/Shown  e{E-SHOWN}f{}",
                     "ModA/NoSub/Kept  e{E-KEPT}f{}", "ModA/Sub/Bar  e{E-BAR}f{}", "ModA/Sub.Deep/Baz  e{E-BAZ}f{}",
                     "ModB/-/IFace Interface e{E-IF}f{}", "ModB/-/IFace/Go():int m{M-GO}" }.OrderBy(l => l, System.StringComparer.Ordinal),
                     Load(Path.Combine(host.Dir, "modules.csv")).OrderBy(l => l, System.StringComparer.Ordinal));

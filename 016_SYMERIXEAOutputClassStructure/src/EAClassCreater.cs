@@ -70,15 +70,10 @@ namespace SYMERIX.EAOutputClassStructure
             }
 
             // ElementěőÉ`ÉFÉbÉX
-            if (cnlType == CREATENODELIST_TYPE.CLASS)
+            // Elements of other types add no node here, yet their diagrams and nested elements
+            // are still visited below, so only this block is skipped.
+            if (cnlType == CREATENODELIST_TYPE.CLASS && IsTargetElement(eaElem))
             {
-                // Elements of other types add no node here, yet their diagrams and nested elements
-                // are still visited below, so only this block is skipped.
-                if (!IsTargetElement(eaElem))
-                {
-                    return false;
-                }
-
                 // ClassStructure.ClassåŹź¨
                 SYMERIX.ClassStructure.Class cseClass = new SYMERIX.ClassStructure.Class();
 
