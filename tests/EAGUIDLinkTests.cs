@@ -97,7 +97,7 @@ namespace SYMERIX.Tests
                         client.Link(new GUIDLinkData { _connection = other, _guid = "{E-FOO}", _type = LinkType.ELEMENT }));
 
                     // on the other model the pending GUID is not there: the warning
-                    Assert.Contains(host.Send("open " + other), l => l.StartsWith("[message] 警告: SYMERIX.EAGUIDLinkInterProcess.LinkType{GONE} の情報が存在しません。"));
+                    Assert.Contains(host.Send("open " + other), l => l.StartsWith("[message] 警告: METHOD {GONE} の情報が存在しません。"));
                     // EA_Disconnect tells the client that the server goes
                     host.Send("quit");
                     Assert.Equal(1, client.ServerCloses);

@@ -126,7 +126,7 @@ namespace SYMERIX.EAGUIDLink
                     EAGUIDLinkResult result = OnGUIDLink(data);
                     if (result == EAGUIDLinkResult.RESULT_ERROR_NOEXIST)
                     {
-                        MSGBox.Show(hWnd, string.Format(Resources.ERROR_NOGUID_FORMAT, data._type.GetType().FullName + data._guid), Resources.TITLE_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MSGBox.Show(hWnd, string.Format(Resources.ERROR_NOGUID_FORMAT, data._type + " " + data._guid), Resources.TITLE_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     return;
                 }
