@@ -46,7 +46,7 @@ namespace SYMERIX.EACommon.Properties {
         }
         
         /// <summary>
-        ///   Package ID[{0}] GUID[{1}] に類似した型の、ローカライズされた文字列を検索します。
+        ///   Diagram ID[{0}] GUID[{1}] に類似した型の、ローカライズされた文字列を検索します。
         /// </summary>
         internal static string EAOBJECTINFO_DIAGRAM_FORMAT {
             get {
@@ -73,7 +73,7 @@ namespace SYMERIX.EACommon.Properties {
         }
         
         /// <summary>
-        ///   Diagram ID[{0}] GUID[{1}] に類似した型の、ローカライズされた文字列を検索します。
+        ///   Package ID[{0}] GUID[{1}] に類似した型の、ローカライズされた文字列を検索します。
         /// </summary>
         internal static string EAOBJECTINFO_PACKAGE_FORMAT {
             get {
