@@ -60,8 +60,7 @@ namespace SYMERIX.EAOutputClassStructure
         /// <returns></returns>
         public bool SetOutputFileName()
         {
-            // The dialog is never disposed; it is released only when garbage collection finalizes
-            // it.
+            // The dialog is disposed once it has been closed.
             SaveFileDialog dlg = new SaveFileDialog();
             dlg.Filter = outputFileFilter;
             dlg.FilterIndex = 1;
@@ -72,9 +71,11 @@ namespace SYMERIX.EAOutputClassStructure
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 this.outputFileName = dlg.FileName;
+                dlg.Dispose();
                 return true;
             }
 
+            dlg.Dispose();
             return false;
         }
 
