@@ -185,8 +185,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
 		}
 
 		/// <summary>
-		/// Returns false and leaves the list empty when there is no region, or when the region has
-		/// fewer than four columns.
+		/// Returns false and leaves the list empty when there is no region, when the region has
+		/// fewer than four columns, or when no row follows the project name cell.
 		/// </summary>
 		private bool CreateLinkPathList(Range projRange)
 		{
@@ -224,7 +224,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			} catch {
 				return false;
 			}
-			return true;
+			return (_LinkPathList.Count > 0);
 		}
 	}
 
@@ -440,7 +440,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
 		public bool CheckAndSetLinkCell(Range tmLinkNameRange, Range target, Range tmNameRange)
 		{
-			// The returned result reflects the enable flags left by the handlers that exist.
+			// The returned result reflects the enable flags left by the handlers that exist; a
+			// missing handler leaves its flag false.
+			_modelLinkEnable = false;
+			_sourceLinkEnable = false;
 			if ((_modelHandler == null) && (_sourceHandler == null)) {
 				return false;
 			}

@@ -92,7 +92,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			{
 				// ’P‘Ì‚Ì“o˜^chk‚Ç‚¤‚Â‚É‚·‚é?
 
-				if ( _GUIDType.Equals("f") )
+				if ( _GUIDType.Equals("f") && tmNameRange != null )
 				{
 					Excel.Range		srcFilenameRange;
 

@@ -168,8 +168,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 d2Range = null;
                 adrRange = null;
             }
-            // _selRange stays set only on success, where GetSRCFilename uses it to pick a link
-            // path row.
+            // _selRange and _srcFileName stay set only on success, where GetSRCFilename uses
+            // _selRange to pick a link path row, so Active reports false after a failure too.
+            _srcFileName = null;
             _selRange = null;
             return false;
         }
@@ -184,7 +185,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             _selectColmun = -1;
 
             // リンク一覧と住所が未設定の場合はオブジェクトは保持しない。
-            if (tmRefNameRange == null) { return false; }
+            if (tmRefNameRange == null || tmNameRange == null) { return false; }
             // 複数範囲リンクはオブジェクトを保持しない。
             if (target.Columns.Count > 1) { return false; }
             // リンク記入欄がリンク一覧より左は判定しない。
@@ -383,7 +384,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 return false;
             }
 
-            return true;
+            // 行がない一覧も使えないものとして扱う
+            return _LinkPathList.Count > 0;
         }
     }
 }
