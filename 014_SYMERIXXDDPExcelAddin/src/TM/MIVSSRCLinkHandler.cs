@@ -159,6 +159,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
                 VSSRCLinkIPCClient client = new VSSRCLinkIPCClient();
                 VSSRCFindRefResult findRefResult = null;
+                // 成功したサーバの検索結果
+                VSSRCFindRefResult successResult = null;
 
                 try
                 {
@@ -184,6 +186,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                 case VSSRCLinkResult.SUCCESS:
                                     {
                                         maxDisp_Success = true;
+                                        successResult = findRefResult;
                                         break;
                                     }
                                 case VSSRCLinkResult.ERROR_NOFINDFILE:
@@ -212,6 +215,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                 case VSSRCLinkResult.SUCCESS:
                                     {
                                         maxDisp_Success = true;
+                                        successResult = findRefResult;
                                         break;
                                     }
                                 case VSSRCLinkResult.ERROR_NOFINDFILE:
@@ -259,9 +263,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 // 処置が成功した場合
                 if (maxDisp_Success)
                 {
-                    // findRefResult holds the answer of the last server asked, which is not always
-                    // the one that succeeded when several are asked.
-                    SRCRefContorller.Instance.SRCRefProc(findRefResult);
+                    // successResult holds the answer of the server that succeeded, not that of the
+                    // last server asked.
+                    SRCRefContorller.Instance.SRCRefProc(successResult);
                     retValue._type = XDDPExcelLinkResultType.SUCCESS;
                     return retValue;        // 終了
                 }
@@ -270,12 +274,18 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 Globals.ThisAddIn.Application.Cursor = saveCursor;
             }
+            if (maxDisp_Find)
+            {
+                retValue._type = XDDPExcelLinkResultType.WARNING_FINDPARAMETER;
+                return retValue;
+            }
             // エラーメッセージ出力
             if (maxDisp_Other)
             {
                 retValue._type = XDDPExcelLinkResultType.ERROR_OTHER;
                 return retValue;
             }
+            bool flag_RunVS = false;
             // 見つからない場合の処理を実行する
             switch (XDDPExcelAddin.Properties.Settings.Default.ENV_SETTING_LINKVS_DONTFIND_ACTION_INDEX)
             {
@@ -287,13 +297,13 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         string.Format(SYMERIX.XDDPExcelAddin.Properties.Resources.MSG_VSLINK_CONFIRM_LOUNCH, linkData._srcFileName),
                         SYMERIX.XDDPExcelAddin.Properties.Resources.TITLE_INFORMATION,
                         MessageBoxButtons.YesNo,
-                        MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.Yes)
-                        break;
-
+                        MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
+                        flag_RunVS = true;
                     break;
 
                 // 指示なく起動する
                 case 1:
+                    flag_RunVS = true;
                     break;
 
                 // 何もしない
@@ -305,6 +315,17 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 default:
                     retValue._type = XDDPExcelLinkResultType.ERROR_SETTING;
                     break;
+            }
+            if (flag_RunVS)
+            {
+                if (!System.IO.File.Exists(linkData._srcFileName))
+                {
+                    retValue._type = XDDPExcelLinkResultType.ERROR_NOFILENAME;
+                    retValue._openFilename = linkData._srcFileName;
+                    return retValue;
+                }
+                System.Diagnostics.Process.Start(linkData._srcFileName);
+                retValue._type = XDDPExcelLinkResultType.SUCCESS;
             }
             return retValue;
         }
