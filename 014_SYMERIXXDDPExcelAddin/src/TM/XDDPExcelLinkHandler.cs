@@ -396,8 +396,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 return null;
             }
-            //候補が1つ場合、無条件に設定する
-            else if (foundRangeList.Count == 1)
+            //候補が1つ、あるいは引数リストがない(属性など)場合、先頭の候補を設定する
+            else if (foundRangeList.Count == 1 || attributeMethod._argumentParameterList == null)
             {
                 return foundRangeList[0];
             }
