@@ -83,6 +83,9 @@ namespace SYMERIX.XDDPExcelAddin
 			this._wnd.useDirectProjectRadioButton.Click
 				-= new EventHandler(useProjectRadioButton_CheckedChanged);
 
+			this._wnd.srcToolSettingButton.Click
+				-= new EventHandler(srcToolSettingButton_Click);
+
 			this._wnd.selectModelToolComboBox.SelectedIndexChanged
 				-= new EventHandler(selectModelToolComboBox_SelectedIndexChanged);
 			this._wnd.selectSrcToolComboBox.SelectedIndexChanged
@@ -158,6 +161,7 @@ namespace SYMERIX.XDDPExcelAddin
 					EnvironmentVSLinkWnd vssLinkdlg = new EnvironmentVSLinkWnd();
 
 					vssLinkdlg.ShowDialog(this._wnd);
+					vssLinkdlg.Dispose();
 					break;
 
 				case 2:	// 任意実行形式
@@ -165,6 +169,7 @@ namespace SYMERIX.XDDPExcelAddin
 					EnvironmentExeLinkWnd exeLinkdlg = new EnvironmentExeLinkWnd();
 
 					exeLinkdlg.ShowDialog(this._wnd);
+					exeLinkdlg.Dispose();
 					break;
 
 				// The plain mode and "don't link" have no extra settings, so no dialog is shown

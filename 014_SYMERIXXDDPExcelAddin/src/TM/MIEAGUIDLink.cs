@@ -216,8 +216,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
 				foreach (SYMERIX.EAGUIDLinkInterProcess.EAGUIDLinkServerObject serverObj in _clientIPC.ServerObjectList)
 				{
 					EAGUIDLinkResult	serverResult;
-					// An exception from any server aborts the whole attempt as ERROR_OTHER, even
-					// if an earlier server already succeeded.
+					// An exception from any server ends the attempt; it is ERROR_OTHER unless an
+					// earlier server already succeeded.
 					serverResult = serverObj.LinkEAGUID(data);
 					if (isActivateSomeProject)
 					{
@@ -248,9 +248,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			}
 			catch (Exception e)
 			{
-				result._type = XDDPExcelLinkResultType.ERROR_OTHER;
-				result._errMsg = e.Message;
-				return result;
+				if (changeActivate == false)
+				{
+					result._type = XDDPExcelLinkResultType.ERROR_OTHER;
+					result._errMsg = e.Message;
+					return result;
+				}
 			}
 
 			// Success takes priority over a missing GUID reported by another server.

@@ -320,7 +320,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 Microsoft.Office.Interop.Excel.Range linkRange = null;
                 // This works on a copy, so the caller's list is neither trimmed by matches nor
                 // rewritten with local paths.
-                List<VSSRCFindRefData> refDataList = new List<VSSRCFindRefData>(data._refDataList);
+                List<VSSRCFindRefData> refDataList = data._refDataList.Select(d => new VSSRCFindRefData { _srcFileName = d._srcFileName, _className = d._className, _lineDataDic = d._lineDataDic }).ToList();
                 this.ChangeLocalPathFileName(refDataList);
                 this.GetRefDataRange(out tmName, out tmLink, out tmRef);
                 // Earlier results are cleared first so that counts, comments and colours from a
