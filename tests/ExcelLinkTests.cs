@@ -101,10 +101,20 @@ namespace SYMERIX.Tests
         [Fact]
         public void SourceLinkWithTheDefaultProgramOpensTheFile()
         {
-            // The file, relative to the workbook, is a script: opening it runs it.
-            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{open.sh}\nSheet1!B3\tShape\n"))
+            // The file, relative to the workbook, is a script: opening it runs it. The link path table has no row below its
+            // name cell: no table.
+            using (HostRun excel = Excel(Matrix + "Sheet1!B2\tf{open.sh}\nSheet1!B3\tShape\n" +
+                "Sheet1!J10\t'1\nSheet1!K10\tg\nSheet1!L10\ts\nSheet1!M10\tst\nSheet1!N10\tf\nMIXDDPSOMELINKTABLE\t=Sheet1!$J$10\n"))
             {
                 Script(excel, "open.sh", "echo \"$0\" > opened.txt");
+                // No VS runs: find references asks to open the file (the default not-found action), and opens it.
+                excel.Send("select B5", "answer Yes", "click 参照を検索");
+                Assert.Equal(excel.PathOf("open.sh") + "\n", Written(excel, "opened.txt"));
+                File.Delete(excel.PathOf("opened.txt"));
+                // A sheet with a GUID and a REF row but no name row: starting and selecting check the links without failing.
+                excel.Send("quit");
+                excel.Start(excel.File("noname.txt", "Sheet1!\nSheet1!A1\tREF\nSheet1!A2\tGUID\nREF\t=Sheet1!$A$1\nGUID\t=Sheet1!$A$2\nSheet1!B2\tf{open.sh}\n"));
+                Assert.DoesNotContain(excel.Send("select B5"), l => l.StartsWith("[error]"));
                 excel.Send("click 設定", "set selectSrcToolComboBox 0", "press okBtn", "quit");
                 excel.Start(excel.PathOf("book.txt"));
                 excel.Send("select B5", "click ソースへリンク");
@@ -212,6 +222,17 @@ namespace SYMERIX.Tests
             vs.Send("open " + vs.PathOf("Shapes.cs"), "caret 8 24", "exec Edit.FindAllReferences", "command context 0x102");
             Assert.Equal(refs, RefRow(excel.Send("print")));
             Assert.Contains("[message] 警告: シンボルの検索結果がありません。 [OK] -> OK", vs.Send("caret 7 1", "exec Edit.FindAllReferences", "command context 0x102"));
+            // A second VS, asked last, without the file: the references of the first are shown.
+            using (HostRun other = new HostRun("VSHost.exe"))
+            {
+                other.File("Other.cs", "class Other { }\n");
+                other.Start(other.Dir);
+                other.Send("command ObviFen 0x100");
+                excel.Send("click 参照をクリア");
+                Assert.Equal(refs, RefRow(excel.Send("select C5", "click 参照を検索")));
+                // The name cell names the file itself: VS has the file but nothing to find in it, so the file is not offered to open.
+                Assert.DoesNotContain(excel.Send("select B3", "type Shapes.cs", "select B5", "click 参照を検索"), Message);
+            }
         });
 
         [Fact]
