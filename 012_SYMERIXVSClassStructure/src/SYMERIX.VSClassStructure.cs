@@ -693,8 +693,8 @@ namespace SYMERIX.VSClassStructure
         private void AddOperation(CodeFunction cf)
         {
             Operation oper = new Operation();
-            // IsAbstract is taken from IsOverloaded.
-            oper.IsAbstract = cf.IsOverloaded;
+            // 抽象（実装が必要な）関数だけをアブストラクトにする
+            oper.IsAbstract = cf.MustImplement;
             oper.IsStatic = cf.IsShared;
             oper.Name = GetFunctionName(cf);
             oper.Tagobject = cf;

@@ -164,6 +164,7 @@ namespace VisualStudioStandIn
         public bool IsShared { get { return _symbol.IsStatic; } }
         public bool IsConstant { get { return _symbol is IFieldSymbol && ((IFieldSymbol)_symbol).IsConst; } }
         public bool IsAbstract { get { return _symbol.IsAbstract; } }
+        public bool MustImplement { get { return _symbol.IsAbstract; } }
 
         public bool IsOverloaded
         {
