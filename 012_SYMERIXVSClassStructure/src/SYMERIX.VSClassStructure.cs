@@ -263,8 +263,8 @@ namespace SYMERIX.VSClassStructure
             if (!string.IsNullOrEmpty(_input.Name))
             {
                 stereoType = GetStereoType(_input);
-                // GetStereoType returns null for kinds other than class, interface, struct, enum
-                // or union, and such elements produce no node at all.
+                // GetStereoType returns null for kinds other than class, interface, struct, enum,
+                // union or namespace, and such elements produce no node at all.
                 if (stereoType == null) { return false; }
                 classData.Name = this.GetClassName(this._input.Name);
                 classData.Sterotype = stereoType;
@@ -303,9 +303,9 @@ namespace SYMERIX.VSClassStructure
 
             // ３つのリストの数を見て
             bool isAdd = true;
-            // A file-level code model with no fields or functions is dropped, so its nested
-            // classes can still be emitted without an empty wrapper class.
-            if (_input is CodeModel && classData.Attrbute.Count == 0 && classData.Operation.Count == 0)
+            // A file-level code model or a namespace with no fields or functions is dropped, so
+            // its nested classes can still be emitted without an empty wrapper class.
+            if ((_input is CodeModel || _input.Kind == vsCMElement.vsCMElementNamespace) && classData.Attrbute.Count == 0 && classData.Operation.Count == 0)
             {
                 isAdd = false;
             }
@@ -423,6 +423,7 @@ namespace SYMERIX.VSClassStructure
             switch (ce.Kind)
             {
                 case vsCMElement.vsCMElementClass:
+                case vsCMElement.vsCMElementNamespace: // 名前空間直下の変数・関数をまとめるクラス
                     return string.Empty;
                 case vsCMElement.vsCMElementInterface:
                     return "Interface";
