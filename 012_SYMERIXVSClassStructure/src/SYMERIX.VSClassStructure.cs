@@ -324,7 +324,7 @@ namespace SYMERIX.VSClassStructure
             // 子供
             if (this._searchChild)
             {
-                // Built from the parents plus the current element, but not passed to the nested
+                // Built from the parents plus the current element, and passed to the nested
                 // creaters below.
                 List<CodeElement> list = new List<CodeElement>();
 
@@ -341,10 +341,9 @@ namespace SYMERIX.VSClassStructure
                     switch (ce.Kind)
                     {
                         case vsCMElement.vsCMElementClass:
-                            // Nested classes receive this creater's parent list, not the list
-                            // built above with the current element added, so their names are
-                            // prefixed only by the outer ancestors.
-                            VSClassCreater classCreater = new VSClassCreater(ce, _parentList);
+                            // Nested classes receive the list built above with the current
+                            // element added, so their names are prefixed by every enclosing class.
+                            VSClassCreater classCreater = new VSClassCreater(ce, list);
                             if (classCreater.CreateNodeList())
                             {
                                 AddNodeList(classCreater.OutputList);
