@@ -65,14 +65,14 @@ namespace SYMERIX.VSLinkDataProc
 
             CodeElement classCE = null;
             CodeElement functionmethodCE = null;
-            // get_CodeElement throws when the point is outside any element of that kind; the catch
-            // leaves the element found so far, or null.
+            // get_CodeElement throws when the point is outside any element of that kind; each
+            // lookup catches it, so the next kind is tried and the element found stays, or null.
             try
             {
                 TextPoint aPoint = sel.ActivePoint;
                 foreach (vsCMElement type in classElm)
                 {
-                    classCE = aPoint.get_CodeElement(type);
+                    try { classCE = aPoint.get_CodeElement(type); } catch { continue; } // その種類の要素がない位置
                     if (classCE != null)
                     {
                         break;
@@ -80,7 +80,7 @@ namespace SYMERIX.VSLinkDataProc
                 }
                 foreach (vsCMElement type in functionMethodElm)
                 {
-                    functionmethodCE = aPoint.get_CodeElement(type);
+                    try { functionmethodCE = aPoint.get_CodeElement(type); } catch { continue; } // その種類の要素がない位置
                     if (functionmethodCE != null)
                     {
                         break;
