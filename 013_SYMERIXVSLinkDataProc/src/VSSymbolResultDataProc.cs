@@ -401,9 +401,15 @@ namespace SYMERIX.VSLinkDataProc
 
                         if (addDic)
                         {
-                            // Throws if this member name is already a key, which can happen when
-                            // hits in one member are not consecutive.
-                            refData._lineDataDic.Add(methodName, new VSSRCFindRefPointData(methodName, attMeth, pt));
+                            // 間に別のメンバーを挟んで同じメンバーに戻った場合は、そのエントリに加える
+                            if (refData._lineDataDic.ContainsKey(methodName))
+                            {
+                                refData._lineDataDic[methodName]._lineList.Add(pt);
+                            }
+                            else
+                            {
+                                refData._lineDataDic.Add(methodName, new VSSRCFindRefPointData(methodName, attMeth, pt));
+                            }
                         }
                     }
                     else
