@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EnvDTE;
+using EnvDTE80;
 using SYMERIX.ClassStructure;
+using SYMERIX.LinkInterProcess;
 using SYMERIX.VSClassStructure;
+using SYMERIX.VSLinkDataProc;
 using VisualStudioStandIn;
 using Xunit;
 
@@ -78,7 +81,10 @@ namespace SYMERIX.Tests
             Directory.CreateDirectory(dir);
             try
             {
-                File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSSolution.Shapes);
+                // Beside the overloaded Area of Circle, an abstract class with an abstract Area, and a variable and a function
+                // right under the namespace (as C++ has them; the code model holds them though C# does not compile them).
+                File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSSolution.Shapes.Replace("    public enum Color",
+                    "    public abstract class Shape\n    {\n        public abstract double Area();\n    }\n\n    int count;\n    void Reset() { }\n\n    public enum Color"));
                 VSStandIn vs = new VSStandIn();
                 vs.OpenSolution(dir);
                 FileCodeModel model = (FileCodeModel)vs.Solution.FindProjectItem("Shapes.cs").FileCodeModel.Face;
@@ -87,13 +93,48 @@ namespace SYMERIX.Tests
                 NameSpace ns = (NameSpace)creater.OutputList.Single();
                 Assert.Equal("Demo.Shapes", ns.Name);
                 Dictionary<string, Class> classes = ns.Class.Values.SelectMany(l => l).Cast<Class>().ToDictionary(c => c.Name);
-                Assert.Equal(new[] { "Circle", "Color" }, classes.Keys.OrderBy(k => k));
+                Assert.Equal(new[] { "Circle", "Color", "Demo.Shapes", "Shape" }, classes.Keys.OrderBy(k => k, StringComparer.Ordinal));
+                // The namespace's own variables and functions, in a class of its name.
+                Assert.Equal("count:System.Int32", classes["Demo.Shapes"].Attrbute.Values.Single().Single().Name);
+                Assert.Equal("Reset():System.Void", classes["Demo.Shapes"].Operation.Values.Single().Single().Name);
                 Assert.Equal("Enumeration", classes["Color"].Sterotype);
                 Assert.Equal(new[] { "Green:", "Red:" }, classes["Color"].Attrbute.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n));
                 Assert.Equal(new[] { "Pi:const System.Double", "radius:System.Double" },
                     classes["Circle"].Attrbute.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(new[] { "Area():System.Double", AreaScale },
                     classes["Circle"].Operation.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n, StringComparer.Ordinal));
+                // Overloads are not abstract; the abstract method is.
+                Assert.All(classes["Circle"].Operation.Values.SelectMany(l => l), n => Assert.False(((Operation)n).IsAbstract));
+                Assert.True(((Operation)classes["Shape"].Operation.Values.Single().Single()).IsAbstract);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void FoundReferencesBeforeVS2015AreGroupedByMember()
+        {
+            // Hits in Count (its definition), in Twice, then in Count again, as VS before 2015 copies them from its results.
+            string dir = Path.Combine(Path.GetTempPath(), "vsrefs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "Counter.cs"), "namespace Demo\n{\n    class Counter\n    {\n        int Twice(int n)\n        {\n" +
+                    "            return Count(n) * 2;\n        }\n\n        int Count(int n)\n        {\n            return n <= 0 ? 0 : 1 + Count(n - 1);\n        }\n    }\n}\n");
+                VSStandIn vs = new VSStandIn();
+                vs.OpenSolution(dir);
+                DTE2 dte = (DTE2)vs.Face;
+                vs.OpenFile(Path.Combine(dir, "Counter.cs")).Activate();
+                vs.ActiveDocument.Selection.MoveToDisplayColumn(10, 14, false);
+                dte.ExecuteCommand("Edit.FindAllReferences", "");
+                VSSRCFindRefResult result = VSSymbolResultDataProc.GetSymbolResultBeforeVS2015(dte, false,
+                    new Dictionary<string, SelectDocumentData>(), dte.Windows.Item("{68487888-204A-11D3-87EB-00C04F7971A5}"));
+                VSSRCFindRefData counter = result._refDataList.Single();
+                Assert.Equal("Counter", counter._className);
+                Assert.Equal(new[] { "Count(n:System.Int32):System.Int32: 10 12", "Twice(n:System.Int32):System.Int32: 7" },
+                    counter._lineDataDic.Select(p => p.Key + ": " + string.Join(" ", p.Value._lineList.Select(pt => pt._y))));
             }
             finally
             {
