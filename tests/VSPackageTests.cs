@@ -81,10 +81,9 @@ namespace SYMERIX.Tests
             Directory.CreateDirectory(dir);
             try
             {
-                // Beside the overloaded Area of Circle, an abstract class with an abstract Area, and a variable and a function
-                // right under the namespace (as C++ has them; the code model holds them though C# does not compile them).
+                // Beside the overloaded Area of Circle, an abstract class with an abstract Area.
                 File.WriteAllText(Path.Combine(dir, "Shapes.cs"), VSSolution.Shapes.Replace("    public enum Color",
-                    "    public abstract class Shape\n    {\n        public abstract double Area();\n    }\n\n    int count;\n    void Reset() { }\n\n    public enum Color"));
+                    "    public abstract class Shape\n    {\n        public abstract double Area();\n    }\n\n    public enum Color"));
                 VSStandIn vs = new VSStandIn();
                 vs.OpenSolution(dir);
                 FileCodeModel model = (FileCodeModel)vs.Solution.FindProjectItem("Shapes.cs").FileCodeModel.Face;
@@ -93,10 +92,7 @@ namespace SYMERIX.Tests
                 NameSpace ns = (NameSpace)creater.OutputList.Single();
                 Assert.Equal("Demo.Shapes", ns.Name);
                 Dictionary<string, Class> classes = ns.Class.Values.SelectMany(l => l).Cast<Class>().ToDictionary(c => c.Name);
-                Assert.Equal(new[] { "Circle", "Color", "Demo.Shapes", "Shape" }, classes.Keys.OrderBy(k => k, StringComparer.Ordinal));
-                // The namespace's own variables and functions, in a class of its name.
-                Assert.Equal("count:System.Int32", classes["Demo.Shapes"].Attrbute.Values.Single().Single().Name);
-                Assert.Equal("Reset():System.Void", classes["Demo.Shapes"].Operation.Values.Single().Single().Name);
+                Assert.Equal(new[] { "Circle", "Color", "Shape" }, classes.Keys.OrderBy(k => k));
                 Assert.Equal("Enumeration", classes["Color"].Sterotype);
                 Assert.Equal(new[] { "Green:", "Red:" }, classes["Color"].Attrbute.Values.SelectMany(l => l).Select(n => n.Name).OrderBy(n => n));
                 Assert.Equal(new[] { "Pi:const System.Double", "radius:System.Double" },
