@@ -263,8 +263,8 @@ namespace SYMERIX.VSClassStructure
             if (!string.IsNullOrEmpty(_input.Name))
             {
                 stereoType = GetStereoType(_input);
-                // GetStereoType returns null for kinds other than class, interface, struct, enum
-                // or union, and such elements produce no node at all.
+                // GetStereoType returns null for kinds other than class, interface, struct, enum,
+                // union or namespace, and such elements produce no node at all.
                 if (stereoType == null) { return false; }
                 classData.Name = this.GetClassName(this._input.Name);
                 classData.Sterotype = stereoType;
@@ -303,9 +303,9 @@ namespace SYMERIX.VSClassStructure
 
             // ３つのリストの数を見て
             bool isAdd = true;
-            // A file-level code model with no fields or functions is dropped, so its nested
-            // classes can still be emitted without an empty wrapper class.
-            if (_input is CodeModel && classData.Attrbute.Count == 0 && classData.Operation.Count == 0)
+            // A file-level code model or a namespace with no fields or functions is dropped, so
+            // its nested classes can still be emitted without an empty wrapper class.
+            if ((_input is CodeModel || _input.Kind == vsCMElement.vsCMElementNamespace) && classData.Attrbute.Count == 0 && classData.Operation.Count == 0)
             {
                 isAdd = false;
             }
@@ -324,7 +324,7 @@ namespace SYMERIX.VSClassStructure
             // 子供
             if (this._searchChild)
             {
-                // Built from the parents plus the current element, but not passed to the nested
+                // Built from the parents plus the current element, and passed to the nested
                 // creaters below.
                 List<CodeElement> list = new List<CodeElement>();
 
@@ -341,10 +341,9 @@ namespace SYMERIX.VSClassStructure
                     switch (ce.Kind)
                     {
                         case vsCMElement.vsCMElementClass:
-                            // Nested classes receive this creater's parent list, not the list
-                            // built above with the current element added, so their names are
-                            // prefixed only by the outer ancestors.
-                            VSClassCreater classCreater = new VSClassCreater(ce, _parentList);
+                            // Nested classes receive the list built above with the current
+                            // element added, so their names are prefixed by every enclosing class.
+                            VSClassCreater classCreater = new VSClassCreater(ce, list);
                             if (classCreater.CreateNodeList())
                             {
                                 AddNodeList(classCreater.OutputList);
@@ -423,6 +422,7 @@ namespace SYMERIX.VSClassStructure
             switch (ce.Kind)
             {
                 case vsCMElement.vsCMElementClass:
+                case vsCMElement.vsCMElementNamespace: // 名前空間直下の変数・関数をまとめるクラス
                     return string.Empty;
                 case vsCMElement.vsCMElementInterface:
                     return "Interface";
@@ -693,8 +693,8 @@ namespace SYMERIX.VSClassStructure
         private void AddOperation(CodeFunction cf)
         {
             Operation oper = new Operation();
-            // IsAbstract is taken from IsOverloaded.
-            oper.IsAbstract = cf.IsOverloaded;
+            // 抽象（実装が必要な）関数だけをアブストラクトにする
+            oper.IsAbstract = cf.MustImplement;
             oper.IsStatic = cf.IsShared;
             oper.Name = GetFunctionName(cf);
             oper.Tagobject = cf;
