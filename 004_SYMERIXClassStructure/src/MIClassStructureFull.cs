@@ -1244,8 +1244,7 @@ namespace SYMERIX.ClassStructure.CSV
                 {
                     CSVLoadThread._allErrorLineList.AddRange(_errorLineList);
                 }
-                CSVLoadThread._threadNum--;
-                if (CSVLoadThread._threadNum == 0)
+                if (Interlocked.Decrement(ref CSVLoadThread._threadNum) == 0)
                 {
                     CSVLoadThread._threadEndEvent.Set();
                 }
@@ -1520,8 +1519,7 @@ namespace SYMERIX.ClassStructure.CSV
                 {
                     CSVLoadThread._allErrorLineList.AddRange(_errorLineList);
                 }
-                CSVLoadThread._threadNum--;
-                if (CSVLoadThread._threadNum == 0)
+                if (Interlocked.Decrement(ref CSVLoadThread._threadNum) == 0)
                 {
                     CSVLoadThread._threadEndEvent.Set();
                 }
@@ -1651,8 +1649,13 @@ namespace SYMERIX.ClassStructure.CSV
             lock (CSVLoadThread._threadNumSync)
             {
                 // CSV読み込み開始のためスレッド実行数に初期値として1にする(終了待ちにするため）
-                CSVLoadThread._threadNum++;
+                CSVLoadThread._threadNum = 1;
 
+                // 前回の読み込みの終了イベントは待ち終えているので閉じる
+                if (CSVLoadThread._threadEndEvent != null)
+                {
+                    CSVLoadThread._threadEndEvent.Close();
+                }
                 CSVLoadThread._threadEndEvent = new ManualResetEvent(false);
             }
 
@@ -1769,9 +1772,8 @@ namespace SYMERIX.ClassStructure.CSV
             lock (CSVLoadThread._threadNumSync)
             {
                 // スレッド実行数を減算
-                CSVLoadThread._threadNum--;
                 // スレッド実行数が0個であればスレッド終了のmanualResetにシグナル
-                if (CSVLoadThread._threadNum == 0)
+                if (Interlocked.Decrement(ref CSVLoadThread._threadNum) == 0)
                 {
                     CSVLoadThread._threadEndEvent.Set();
                 }

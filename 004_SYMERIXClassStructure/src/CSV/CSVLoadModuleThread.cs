@@ -249,8 +249,7 @@ namespace SYMERIX.ClassStructure.CSV
                                           ref lockTaken);
                if (!errorStatus)
                     _allErrorLineList.AddRange(_errorLineList);
-               _threadNum--;
-                    if (_threadNum == 0)
+               if (Interlocked.Decrement(ref _threadNum) == 0)
                         _threadEndEvent.Set();
             }
             finally
