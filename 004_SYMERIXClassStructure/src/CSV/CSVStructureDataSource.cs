@@ -108,13 +108,6 @@ namespace SYMERIX.ClassStructure.CSV
         /// </summary>
         public LOADRESULT_TYPE Load(string strFileName, bool bOverwrite, Structure cs, bool bSortStereotype, Encoding loadEncod)
         {
-            if (bOverwrite)
-            {
-                // Overwrite clears the existing modules; otherwise the loaded ones are added to
-                // them.
-                cs.Module.Clear();
-            }
-
             Encoding enc = null;
             if (loadEncod == null)
                 enc = new UTF8Encoding(true);
@@ -166,6 +159,13 @@ namespace SYMERIX.ClassStructure.CSV
                 if (!bIsMatchColumsHeader)
                 {
                     return LOADRESULT_TYPE.ERROR_FORMAT;
+                }
+
+                if (bOverwrite)
+                {
+                    // Overwrite clears the existing modules once the header is accepted; otherwise
+                    // the loaded ones are added to them.
+                    cs.Module.Clear();
                 }
 
                 // The parser is already past the header, so only data rows reach the loader.
