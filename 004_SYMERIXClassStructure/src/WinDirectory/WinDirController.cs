@@ -130,14 +130,13 @@ namespace SYMERIX.ClassStructure.WinDirectory
             // previous mode.
             outputModulesFlag = outputFlag;
 
-            // moduleDirList is never cleared here, so calling this again appends to the earlier
-            // selection and those folders are built twice.
+            // 再選択では前回選択したフォルダを入れ替える
+            this.moduleDirList.Clear();
             if (this.outputModulesFlag == true)
             {
                 DirectoryInfo dirInfo = new DirectoryInfo(fbd.SelectedPath);
                 // In module mode each immediate subfolder becomes one module; a folder with no
-                // subfolders cannot yield any module, so it is rejected before the list is
-                // touched.
+                // subfolders cannot yield any module, so it is rejected with the list left empty.
                 if  (dirInfo.GetDirectories().Count() == 0)
                 {
                     return SETWINDIRMODULEERROR_TYPE.ERROR_NOMODULEPACKAGE;
@@ -193,16 +192,17 @@ namespace SYMERIX.ClassStructure.WinDirectory
             WinDirNameSpaceCreater._classExclusiveList.Clear();
             if (!string.IsNullOrEmpty(classExclusiveName))
             {
-                string[] ClassExcFilters = classExclusiveName.Split(WinDirNameSpaceCreater._filterDelimiter);
+                string[] ClassExcFilters = classExclusiveName.Split(new char[] { WinDirNameSpaceCreater._filterDelimiter }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string filter in ClassExcFilters)
                 {
                     // Wildcards become a regex: Escape turns "*" into "\*" and "?" into "\?",
-                    // which are then mapped to ".*" and "."; "Test*" becomes "Test.*". The regex
-                    // has no anchors, so it matches anywhere in the name.
+                    // which are then mapped to ".*" and "."; "Test*" becomes "^Test.*$", anchored so
+                    // that it matches the whole name as a wildcard does. Empty entries from doubled
+                    // delimiters are dropped, as an empty pattern would match every name.
                     string exFilter = Regex.Escape(filter);
                     exFilter = exFilter.Replace("\\*", ".*");
                     exFilter = exFilter.Replace("\\?", ".");
-                    WinDirNameSpaceCreater._classExclusiveList.Add(new Regex(exFilter));
+                    WinDirNameSpaceCreater._classExclusiveList.Add(new Regex("^" + exFilter + "$"));
                 }
             }
 
@@ -210,13 +210,13 @@ namespace SYMERIX.ClassStructure.WinDirectory
             WinDirNameSpaceCreater._folderExclusiveList.Clear();
             if (!string.IsNullOrEmpty(folderExclusiveName))
             {
-                string[] FolderExFilters = folderExclusiveName.Split(WinDirNameSpaceCreater._filterDelimiter);
+                string[] FolderExFilters = folderExclusiveName.Split(new char[] { WinDirNameSpaceCreater._filterDelimiter }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string filter in FolderExFilters)
                 {
                     string exFilter = Regex.Escape(filter);
                     exFilter = exFilter.Replace("\\*", ".*");
                     exFilter = exFilter.Replace("\\?", ".");
-                    WinDirNameSpaceCreater._folderExclusiveList.Add(new Regex(exFilter));
+                    WinDirNameSpaceCreater._folderExclusiveList.Add(new Regex("^" + exFilter + "$"));
                 }
             }
 

@@ -119,8 +119,8 @@ namespace SYMERIX.ClassStructure.WinDirectory
             // 指定したフィルター条件に合致するファイルを検索し、クラスを作成する
             foreach (string filter in _classFilterList)
             {
-                // The same file can match more than one filter, for example "*.cs" and "A*", and
-                // is then added once per matching filter.
+                // The same file can match more than one filter, for example "*.cs" and "A*"; it is
+                // added for the first matching filter only.
                 foreach (FileInfo fi in dir.GetFiles(filter))
                 {
                     // 除外条件に合致するファイルの場合は登録しない
@@ -136,7 +136,7 @@ namespace SYMERIX.ClassStructure.WinDirectory
                         // braces, for example "f{C:\src\A.cs}".
                         cls.Data = "f" + string.Format("{{{0}}}", fi.FullName);
                     }
-                    ns.Add(cls, ns.Class);
+                    ns.Add(cls, ns.Class, true);
                 }
             }
 
