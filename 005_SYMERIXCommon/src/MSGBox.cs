@@ -9,6 +9,9 @@ namespace SYMERIX.Common
 
         private IntPtr m_hHook = (IntPtr)0;
 
+        // Held so the hook delegate is not collected while native code still calls it.
+        private WinAPI.HOOKPROC m_hookProc;
+
         private IWin32Window m_ownerWindow;
 
         /// <summary>
@@ -52,10 +55,14 @@ namespace SYMERIX.Common
             IntPtr hWnd = WinAPI.GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
             IntPtr dwThreadId = WinAPI.GetCurrentThreadId();
 
-            m_hHook = WinAPI.SetWindowsHookEx(WinAPI.WH_CBT, new WinAPI.HOOKPROC(HookProc), hWnd, dwThreadId);
+            m_hookProc = new WinAPI.HOOKPROC(HookProc);
+            m_hHook = WinAPI.SetWindowsHookEx(WinAPI.WH_CBT, m_hookProc, hWnd, dwThreadId);
 
             // No window behind the handle (Mono reports none as the main window) means no owner.
-            return MessageBox.Show(m_ownerWindow.Handle == IntPtr.Zero ? null : m_ownerWindow, messageBoxText, caption, button, icon);
+            DialogResult result = MessageBox.Show(m_ownerWindow.Handle == IntPtr.Zero ? null : m_ownerWindow, messageBoxText, caption, button, icon);
+            // Keeps this object, and so the hook delegate, alive until the box has closed.
+            GC.KeepAlive(this);
+            return result;
         }
 
         private IntPtr HookProc(int nCode, IntPtr wParam, IntPtr lParam)
