@@ -1,3 +1,5 @@
+using System.Threading;
+
 namespace MelleMex
 {
     public class ClientHelperClass
@@ -22,7 +24,8 @@ namespace MelleMex
         {
             if (_instance == null)
             {
-                _instance = new ClientHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new ClientHelperClass(), null);
             }
             return _instance;
         }

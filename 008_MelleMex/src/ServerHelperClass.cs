@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace MelleMex
 {
@@ -25,7 +26,8 @@ namespace MelleMex
         { 
             if (_instance == null)
             {
-                _instance = new ServerHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new ServerHelperClass(), null);
             }
             return _instance;
         }
