@@ -1,5 +1,6 @@
 using MelleMex;
 using SYMERIX.LinkInterProcess;
+using System.Threading;
 
 namespace SYMERIX.VSSRCLinkInterProcess
 {
@@ -33,7 +34,8 @@ namespace SYMERIX.VSSRCLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new VSSRCLinkServerHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new VSSRCLinkServerHelperClass(), null);
             }
 
             return _instance;
@@ -78,7 +80,8 @@ namespace SYMERIX.VSSRCLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new VSSRCLinkClientHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new VSSRCLinkClientHelperClass(), null);
             }
 
             return _instance;

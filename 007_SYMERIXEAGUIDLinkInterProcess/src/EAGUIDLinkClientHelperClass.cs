@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace SYMERIX.EAGUIDLinkInterProcess
 {
@@ -16,7 +17,8 @@ namespace SYMERIX.EAGUIDLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new EAGUIDLinkClientHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new EAGUIDLinkClientHelperClass(), null);
             }
 
             return _instance;

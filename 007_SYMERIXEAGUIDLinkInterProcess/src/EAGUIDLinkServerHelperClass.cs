@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace SYMERIX.EAGUIDLinkInterProcess
 {
@@ -13,7 +14,8 @@ namespace SYMERIX.EAGUIDLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new EAGUIDLinkServerHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new EAGUIDLinkServerHelperClass(), null);
             }
 
             return _instance;

@@ -1,4 +1,5 @@
 using MelleMex;
+using System.Threading;
 
 namespace SYMERIX.XDDPExcelLinkInterProcess
 {
@@ -17,7 +18,8 @@ namespace SYMERIX.XDDPExcelLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new XDDPExcelLinkClientHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new XDDPExcelLinkClientHelperClass(), null);
             }
             return _instance;
         }

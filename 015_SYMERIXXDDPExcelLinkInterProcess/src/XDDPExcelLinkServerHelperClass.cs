@@ -1,5 +1,6 @@
 using MelleMex;
 using SYMERIX.LinkInterProcess;
+using System.Threading;
 
 namespace SYMERIX.XDDPExcelLinkInterProcess
 {
@@ -20,7 +21,8 @@ namespace SYMERIX.XDDPExcelLinkInterProcess
         {
             if (_instance == null)
             {
-                _instance = new XDDPExcelLinkServerHelperClass();
+                // Concurrent first calls keep only the first instance made.
+                Interlocked.CompareExchange(ref _instance, new XDDPExcelLinkServerHelperClass(), null);
             }
             return _instance;
         }
