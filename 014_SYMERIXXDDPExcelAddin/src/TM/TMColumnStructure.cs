@@ -528,7 +528,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					//斜体
 					if (_doingFontGroupRange == _INDEX_ABSTRACT)
 					{
-						if (BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState.TMINSERTSTATE_CELL_STATIC))
+						if (BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState.TMINSERTSTATE_CELL_ABSTRACT))
 						{
 							return;
 						}
@@ -537,7 +537,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					//下線
 					else if (_doingFontGroupRange == _INDEX_STATIC)
 					{
-						if (BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState.TMINSERTSTATE_CELL_ABSTRACT))
+						if (BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState.TMINSERTSTATE_CELL_STATIC))
 						{
 							return;
 						}
