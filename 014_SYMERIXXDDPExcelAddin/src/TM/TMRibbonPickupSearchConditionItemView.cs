@@ -143,12 +143,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 for (var row = startRow; row <= tmRng.Rows.Count; row++)
                 {
-                    string conditionRow = tmRng.Cells[row, 2].Value;
-                    string conditionName = tmRng.Cells[row, 3].Value;
+                    string conditionRow = Convert.ToString(tmRng.Cells[row, 2].Value);
+                    string conditionName = Convert.ToString(tmRng.Cells[row, 3].Value);
 
                     // A real boolean cell is used as is; otherwise only the text "true", ignoring
-                    // case, counts as true, and a number cell makes the cast throw.
-                    bool isParent = tmRng.Cells[row, 4].Value is bool ? (bool)tmRng.Cells[row, 4].Value : string.Equals((string)tmRng.Cells[row, 4].Value, "true", StringComparison.OrdinalIgnoreCase);
+                    // case, counts as true, and a number cell counts as false.
+                    bool isParent = tmRng.Cells[row, 4].Value is bool ? (bool)tmRng.Cells[row, 4].Value : string.Equals(Convert.ToString(tmRng.Cells[row, 4].Value), "true", StringComparison.OrdinalIgnoreCase);
 
                     bool isAutoLeveling = false;
                     if ((tmRng.Cells[row, 5].Value is bool))
@@ -157,7 +157,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     }
                     else
                     {
-                        string autoLevelingRowStr = tmRng.Cells[row, 5].Value;
+                        string autoLevelingRowStr = Convert.ToString(tmRng.Cells[row, 5].Value);
                         if (!string.IsNullOrEmpty(autoLevelingRowStr) && autoLevelingRowStr.Equals("true", StringComparison.OrdinalIgnoreCase))
                             isAutoLeveling = true;
                     }
