@@ -1028,7 +1028,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
             if (searchOrder == Excel.XlSearchOrder.xlByRows)
             {
-                while (findRange.Column > 0)
+                while (findRange.Column > 1)
                 {
                     findRange = findRange.Offset[Type.Missing, -1];
                     if ((int)findRange.EntireColumn.OutlineLevel < parentLevel)
@@ -1041,7 +1041,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
             else
             {
-                while (findRange.Row > 0)
+                while (findRange.Row > 1)
                 {
                     findRange = findRange.Offset[-1, Type.Missing];
                     if ((int)findRange.EntireRow.OutlineLevel < parentLevel)
@@ -1076,7 +1076,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             if (outlineC <= 1)
                 return null;
 
-            for (int r = key_c - 1; r >= 0; r--)
+            for (int r = key_c - 1; r >= 1; r--)
             {
 
                 findRange = searchSheet.Cells[key_r, r];
