@@ -206,6 +206,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             _show2GroupColumnButton.Click -= new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.pickupAllGroupTMSplitButton_Click);
             _show3GroupColumnButton.Click -= new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.pickupAllGroupTMSplitButton_Click);
             _show4GroupColumnButton.Click -= new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.pickupAllGroupTMSplitButton_Click);
+            _hideSelectTMButton.Click -= new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.pickupAllGroupTMSplitButton_Click);
             _splBtn.Click -= new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.pickupAllGroupTMSplitButton_Click);
         }
 
