@@ -357,8 +357,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 {
                     //構造項目列用、下記2つの条件に合致する場合ボタンを押下状態にする
                     bool active = false;
-                    // Enabled only for a single cell whose column crosses the matrix while the
-                    // cell itself lies outside it.
+                    // Enabled only for a single cell whose column crosses the matrix, the cell
+                    // inside it or not (a hit on the matrix sets _column too), as for the
+                    // folder-import button.
                     if (true
                      && __this.SelectionState._multiCell == false
                      && __this.SelectionState._column == true
