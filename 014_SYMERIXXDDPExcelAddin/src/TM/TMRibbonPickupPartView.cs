@@ -189,9 +189,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 Excel.Range f = tmNameTbl.Cells[r, 3];
                 // Rows with a blank label in the third column are skipped; the second column holds
                 // the range formula, and the entry is kept only when SetSelectionRange accepts it.
-                if (!string.IsNullOrEmpty(f.Value2))
+                if (!string.IsNullOrEmpty(Convert.ToString(f.Value2)))
                 {
-                    TMPickupSelectRangeItem item = new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, f.Value2);
+                    TMPickupSelectRangeItem item = new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Convert.ToString(f.Value2));
                     if (item.SetSelectionRange(n.Formula))
                     {
                         _selectionList.Add(item);
