@@ -126,6 +126,16 @@ namespace SYMERIX.Tests
         }
 
         [Fact]
+        public void SelectionTableItemLabelledWithANumber()
+        {
+            string table = File("selection-number.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
+                "Sheet1!A8\treq4", "Sheet1!B8\t0", "Sheet1!I13\tSELECTTABLE", "Sheet1!I14\tno", "Sheet1!J14\trange", "Sheet1!K14\tlabel",
+                "Sheet1!I15\t1", "Sheet1!J15\t=$A$7:$B$8", "Sheet1!K15\t2020", "SELECTTABLE\t=Sheet1!$I$13" }).ToArray());
+            string[] o = Run(table, "pick tmSelectItemDropDown 2020", "click 変更仕様のみ表示");
+            Assert.Contains("hidden rows: 8\n", Of(o, "click 変更仕様のみ表示"));
+        }
+
+        [Fact]
         public void SearchConditionFromTheSheetTableDecidesThePickup()
         {
             string table = File("condition.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
