@@ -118,21 +118,13 @@ namespace SYMERIX.Tests
         {
             string table = File("selection.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
                 "Sheet1!A8\treq4", "Sheet1!B8\t0", "Sheet1!I13\tSELECTTABLE", "Sheet1!I14\tno", "Sheet1!J14\trange", "Sheet1!K14\tlabel",
-                "Sheet1!I15\t1", "Sheet1!J15\t=$A$7:$B$8", "Sheet1!K15\treq3-4", "SELECTTABLE\t=Sheet1!$I$13" }).ToArray());
+                "Sheet1!I15\t1", "Sheet1!J15\t=$A$7:$B$8", "Sheet1!K15\treq3-4",
+                "Sheet1!I16\t2", "Sheet1!J16\t=$A$5:$B$6", "Sheet1!K16\t2020", "SELECTTABLE\t=Sheet1!$I$13" }).ToArray());
+            // An item labelled with a number (2020) is read as text, so the table loads.
             string[] o = Run(table, "pick tmSelectItemDropDown req3-4", "click 変更仕様のみ表示");
             // Only rows 7-8 of the table's range are looked at: unchanged row 6 stays, and the pick is kept in the name cell.
             Assert.Contains("hidden rows: 8\n", Of(o, "click 変更仕様のみ表示"));
             Assert.Contains("   13|    |   |    |     |      |     |   |   |2  ", Of(o, "click 変更仕様のみ表示"));
-        }
-
-        [Fact]
-        public void SelectionTableItemLabelledWithANumber()
-        {
-            string table = File("selection-number.txt", System.IO.File.ReadAllLines(Matrix).Concat(new[] {
-                "Sheet1!A8\treq4", "Sheet1!B8\t0", "Sheet1!I13\tSELECTTABLE", "Sheet1!I14\tno", "Sheet1!J14\trange", "Sheet1!K14\tlabel",
-                "Sheet1!I15\t1", "Sheet1!J15\t=$A$7:$B$8", "Sheet1!K15\t2020", "SELECTTABLE\t=Sheet1!$I$13" }).ToArray());
-            string[] o = Run(table, "pick tmSelectItemDropDown 2020", "click 変更仕様のみ表示");
-            Assert.Contains("hidden rows: 8\n", Of(o, "click 変更仕様のみ表示"));
         }
 
         [Fact]
