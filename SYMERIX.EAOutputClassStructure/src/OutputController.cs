@@ -82,26 +82,26 @@ namespace SYMERIX.EAOutputClassStructure
         /// <summary>
         /// Packageクラスを設定する
         /// </summary>
-        /// <param name="outputFlag">モジュール群か</param>
+        /// <param name="outputModulesFlag">モジュール群か</param>
         /// <returns>成功ならNO_ERRORを返す</returns>
-        public SETEAMODULEERROR_TYPE SetModulePackage(Repository repository, bool outputFlag)
+        public SETEAMODULEERROR_TYPE SetModulePackage(Repository repository, bool outputModulesFlag)
         {
-            object obj = null;
+            object selectedItem = null;
             // The selection comes from the project tree regardless of where the menu was opened.
-            ObjectType type = repository.GetTreeSelectedItem(out obj);
+            ObjectType type = repository.GetTreeSelectedItem(out selectedItem);
 
             // Packageではなかったらエラー
             if (type != ObjectType.otPackage)
                 return SETEAMODULEERROR_TYPE.ERROR_SELECTOTHERPACKAGE;
 
             // modulePackage設定
-            this.outputModulesFlag = outputFlag;
+            this.outputModulesFlag = outputModulesFlag;
             // In module-group mode only the direct child packages become modules, so the selected
             // package itself is never exported.
             if (this.outputModulesFlag)
             {
                 // 親
-                Package parentPackage = (EA.Package)obj;
+                Package parentPackage = (EA.Package)selectedItem;
 
                 // 子がいますか？
                 if (parentPackage.Packages.Count == 0)
@@ -115,7 +115,7 @@ namespace SYMERIX.EAOutputClassStructure
             {
                 // Nothing checks this package, so any package can be exported as one single
                 // module.
-                this.modulePackage.Add((EA.Package)obj);
+                this.modulePackage.Add((EA.Package)selectedItem);
 
             }
             return SETEAMODULEERROR_TYPE.NO_ERROR;
