@@ -188,8 +188,8 @@ namespace SYMERIX.EAOutputClassStructure
         /// </summary>
         public bool OutputStructuerEA()
         {
-            IStructureDataSource cSVStructureDataSource = new CSVStructureDataSource();
-            if (cSVStructureDataSource.Save(this.outputFileName, this.structureEA))
+            IStructureDataSource csvDataSource = new CSVStructureDataSource();
+            if (csvDataSource.Save(this.outputFileName, this.structureEA))
                 return true;
 
             return false;
@@ -267,10 +267,10 @@ namespace SYMERIX.EAOutputClassStructure
             this.structureEA = new Structure();
             Stopwatch storedStopWatch = new Stopwatch();
             storedStopWatch.Start();
-            IStructureDataSource cSVStructureDataSource = new CSVStructureDataSource();
+            IStructureDataSource csvDataSource = new CSVStructureDataSource();
             // This reads from outputFileName, so it needs SetOutputFileName to have run first, and
             // it then asks for a second file to write the re-sorted copy to.
-            LOADRESULT_TYPE ret = cSVStructureDataSource.Load(this.outputFileName, true, structureEA,  true, null);
+            LOADRESULT_TYPE ret = csvDataSource.Load(this.outputFileName, true, structureEA,  true, null);
             if (ret == LOADRESULT_TYPE.SUCCESS)
             {
                 storedStopWatch.Stop();
