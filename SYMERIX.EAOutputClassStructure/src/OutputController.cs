@@ -127,7 +127,7 @@ namespace SYMERIX.EAOutputClassStructure
         public bool CreateStructureEA(CREATENODELIST_TYPE cnlType)
         {
             // 処理前準備
-            SetToggedValuesProperty();
+            SetTaggedValuesProperty();
             // The delimiters and tag filters are static fields on the creator classes, so they
             // have to be set before any creator is built below. They also keep their values after
             // this export finishes.
@@ -232,7 +232,7 @@ namespace SYMERIX.EAOutputClassStructure
         /// An empty tag disables the matching filter, so unchecking a setting turns the filter off
         /// without losing the stored tag name.
         /// </summary>
-        private void SetToggedValuesProperty()
+        private void SetTaggedValuesProperty()
         {
             // パッケージ
             if (Settings.Default.ENV_SETTING_UNLOADPACKAGE_ENABLE)
