@@ -11,7 +11,7 @@ namespace SYMERIX.EAOutputClassStructure
     /// </summary>
     public class EALocalPath
     {
-        private const string LPCALPATH_DATA_FILENAME = @"\Sparx Systems\EA\paths.txt";
+        private const string LOCALPATH_DATA_FILENAME = @"\Sparx Systems\EA\paths.txt";
         private const string LOCALPATH_PATHLIST_ID_FORMAT = "id=";
         private const string LOCALPATH_PATHLIST_PATH_FORMAT = "path=";
         private const char LOCALPATH_DELEMITER = '%';
@@ -33,14 +33,14 @@ namespace SYMERIX.EAOutputClassStructure
                 string id = nonPathFilename.Substring(kidx + 1, kidx2 - kidx - 1);
 
                 //# äō¬’żķÕķ◊ ∑ę, ÀŚûź®__LOCAL_PATH__É}ÉbÉv
-                string cseach_id = LOCALPATH_PATHLIST_ID_FORMAT + id;
+                string searchId = LOCALPATH_PATHLIST_ID_FORMAT + id;
 
                 // ÕÍ&¶g∑¨ÕķźÔŹŌ
                 // •Ä¡RéhĘŕÕs/ ∑ę, ź„Ė_ ÕtÉXÉVÉXÉeÉÄÉtÉHÉãÉ_Ead(=ApplicationData¶jÉp."Sparx Systems\EA\paths.txt"
                 string idPath = null;
                 // The path list is read from the user's roaming application data folder; if the
                 // file is missing the name is returned unchanged.
-                string pathfilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + LPCALPATH_DATA_FILENAME;
+                string pathfilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + LOCALPATH_DATA_FILENAME;
                 if (File.Exists(pathfilePath))
                 {
 
@@ -56,12 +56,12 @@ namespace SYMERIX.EAOutputClassStructure
                             // -path„‘ Ķ
                             // õŧ∑·ÕĘTextFieldParserāů∑ę≠….
                             bool idFind = false;
-                            string[] stringRead = tfp.ReadFields();
-                            foreach(string str in stringRead)
+                            string[] fields = tfp.ReadFields();
+                            foreach(string str in fields)
                             {
                                 // The id must match a whole field exactly and with the same case,
                                 // so "id=X" will not match "id=x".
-                                if (str.Equals(cseach_id))
+                                if (str.Equals(searchId))
                                 {
                                     idFind = true;
                                     break;      // ∑ę‹äTh
@@ -70,7 +70,7 @@ namespace SYMERIX.EAOutputClassStructure
 
                             if (idFind)
                             {
-                                foreach (string str in stringRead)
+                                foreach (string str in fields)
                                 {
                                     // "path="í«ē¡
                                     if (str.IndexOf(LOCALPATH_PATHLIST_PATH_FORMAT) == 0)
