@@ -100,10 +100,10 @@ namespace SYMERIX.EAOutputClassStructure
                     // stereotype "x" the result is "Interface,x".
                     if (cseClass.Sterotype.Length > 0)
                     {
-                        string childSterotype = "Interface";
-                        childSterotype += STEROTYPE_DELIMITER;
-                        childSterotype += cseClass.Sterotype;
-                        cseClass.Sterotype = childSterotype;
+                        string interfaceStereotype = "Interface";
+                        interfaceStereotype += STEROTYPE_DELIMITER;
+                        interfaceStereotype += cseClass.Sterotype;
+                        cseClass.Sterotype = interfaceStereotype;
                     }
                     else
                     {
