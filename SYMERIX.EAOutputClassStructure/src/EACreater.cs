@@ -46,9 +46,9 @@ namespace SYMERIX.EAOutputClassStructure
         /// </summary>
         public void AddNodeList(List<INode> nodeList)
         {
-            foreach (INode addNodeInter in nodeList)
+            foreach (INode node in nodeList)
             {
-                _outputList.Add(addNodeInter);
+                _outputList.Add(node);
             }
         }
     }
