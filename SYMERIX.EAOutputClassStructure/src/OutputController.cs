@@ -82,26 +82,26 @@ namespace SYMERIX.EAOutputClassStructure
         /// <summary>
         /// Packageクラスを設定する
         /// </summary>
-        /// <param name="outputFlag">モジュール群か</param>
+        /// <param name="outputModulesFlag">モジュール群か</param>
         /// <returns>成功ならNO_ERRORを返す</returns>
-        public SETEAMODULEERROR_TYPE SetModulePackage(Repository repository, bool outputFlag)
+        public SETEAMODULEERROR_TYPE SetModulePackage(Repository repository, bool outputModulesFlag)
         {
-            object obj = null;
+            object selectedItem = null;
             // The selection comes from the project tree regardless of where the menu was opened.
-            ObjectType type = repository.GetTreeSelectedItem(out obj);
+            ObjectType type = repository.GetTreeSelectedItem(out selectedItem);
 
             // Packageではなかったらエラー
             if (type != ObjectType.otPackage)
                 return SETEAMODULEERROR_TYPE.ERROR_SELECTOTHERPACKAGE;
 
             // modulePackage設定
-            this.outputModulesFlag = outputFlag;
+            this.outputModulesFlag = outputModulesFlag;
             // In module-group mode only the direct child packages become modules, so the selected
             // package itself is never exported.
             if (this.outputModulesFlag)
             {
                 // 親
-                Package parentPackage = (EA.Package)obj;
+                Package parentPackage = (EA.Package)selectedItem;
 
                 // 子がいますか？
                 if (parentPackage.Packages.Count == 0)
@@ -115,7 +115,7 @@ namespace SYMERIX.EAOutputClassStructure
             {
                 // Nothing checks this package, so any package can be exported as one single
                 // module.
-                this.modulePackage.Add((EA.Package)obj);
+                this.modulePackage.Add((EA.Package)selectedItem);
 
             }
             return SETEAMODULEERROR_TYPE.NO_ERROR;
@@ -127,7 +127,7 @@ namespace SYMERIX.EAOutputClassStructure
         public bool CreateStructureEA(CREATENODELIST_TYPE cnlType)
         {
             // 処理前準備
-            SetToggedValuesProperty();
+            SetTaggedValuesProperty();
             // The delimiters and tag filters are static fields on the creator classes, so they
             // have to be set before any creator is built below. They also keep their values after
             // this export finishes.
@@ -188,8 +188,8 @@ namespace SYMERIX.EAOutputClassStructure
         /// </summary>
         public bool OutputStructuerEA()
         {
-            IStructureDataSource cSVStructureDataSource = new CSVStructureDataSource();
-            if (cSVStructureDataSource.Save(this.outputFileName, this.structureEA))
+            IStructureDataSource csvDataSource = new CSVStructureDataSource();
+            if (csvDataSource.Save(this.outputFileName, this.structureEA))
                 return true;
 
             return false;
@@ -232,7 +232,7 @@ namespace SYMERIX.EAOutputClassStructure
         /// An empty tag disables the matching filter, so unchecking a setting turns the filter off
         /// without losing the stored tag name.
         /// </summary>
-        private void SetToggedValuesProperty()
+        private void SetTaggedValuesProperty()
         {
             // パッケージ
             if (Settings.Default.ENV_SETTING_UNLOADPACKAGE_ENABLE)
@@ -267,10 +267,10 @@ namespace SYMERIX.EAOutputClassStructure
             this.structureEA = new Structure();
             Stopwatch storedStopWatch = new Stopwatch();
             storedStopWatch.Start();
-            IStructureDataSource cSVStructureDataSource = new CSVStructureDataSource();
+            IStructureDataSource csvDataSource = new CSVStructureDataSource();
             // This reads from outputFileName, so it needs SetOutputFileName to have run first, and
             // it then asks for a second file to write the re-sorted copy to.
-            LOADRESULT_TYPE ret = cSVStructureDataSource.Load(this.outputFileName, true, structureEA,  true, null);
+            LOADRESULT_TYPE ret = csvDataSource.Load(this.outputFileName, true, structureEA,  true, null);
             if (ret == LOADRESULT_TYPE.SUCCESS)
             {
                 storedStopWatch.Stop();
