@@ -18,9 +18,7 @@ namespace SYMERIX.XDDPExcelAddin.Outline
         {
             // The search order is never read, so the result is always 1 (forward: down a row or
             // right a column). Callers negate it to walk backward.
-            int rtn = 1;
-
-            return rtn;
+            return 1;
         }
 
         /// <summary>
