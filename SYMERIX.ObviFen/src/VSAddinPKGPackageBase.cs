@@ -104,7 +104,7 @@ namespace SYMERIX.ObviFen
 			if (null != mcs) {
 				// Create the command for the menu item.
 				CommandID menuCommandID =
-					new CommandID(GuidList.guidObviFenCmdSet, (int)0x100);
+					new CommandID(GuidList.guidObviFenCmdSet, (int)PkgCmdIDList.cmdidLinkDisable);
 				MenuCommand menuItem = new MenuCommand(
 					new EventHandler(MenuItemCallback), menuCommandID);
 				mcs.AddCommand(menuItem);
@@ -119,21 +119,21 @@ namespace SYMERIX.ObviFen
 			if (null != mcs) {
 				// Create the command for the menu item.
 				CommandID menuCommandID =
-					new CommandID(GuidList.guidContextMenuCmdSet, (int)0x100);
+					new CommandID(GuidList.guidContextMenuCmdSet, (int)PkgCmdIDList.cmdidMIXDDPExcelLinkCommand);
 				MenuCommand menuItem = new MenuCommand(
 					new EventHandler(TextCodeMenuItemCallback), menuCommandID);
 				mcs.AddCommand(menuItem);
 
 				// Create the command for the toolbar item.
 				CommandID toolBarCommandID =
-					new CommandID(GuidList.guidSolutionToolbarCmdSet, (int)0x100);
+					new CommandID(GuidList.guidSolutionToolbarCmdSet, (int)PkgCmdIDList.cmdidMIXDDPExcelLinkCmd);
 				MenuCommand toolBarItem = new MenuCommand(
 					new EventHandler(ToolBarMenuItemCallback), toolBarCommandID);
 				mcs.AddCommand(toolBarItem);
 
 				// Create the command for the menu item.
 				CommandID findRefMenuCommandID =
-					new CommandID(GuidList.guidContextMenuCmdSet, (int)0x102);
+					new CommandID(GuidList.guidContextMenuCmdSet, (int)PkgCmdIDList.cmdidExcelRefCmd);
 				MenuCommand findRefMenuItem = new MenuCommand(
 					new EventHandler(FindRefMenuItemCallback), findRefMenuCommandID);
 				mcs.AddCommand(findRefMenuItem);
@@ -147,14 +147,14 @@ namespace SYMERIX.ObviFen
 			if (null != mcs) {
 				// Create the command for the menu item.
 				CommandID menuCommandID =
-					new CommandID(GuidList.guidContextMenuCmdSet, (int)0x103);
+					new CommandID(GuidList.guidContextMenuCmdSet, (int)PkgCmdIDList.cmdidEALinkCommand);
 				MenuCommand menuItem = new MenuCommand(
 					new EventHandler(VSEAMenuItemCallback), menuCommandID);
 				mcs.AddCommand(menuItem);
 
 				// Create the command for the toolbar item.
 				CommandID toolBarCommandID =
-					new CommandID(GuidList.guidSolutionToolbarCmdSet, (int)0x103);
+					new CommandID(GuidList.guidSolutionToolbarCmdSet, (int)PkgCmdIDList.cmdidEALinkCmd);
 				MenuCommand toolBarItem = new MenuCommand(
 					new EventHandler(VSEAToolBarMenuItemCallback), toolBarCommandID);
 				mcs.AddCommand(toolBarItem);
