@@ -145,9 +145,9 @@ namespace SYMERIX.ObviFen
 					// 行指定のときは、行の対象部分を表示する
 					else {
 						// Selection移動
-						TextSelection t = (TextSelection)_dte.ActiveDocument.Selection;
+						TextSelection selection = (TextSelection)_dte.ActiveDocument.Selection;
 						// Here _y is the line and _x the display column.
-						t.MoveToDisplayColumn(data._linkLinePoint._y, data._linkLinePoint._x, false);
+						selection.MoveToDisplayColumn(data._linkLinePoint._y, data._linkLinePoint._x, false);
 						result = VSSRCLinkResult.success;
 					}
 				}
@@ -176,12 +176,12 @@ namespace SYMERIX.ObviFen
 							// 非アクティブだった場合は開いただけ
 							if (string.Compare(ele.ProjectItem.FileNames[0], pItem.FileNames[0], true) == 0) {
 								// Selection移動
-								TextSelection t = (TextSelection)(_dte.ActiveDocument.Selection);
+								TextSelection selection = (TextSelection)(_dte.ActiveDocument.Selection);
 								// 行移動
 								TextPoint point =
 									ele.GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes);
-								t.MoveToPoint(point, false);
-								t.SelectLine();
+								selection.MoveToPoint(point, false);
+								selection.SelectLine();
 							}
 						}
 					}
@@ -284,15 +284,15 @@ namespace SYMERIX.ObviFen
 					pItem.Open(Constants.vsViewKindCode).Activate();
 
 					// Selection移動＆コードの文脈を表示して選択する
-					TextSelection t = (TextSelection)(_dte.ActiveDocument.Selection);
+					TextSelection selection = (TextSelection)(_dte.ActiveDocument.Selection);
 					TextPoint point =
 						ele.GetStartPoint(vsCMPart.vsCMPartWholeWithAttributes);
 					// クラス名を選択状態にする（念のため行だけ移動しているが、
 					//                            見つからなかったときはクラス名を検索する）
-					t.MoveToPoint(point, false);
+					selection.MoveToPoint(point, false);
 					// FindText puts the element name under the caret, because Find All References
 					// acts on the symbol at the selection.
-					t.FindText(ele.Name, (int)vsFindOptions.vsFindOptionsMatchCase);
+					selection.FindText(ele.Name, (int)vsFindOptions.vsFindOptionsMatchCase);
 
 					// 参照の表示を実行する
 					_dte.ExecuteCommand("Edit.FindAllReferences", "");
