@@ -35,7 +35,7 @@ namespace SYMERIX.VSClassFinder
                 return null;
             }
 
-            List<CodeFunction> rcList = new List<CodeFunction>();
+            List<CodeFunction> candidateList = new List<CodeFunction>();
             foreach (EnvDTE.CodeElement ce in CodeElements)
             {
                 if (ce.Kind == vsCMElement.vsCMElementFunction ||
@@ -50,21 +50,21 @@ namespace SYMERIX.VSClassFinder
                             return ce;
                         }
 
-                        rcList.Add((CodeFunction)ce);
+                        candidateList.Add((CodeFunction)ce);
                     }
                 }
             }
 
             // 見つからない
-            if (rcList.Count == 0)
+            if (candidateList.Count == 0)
             {
                 return null;
             }
 
             // 一つの場合はそのままを返す
-            if (rcList.Count == 1)
+            if (candidateList.Count == 1)
             {
-                return rcList[0];
+                return candidateList[0];
             }
 
             // 複数ある場合、引数のチェック
@@ -77,7 +77,7 @@ namespace SYMERIX.VSClassFinder
             {
                 paramCount = 0;
             }
-            foreach (EnvDTE.CodeFunction c in rcList)
+            foreach (EnvDTE.CodeFunction c in candidateList)
             {
                 VSFunctionParameter vp = new VSFunctionParameter(c);
                 if (paramCount == vp._paramterList.Count)
