@@ -134,33 +134,33 @@ namespace SYMERIX.VSClassFinder
         {
             // Builds the dotted path as an array, e.g. parents [Outer] plus input Inner gives
             // ["Outer","Inner"].
-            string[] cestrs;
+            string[] pathNames;
             int idx = 0;
             if (parentList == null)
             {
-                cestrs = new string[1];
-                cestrs[0] = input.Name;
+                pathNames = new string[1];
+                pathNames[0] = input.Name;
             }
             else
             {
-                cestrs = new string[parentList.Count + 1];
+                pathNames = new string[parentList.Count + 1];
                 foreach (CodeElement p in parentList)
                 {
-                    cestrs[idx] = p.Name;
+                    pathNames[idx] = p.Name;
                     ++idx;
                 }
-                cestrs[idx] = input.Name;
+                pathNames[idx] = input.Name;
             }
 
             // Key ["Outer","Inner"] against ["Outer","Inner"] gives 1; against ["Outer"] gives 0;
             // a differing name or a path longer than the key gives -1.
-            if (nsKeyNameList.Count == cestrs.Length)
+            if (nsKeyNameList.Count == pathNames.Length)
             {
                 // 要素数が同じ場合、完全に名前が一致しているかをチェックし、一致していればOKとする
                 idx = 0;
                 foreach (string keyname in nsKeyNameList)
                 {
-                    if (!keyname.Equals(cestrs[idx]))
+                    if (!keyname.Equals(pathNames[idx]))
                     {
                         return -1;
                     }
@@ -168,21 +168,21 @@ namespace SYMERIX.VSClassFinder
                 }
                 return 1;
             }
-            else if (cestrs.Length < nsKeyNameList.Count)
+            else if (pathNames.Length < nsKeyNameList.Count)
             {
                 // keyのほうが要素数が多い場合、解析中の要素数まで調べあげて一致していれば
                 // 途中まで一致とする
                 idx = 0;
                 foreach (string keyname in nsKeyNameList)
                 {
-                    if (!keyname.Equals(cestrs[idx]))
+                    if (!keyname.Equals(pathNames[idx]))
                     {
                         return -1;
                     }
                     idx++;
                     // Stops once every path element has been compared, so the longer key is
                     // checked only as a prefix.
-                    if (cestrs.Length <= idx)
+                    if (pathNames.Length <= idx)
                     {
                         break;
                     }
