@@ -147,8 +147,7 @@ namespace SYMERIX.VSClassStructure
             // InputのChildを元にリスト生成
             foreach (CodeElement ce in this.CodeElements)
             {
-                vsCMElement cmElement = ce.Kind;
-                switch (cmElement)
+                switch (ce.Kind)
                 {
                     case vsCMElement.vsCMElementVariable:
                         AddAttribute(ce as CodeVariable, bNonTypeName);
@@ -655,8 +654,7 @@ namespace SYMERIX.VSClassStructure
             // InputのChildを元にリスト生成
             foreach (CodeElement ce in this.CodeElements)
             {
-                vsCMElement cmElement = ce.Kind;
-                switch (cmElement)
+                switch (ce.Kind)
                 {
                     case vsCMElement.vsCMElementFunction:
                         AddOperation(ce as CodeFunction);
