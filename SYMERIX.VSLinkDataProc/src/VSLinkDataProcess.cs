@@ -50,18 +50,18 @@ namespace SYMERIX.VSLinkDataProc
         {
             // Kinds are tried in list order and the first non-null hit wins, so a class is
             // preferred over an enum, struct, interface or union.
-            List<vsCMElement> classElm = new List<vsCMElement>();
-            classElm.Add(vsCMElement.vsCMElementClass);
-            classElm.Add(vsCMElement.vsCMElementEnum);
-            classElm.Add(vsCMElement.vsCMElementStruct);
-            classElm.Add(vsCMElement.vsCMElementInterface);
-            classElm.Add(vsCMElement.vsCMElementUnion);
+            List<vsCMElement> classKinds = new List<vsCMElement>();
+            classKinds.Add(vsCMElement.vsCMElementClass);
+            classKinds.Add(vsCMElement.vsCMElementEnum);
+            classKinds.Add(vsCMElement.vsCMElementStruct);
+            classKinds.Add(vsCMElement.vsCMElementInterface);
+            classKinds.Add(vsCMElement.vsCMElementUnion);
 
-            List<vsCMElement> functionMethodElm = new List<vsCMElement>();
-            functionMethodElm.Add(vsCMElement.vsCMElementFunction);
-            functionMethodElm.Add(vsCMElement.vsCMElementProperty);
-            functionMethodElm.Add(vsCMElement.vsCMElementAttribute);
-            functionMethodElm.Add(vsCMElement.vsCMElementVariable);
+            List<vsCMElement> functionMethodKinds = new List<vsCMElement>();
+            functionMethodKinds.Add(vsCMElement.vsCMElementFunction);
+            functionMethodKinds.Add(vsCMElement.vsCMElementProperty);
+            functionMethodKinds.Add(vsCMElement.vsCMElementAttribute);
+            functionMethodKinds.Add(vsCMElement.vsCMElementVariable);
 
             CodeElement classCE = null;
             CodeElement functionmethodCE = null;
@@ -70,7 +70,7 @@ namespace SYMERIX.VSLinkDataProc
             try
             {
                 TextPoint aPoint = sel.ActivePoint;
-                foreach (vsCMElement type in classElm)
+                foreach (vsCMElement type in classKinds)
                 {
                     try { classCE = aPoint.get_CodeElement(type); } catch { continue; } // その種類の要素がない位置
                     if (classCE != null)
@@ -78,7 +78,7 @@ namespace SYMERIX.VSLinkDataProc
                         break;
                     }
                 }
-                foreach (vsCMElement type in functionMethodElm)
+                foreach (vsCMElement type in functionMethodKinds)
                 {
                     try { functionmethodCE = aPoint.get_CodeElement(type); } catch { continue; } // その種類の要素がない位置
                     if (functionmethodCE != null)
