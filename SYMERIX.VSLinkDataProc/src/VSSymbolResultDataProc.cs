@@ -38,7 +38,7 @@ namespace SYMERIX.VSLinkDataProc
             // leave the digits.
             Regex pattern = new Regex(" - [0-9]+");
             //探索結果ウインドウを開く
-            Window wnd = dte.Windows.Item("{68487888-204A-11D3-87EB-00C04F7971A5}");
+            Window wnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindFindSymbolResults);
             wnd.Activate();
 
             string caption = wnd.Caption;
