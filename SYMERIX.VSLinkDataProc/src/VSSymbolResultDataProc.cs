@@ -273,7 +273,7 @@ namespace SYMERIX.VSLinkDataProc
 
             refResult._refDataList = new List<VSSRCFindRefData>();
 
-            Dictionary<string, Document> existDotumentDic = new Dictionary<string, Document>();
+            Dictionary<string, Document> openedDocumentDic = new Dictionary<string, Document>();
             foreach (string fullName in pointDic.Keys)
             {
                 List<RefPoint> curPointList = pointDic[fullName];
@@ -285,15 +285,15 @@ namespace SYMERIX.VSLinkDataProc
                     documentData._selectionChange = true;
                     sel = (TextSelection)documentData._doc.Selection;
                 }
-                else if (existDotumentDic.ContainsKey(fullName))
+                else if (openedDocumentDic.ContainsKey(fullName))
                 {
-                    sel = (TextSelection)existDotumentDic[fullName].Selection;
+                    sel = (TextSelection)openedDocumentDic[fullName].Selection;
                 }
                 else
                 {
                     Window outWindow = dte.ItemOperations.OpenFile(fullName, EnvDTE.Constants.vsViewKindPrimary);
                     sel = (TextSelection)outWindow.Selection;
-                    existDotumentDic.Add(fullName, outWindow.Document);
+                    openedDocumentDic.Add(fullName, outWindow.Document);
                 }
                 // Moves the caret off any multi-line selection before it is positioned on each
                 // hit.
@@ -423,7 +423,7 @@ namespace SYMERIX.VSLinkDataProc
             if (beforeDocumentState == true)
             {
                 // Closing prompts the user to save if the document was changed while open.
-                foreach (Document curDoc in existDotumentDic.Values)
+                foreach (Document curDoc in openedDocumentDic.Values)
                 {
                     curDoc.Close(EnvDTE.vsSaveChanges.vsSaveChangesPrompt);
                 }
@@ -436,7 +436,7 @@ namespace SYMERIX.VSLinkDataProc
                 }
             }
 
-            existDotumentDic.Clear();
+            openedDocumentDic.Clear();
 
             return refResult;
         }
