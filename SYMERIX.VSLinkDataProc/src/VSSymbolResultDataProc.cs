@@ -85,7 +85,7 @@ namespace SYMERIX.VSLinkDataProc
         public static VSSRCFindRefResult GetSymbolResult(DTE2 dte, bool beforeDocumentState, Dictionary<string, SelectDocumentData> existDocDic, Window wnd)
         {
             VSSRCFindRefResult refResult = new VSSRCFindRefResult();
-            object cg = new object();
+            object customInOut = new object();
             string startClipboard;
 
             //定義ジャンプ・リファレンスジャンプ コマンド
@@ -122,7 +122,7 @@ namespace SYMERIX.VSLinkDataProc
                     beforeParentFlag = true;
                     curCommand = definitionCommand;
                 }
-                dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref cg, ref cg);
+                dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref customInOut, ref customInOut);
                 AddClassData(dte, parentIndex, beforeParentFlag, refClassDic);
 
                 // An empty first copy means nothing is selected, so only the first hit is
@@ -153,7 +153,7 @@ namespace SYMERIX.VSLinkDataProc
                             beforeParentFlag = false;
                             curCommand = referenceCommand;
                         }
-                        dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref cg, ref cg);
+                        dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref customInOut, ref customInOut);
 
                         AddClassData(dte, parentIndex, beforeParentFlag, refClassDic);
                     }
