@@ -232,8 +232,8 @@ namespace SYMERIX.VSLinkDataProc
             }
 
             int splitPos;
-            int splitPos1;
-            int splitPos2;
+            int commaPos;
+            int closeParenPos;
 
             Dictionary<string, List<RefPoint>> pointDic = new Dictionary<string,List<RefPoint>>();
             List<RefPoint> pointList = null;
@@ -245,13 +245,13 @@ namespace SYMERIX.VSLinkDataProc
                 // so every copied line must follow the caption format.
                 string fileName = findData.Substring(0, splitPos);
 
-                splitPos1 = findData.IndexOf(',', splitPos);
-                splitPos2 = findData.IndexOf(')', splitPos1);
+                commaPos = findData.IndexOf(',', splitPos);
+                closeParenPos = findData.IndexOf(')', commaPos);
 
-                int x = int.Parse(findData.Substring(splitPos1 + 1, splitPos2 - splitPos1 - 1));
+                int x = int.Parse(findData.Substring(commaPos + 1, closeParenPos - commaPos - 1));
                 // " - " + "(" Length = 4
                 int lineStartPos = splitPos + 4;
-                int lineNo = int.Parse(findData.Substring(lineStartPos, splitPos1 - lineStartPos));
+                int lineNo = int.Parse(findData.Substring(lineStartPos, commaPos - lineStartPos));
 
                 RefPoint refPoint = new RefPoint(x, lineNo);
 
