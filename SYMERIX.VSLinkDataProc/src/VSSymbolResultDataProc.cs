@@ -38,7 +38,7 @@ namespace SYMERIX.VSLinkDataProc
             // leave the digits.
             Regex pattern = new Regex(" - [0-9]+");
             //探索結果ウインドウを開く
-            Window wnd = dte.Windows.Item("{68487888-204A-11D3-87EB-00C04F7971A5}");
+            Window wnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindFindSymbolResults);
             wnd.Activate();
 
             string caption = wnd.Caption;
@@ -85,7 +85,7 @@ namespace SYMERIX.VSLinkDataProc
         public static VSSRCFindRefResult GetSymbolResult(DTE2 dte, bool beforeDocumentState, Dictionary<string, SelectDocumentData> existDocDic, Window wnd)
         {
             VSSRCFindRefResult refResult = new VSSRCFindRefResult();
-            object cg = new object();
+            object customInOut = new object();
             string startClipboard;
 
             //定義ジャンプ・リファレンスジャンプ コマンド
@@ -122,7 +122,7 @@ namespace SYMERIX.VSLinkDataProc
                     beforeParentFlag = true;
                     curCommand = definitionCommand;
                 }
-                dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref cg, ref cg);
+                dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref customInOut, ref customInOut);
                 AddClassData(dte, parentIndex, beforeParentFlag, refClassDic);
 
                 // An empty first copy means nothing is selected, so only the first hit is
@@ -153,7 +153,7 @@ namespace SYMERIX.VSLinkDataProc
                             beforeParentFlag = false;
                             curCommand = referenceCommand;
                         }
-                        dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref cg, ref cg);
+                        dte.Commands.Raise(curCommand.Guid, curCommand.ID, ref customInOut, ref customInOut);
 
                         AddClassData(dte, parentIndex, beforeParentFlag, refClassDic);
                     }
@@ -232,8 +232,8 @@ namespace SYMERIX.VSLinkDataProc
             }
 
             int splitPos;
-            int splitPos1;
-            int splitPos2;
+            int commaPos;
+            int closeParenPos;
 
             Dictionary<string, List<RefPoint>> pointDic = new Dictionary<string,List<RefPoint>>();
             List<RefPoint> pointList = null;
@@ -245,13 +245,13 @@ namespace SYMERIX.VSLinkDataProc
                 // so every copied line must follow the caption format.
                 string fileName = findData.Substring(0, splitPos);
 
-                splitPos1 = findData.IndexOf(',', splitPos);
-                splitPos2 = findData.IndexOf(')', splitPos1);
+                commaPos = findData.IndexOf(',', splitPos);
+                closeParenPos = findData.IndexOf(')', commaPos);
 
-                int x = int.Parse(findData.Substring(splitPos1 + 1, splitPos2 - splitPos1 - 1));
+                int x = int.Parse(findData.Substring(commaPos + 1, closeParenPos - commaPos - 1));
                 // " - " + "(" Length = 4
                 int lineStartPos = splitPos + 4;
-                int lineNo = int.Parse(findData.Substring(lineStartPos, splitPos1 - lineStartPos));
+                int lineNo = int.Parse(findData.Substring(lineStartPos, commaPos - lineStartPos));
 
                 RefPoint refPoint = new RefPoint(x, lineNo);
 
@@ -273,7 +273,7 @@ namespace SYMERIX.VSLinkDataProc
 
             refResult._refDataList = new List<VSSRCFindRefData>();
 
-            Dictionary<string, Document> existDotumentDic = new Dictionary<string, Document>();
+            Dictionary<string, Document> openedDocumentDic = new Dictionary<string, Document>();
             foreach (string fullName in pointDic.Keys)
             {
                 List<RefPoint> curPointList = pointDic[fullName];
@@ -285,15 +285,15 @@ namespace SYMERIX.VSLinkDataProc
                     documentData._selectionChange = true;
                     sel = (TextSelection)documentData._doc.Selection;
                 }
-                else if (existDotumentDic.ContainsKey(fullName))
+                else if (openedDocumentDic.ContainsKey(fullName))
                 {
-                    sel = (TextSelection)existDotumentDic[fullName].Selection;
+                    sel = (TextSelection)openedDocumentDic[fullName].Selection;
                 }
                 else
                 {
                     Window outWindow = dte.ItemOperations.OpenFile(fullName, EnvDTE.Constants.vsViewKindPrimary);
                     sel = (TextSelection)outWindow.Selection;
-                    existDotumentDic.Add(fullName, outWindow.Document);
+                    openedDocumentDic.Add(fullName, outWindow.Document);
                 }
                 // Moves the caret off any multi-line selection before it is positioned on each
                 // hit.
@@ -423,7 +423,7 @@ namespace SYMERIX.VSLinkDataProc
             if (beforeDocumentState == true)
             {
                 // Closing prompts the user to save if the document was changed while open.
-                foreach (Document curDoc in existDotumentDic.Values)
+                foreach (Document curDoc in openedDocumentDic.Values)
                 {
                     curDoc.Close(EnvDTE.vsSaveChanges.vsSaveChangesPrompt);
                 }
@@ -436,7 +436,7 @@ namespace SYMERIX.VSLinkDataProc
                 }
             }
 
-            existDotumentDic.Clear();
+            openedDocumentDic.Clear();
 
             return refResult;
         }
