@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Xml;
 using SYMERIX.EAGUIDLink.Properties;
 using SYMERIX.EAGUIDLinkInterProcess;
-using InterProcess = MelleMex;
 
 namespace SYMERIX.EAGUIDLink
 {
@@ -68,11 +67,11 @@ namespace SYMERIX.EAGUIDLink
 
             // Handlers are attached after the server starts and before known clients are told the
             // port.
-            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += new InterProcess.ChannelOpenCloseDelegate(OnClientOpen);
-            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent += new InterProcess.ChannelOpenCloseDelegate(OnClientClose);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += new MelleMex.ChannelOpenCloseDelegate(OnClientOpen);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent += new MelleMex.ChannelOpenCloseDelegate(OnClientClose);
             EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent += new GUIDLinkDelegate(OnGUIDLink);
                
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 clientObject.ServerOpen(_serverIPC.PortName);
             }
@@ -82,7 +81,7 @@ namespace SYMERIX.EAGUIDLink
         {
             // A client that fails to take the close notice is ignored so the rest are still told
             // and the server still stops.
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 try
                 {
@@ -95,8 +94,8 @@ namespace SYMERIX.EAGUIDLink
 
             // Removing a new delegate instance works because delegate removal matches on target
             // and method.
-            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent -= new InterProcess.ChannelOpenCloseDelegate(OnClientOpen);
-            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent -= new InterProcess.ChannelOpenCloseDelegate(OnClientClose);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent -= new MelleMex.ChannelOpenCloseDelegate(OnClientOpen);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent -= new MelleMex.ChannelOpenCloseDelegate(OnClientClose);
             EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent -= new GUIDLinkDelegate(OnGUIDLink);
 
             try
@@ -118,7 +117,7 @@ namespace SYMERIX.EAGUIDLink
         public void FileOpen(EA.Repository repository)
         {
             IntPtr hWnd = Process.GetCurrentProcess().MainWindowHandle;
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 GUIDLinkData data = ((EAGUIDLinkClientObject)clientObject).FileOpen(repository.ConnectionString);
                 if (data != null)

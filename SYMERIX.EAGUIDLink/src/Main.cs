@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using SYMERIX.EAGUIDLinkInterProcess;
-using InterProcess = MelleMex;
 using SYMERIX.Common;
 
 namespace SYMERIX.EAGUIDLink
@@ -28,7 +27,7 @@ namespace SYMERIX.EAGUIDLink
             // removed.
             _guidLinkController.Stop();
             _guidLinkController = null;
-            InterProcess.ChannelRegistry.UnRegisterChannel();
+            MelleMex.ChannelRegistry.UnRegisterChannel();
             // Forces finalization of the objects dropped above now rather than at some later
             // point.
             GC.Collect();
