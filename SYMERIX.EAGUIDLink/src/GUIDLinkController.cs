@@ -123,7 +123,7 @@ namespace SYMERIX.EAGUIDLink
                 if (data != null)
                 {
                     EAGUIDLinkResult result = OnGUIDLink(data);
-                    if (result == EAGUIDLinkResult.RESULT_ERROR_NOEXIST)
+                    if (result == EAGUIDLinkResult.ERROR_NOEXISTGUID)
                     {
                         MSGBox.Show(hWnd, string.Format(Resources.ERROR_NOGUID_FORMAT, data._type + " " + data._guid), Resources.TITLE_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
@@ -139,7 +139,7 @@ namespace SYMERIX.EAGUIDLink
             // A null connection accepts any repository. A mismatch fails before any lookup.
             if (data._connection != null && !repository.ConnectionString.Equals(data._connection))
             {
-                return EAGUIDLinkResult.RESULT_ERROR_CONNECT;
+                return EAGUIDLinkResult.ERROR_NOTOPENPROJECT;
             }
 
             LinkType type = data._type;
@@ -148,13 +148,13 @@ namespace SYMERIX.EAGUIDLink
                 // DIAGRAM
                 try
                 {
-                    // Lookup errors for diagrams are swallowed and end as RESULT_ERROR_NOEXIST.
+                    // Lookup errors for diagrams are swallowed and end as ERROR_NOEXISTGUID.
                     // The other lookups are not guarded.
                     EA.Diagram diagram = repository.GetDiagramByGuid(data._guid);
                     if (diagram != null)
                     {
                         repository.OpenDiagram(diagram.DiagramID);
-                        return EAGUIDLinkResult.RESULT_OK;
+                        return EAGUIDLinkResult.SUCCESS;
                     }
                 }
                 catch
@@ -169,7 +169,7 @@ namespace SYMERIX.EAGUIDLink
                     case LinkType.PACKAGE:
                         findObject = repository.GetPackageByGuid(data._guid);
                         break;
-                    case LinkType.CLASS:
+                    case LinkType.ELEMENT:
                         findObject = repository.GetElementByGuid(data._guid);
                         break;
                     case LinkType.ATTRIBUTE:
@@ -178,22 +178,22 @@ namespace SYMERIX.EAGUIDLink
                     case LinkType.METHOD:
                         findObject = repository.GetMethodByGuid(data._guid);
                         break;
-                    case LinkType.SRC_FILENAME:
+                    case LinkType.SRCFILENAME:
                         findObject = GetSRCFilnameObject(data, repository);
                         break;
                 }
                 if (findObject != null)
                 {
                     repository.ShowInProjectView(findObject);
-                    return EAGUIDLinkResult.RESULT_OK;
+                    return EAGUIDLinkResult.SUCCESS;
                 }
             }
-            return EAGUIDLinkResult.RESULT_ERROR_NOEXIST;
+            return EAGUIDLinkResult.ERROR_NOEXISTGUID;
         }
 
         object GetSRCFilnameObject(GUIDLinkData data, EA.Repository repository)
         {
-            // SRC_FILENAME
+            // SRCFILENAME
             if(string.IsNullOrEmpty(data._guid))
             {
                 return null;
@@ -271,7 +271,7 @@ namespace SYMERIX.EAGUIDLink
         private EAGUIDLinkResult OnGUIDLink(GUIDLinkData data)
         {
             EAGUIDLinkResult result = LinkEAGUID(data, _repositry);
-            if (result == EAGUIDLinkResult.RESULT_OK)
+            if (result == EAGUIDLinkResult.SUCCESS)
             {
                 try
                 {
