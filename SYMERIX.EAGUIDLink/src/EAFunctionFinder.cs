@@ -8,7 +8,7 @@ namespace SYMERIX.EAGUIDLink
 {
     public class EAFunctionFinder : EAFinder 
     {
-        public const string _SETEOTYPE_PROPERTY = "property";
+        public const string _STEREOTYPE_PROPERTY = "property";
 
         public EAFunctionFinder(EA.Element data) : base(data)
         {
@@ -36,7 +36,7 @@ namespace SYMERIX.EAGUIDLink
             {
                 if (em.Name.Equals(funcName))
                 {
-                    if (em.Stereotype.Equals(_SETEOTYPE_PROPERTY))
+                    if (em.Stereotype.Equals(_STEREOTYPE_PROPERTY))
                     {
                         return em;
                     }
