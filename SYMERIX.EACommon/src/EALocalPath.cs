@@ -10,7 +10,7 @@ namespace SYMERIX.EACommon
     /// </summary>
     public class EALocalPath
     {
-        private const string LPCALPATH_DATA_FILENAME = "\\Sparx Systems\\EA\\paths.txt";
+        private const string LOCALPATH_DATA_FILENAME = "\\Sparx Systems\\EA\\paths.txt";
     
         private const string LOCALPATH_PATHLIST_ID_FORMAT = "id=";      // ID、文字列比較に使用するので変更時は注意すること
         private const string LOCALPATH_PATHLIST_PATH_FORMAT = "path=";    // path、文字列比較に使用するので変更時は注意すること
@@ -34,7 +34,7 @@ namespace SYMERIX.EACommon
                     string addname = null;
 
                     // 実際の置き換えに使う名前を取得する
-                    string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + LPCALPATH_DATA_FILENAME;
+                    string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + LOCALPATH_DATA_FILENAME;
                     if (System.IO.File.Exists(filePath))
                     {
                         // paths.txt is read as Shift_JIS with ';' separating the fields; a missing
@@ -113,7 +113,7 @@ namespace SYMERIX.EACommon
             string laChangeName = null;
 
             //　実際の置き換えに使う名前を取得する
-            string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + LPCALPATH_DATA_FILENAME;
+            string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + LOCALPATH_DATA_FILENAME;
             if (System.IO.File.Exists(filePath))
             {
                 using (System.IO.StreamReader sr = new System.IO.StreamReader(filePath, System.Text.Encoding.GetEncoding("Shift_JIS")))
