@@ -461,7 +461,7 @@ namespace SYMERIX.EACommon
 
 
         // Diagram文字列を作成する
-        private EALinkData GetTMLinkData(EA.Diagram dlg)
+        private EALinkData GetTMLinkData(EA.Diagram diag)
         {
             // Clears any attribute or method left from an earlier selection so that
             // GetSelectObjectName does not reuse it.
@@ -470,9 +470,9 @@ namespace SYMERIX.EACommon
             EALinkData  ltmlink_data = new EALinkData();
 
             //　名称データ作成
-            ltmlink_data._linkKeyName = _GUID_DIAGRAM_TYPE + dlg.DiagramGUID;
+            ltmlink_data._linkKeyName = _GUID_DIAGRAM_TYPE + diag.DiagramGUID;
             ltmlink_data._linkClassName = null;
-            ltmlink_data._linkTargetEAObject = dlg;
+            ltmlink_data._linkTargetEAObject = diag;
 
             return ltmlink_data;
         }
