@@ -175,13 +175,13 @@ namespace SYMERIX.EACommon
             EA.Element  laelm;
             // Walks ParentID up to zero, prefixing each parent name with '.'; for example B inside
             // A gives "A.B". Each GetElementByID result is used without a null check.
-            int         parkind = elm.ParentID;
+            int         parentId = elm.ParentID;
             //  パッケージの名前取得
-            while (0 != parkind)
+            while (0 != parentId)
             {
-                laelm = repository.GetElementByID(parkind);
+                laelm = repository.GetElementByID(parentId);
                 workname = laelm.Name + _CLASS_CHILD_SEPARATOR + workname;
-                parkind = laelm.ParentID;
+                parentId = laelm.ParentID;
             }
 
             return workname;
