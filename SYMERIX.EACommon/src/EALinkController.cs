@@ -193,36 +193,36 @@ namespace SYMERIX.EACommon
             // guidFormat must use {0} for the GUID and {1} for the one-letter type code, e.g.
             // "{1}{0}" gives "e" followed by the element GUID. Connectors and any other type
             // return an empty string.
-            string format = string.Empty;
+            string typeCode = string.Empty;
             string id = string.Empty;
             switch (_selectObjectType)
             {
                 case EA.ObjectType.otPackage:
-                    format = _GUID_PACKAGE_TYPE;
+                    typeCode = _GUID_PACKAGE_TYPE;
                     EA.Package pack = (EA.Package)_selectObject;
                     id = pack.PackageGUID;
                     break;
 
                 case EA.ObjectType.otElement:
-                    format = _GUID_CLASS_TYPE;
+                    typeCode = _GUID_CLASS_TYPE;
                     EA.Element elm = (EA.Element)_selectObject;
                     id = elm.ElementGUID;
                     break;
 
                 case EA.ObjectType.otDiagram:
-                    format = _GUID_DIAGRAM_TYPE;
+                    typeCode = _GUID_DIAGRAM_TYPE;
                     EA.Diagram diag = (EA.Diagram)_selectObject;
                     id = diag.DiagramGUID;
                     break;
 
                 case EA.ObjectType.otAttribute:
-                    format = _GUID_ATTRIBUTE_TYPE;
+                    typeCode = _GUID_ATTRIBUTE_TYPE;
                     EA.Attribute att = (EA.Attribute)_selectObject;
                     id = att.AttributeGUID;
                     break;
 
                 case EA.ObjectType.otMethod:
-                    format = _GUID_OPPERATION_TYPE;
+                    typeCode = _GUID_OPPERATION_TYPE;
                     EA.Method method = (EA.Method)_selectObject;
                     id = method.MethodGUID;
                     break;
@@ -231,7 +231,7 @@ namespace SYMERIX.EACommon
                     return string.Empty;
             }
 
-            return string.Format(guidFormat, id, format);
+            return string.Format(guidFormat, id, typeCode);
         }
 
         // 選択されているオブジェクトの名前を取得する
