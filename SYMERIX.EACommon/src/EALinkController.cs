@@ -121,18 +121,18 @@ namespace SYMERIX.EACommon
                 // For an element the context item is read again, because a tree selection of an
                 // element can still leave an attribute or operation as the context object; only
                 // those two types take over from the element.
-                EA.ObjectType     lot = repository.GetContextItemType();
-                object  lcl_obj = repository.GetContextObject();
+                EA.ObjectType     contextType = repository.GetContextItemType();
+                object  contextObject = repository.GetContextObject();
 
-                switch(lot)
+                switch(contextType)
                 {
                     // typeの切り替えはEAの仕様によるもの
                     case ObjectType.otAttribute:
-                        tlink_data = GetTMLinkData(repository, (EA.Attribute)lcl_obj, tmlinkProcIndex, addaptLocalPath);
+                        tlink_data = GetTMLinkData(repository, (EA.Attribute)contextObject, tmlinkProcIndex, addaptLocalPath);
                         break;
 
                     case ObjectType.otMethod:
-                        tlink_data = GetTMLinkData(repository, (EA.Method)lcl_obj, tmlinkProcIndex, addaptLocalPath);
+                        tlink_data = GetTMLinkData(repository, (EA.Method)contextObject, tmlinkProcIndex, addaptLocalPath);
                         break;
 
                     default:
