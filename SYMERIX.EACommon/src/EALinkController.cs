@@ -436,10 +436,10 @@ namespace SYMERIX.EACommon
             _selectObject = null;
 
             IntPtr target_window = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
-            object lcl_obj = null;
+            object selectedItem = null;
             // The tree selection type is stored before it is checked, and is reset to otNone on
             // rejection so the state never holds a type without an object.
-            _selectObjectType = repository.GetTreeSelectedItem(out lcl_obj);
+            _selectObjectType = repository.GetTreeSelectedItem(out selectedItem);
             switch (_selectObjectType)
             {
                 case EA.ObjectType.otElement:
@@ -447,7 +447,7 @@ namespace SYMERIX.EACommon
                 case EA.ObjectType.otDiagram:
                 case EA.ObjectType.otAttribute:
                 case EA.ObjectType.otMethod:
-                    _selectObject = lcl_obj;
+                    _selectObject = selectedItem;
                     break;
                 default:
                     _selectObject = null;
