@@ -121,18 +121,18 @@ namespace SYMERIX.EACommon
                 // For an element the context item is read again, because a tree selection of an
                 // element can still leave an attribute or operation as the context object; only
                 // those two types take over from the element.
-                EA.ObjectType     lot = repository.GetContextItemType();
-                object  lcl_obj = repository.GetContextObject();
+                EA.ObjectType     contextType = repository.GetContextItemType();
+                object  contextObject = repository.GetContextObject();
 
-                switch(lot)
+                switch(contextType)
                 {
                     // typeの切り替えはEAの仕様によるもの
                     case ObjectType.otAttribute:
-                        tlink_data = GetTMLinkData(repository, (EA.Attribute)lcl_obj, tmlinkProcIndex, addaptLocalPath);
+                        tlink_data = GetTMLinkData(repository, (EA.Attribute)contextObject, tmlinkProcIndex, addaptLocalPath);
                         break;
 
                     case ObjectType.otMethod:
-                        tlink_data = GetTMLinkData(repository, (EA.Method)lcl_obj, tmlinkProcIndex, addaptLocalPath);
+                        tlink_data = GetTMLinkData(repository, (EA.Method)contextObject, tmlinkProcIndex, addaptLocalPath);
                         break;
 
                     default:
@@ -175,13 +175,13 @@ namespace SYMERIX.EACommon
             EA.Element  laelm;
             // Walks ParentID up to zero, prefixing each parent name with '.'; for example B inside
             // A gives "A.B". Each GetElementByID result is used without a null check.
-            int         parkind = elm.ParentID;
+            int         parentId = elm.ParentID;
             //  パッケージの名前取得
-            while (0 != parkind)
+            while (0 != parentId)
             {
-                laelm = repository.GetElementByID(parkind);
+                laelm = repository.GetElementByID(parentId);
                 workname = laelm.Name + _CLASS_CHILD_SEPARATOR + workname;
-                parkind = laelm.ParentID;
+                parentId = laelm.ParentID;
             }
 
             return workname;
@@ -193,36 +193,36 @@ namespace SYMERIX.EACommon
             // guidFormat must use {0} for the GUID and {1} for the one-letter type code, e.g.
             // "{1}{0}" gives "e" followed by the element GUID. Connectors and any other type
             // return an empty string.
-            string format = string.Empty;
+            string typeCode = string.Empty;
             string id = string.Empty;
             switch (_selectObjectType)
             {
                 case EA.ObjectType.otPackage:
-                    format = _GUID_PACKAGE_TYPE;
+                    typeCode = _GUID_PACKAGE_TYPE;
                     EA.Package pack = (EA.Package)_selectObject;
                     id = pack.PackageGUID;
                     break;
 
                 case EA.ObjectType.otElement:
-                    format = _GUID_CLASS_TYPE;
+                    typeCode = _GUID_CLASS_TYPE;
                     EA.Element elm = (EA.Element)_selectObject;
                     id = elm.ElementGUID;
                     break;
 
                 case EA.ObjectType.otDiagram:
-                    format = _GUID_DIAGRAM_TYPE;
+                    typeCode = _GUID_DIAGRAM_TYPE;
                     EA.Diagram diag = (EA.Diagram)_selectObject;
                     id = diag.DiagramGUID;
                     break;
 
                 case EA.ObjectType.otAttribute:
-                    format = _GUID_ATTRIBUTE_TYPE;
+                    typeCode = _GUID_ATTRIBUTE_TYPE;
                     EA.Attribute att = (EA.Attribute)_selectObject;
                     id = att.AttributeGUID;
                     break;
 
                 case EA.ObjectType.otMethod:
-                    format = _GUID_OPPERATION_TYPE;
+                    typeCode = _GUID_OPPERATION_TYPE;
                     EA.Method method = (EA.Method)_selectObject;
                     id = method.MethodGUID;
                     break;
@@ -231,7 +231,7 @@ namespace SYMERIX.EACommon
                     return string.Empty;
             }
 
-            return string.Format(guidFormat, id, format);
+            return string.Format(guidFormat, id, typeCode);
         }
 
         // 選択されているオブジェクトの名前を取得する
@@ -436,10 +436,10 @@ namespace SYMERIX.EACommon
             _selectObject = null;
 
             IntPtr target_window = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
-            object lcl_obj = null;
+            object selectedItem = null;
             // The tree selection type is stored before it is checked, and is reset to otNone on
             // rejection so the state never holds a type without an object.
-            _selectObjectType = repository.GetTreeSelectedItem(out lcl_obj);
+            _selectObjectType = repository.GetTreeSelectedItem(out selectedItem);
             switch (_selectObjectType)
             {
                 case EA.ObjectType.otElement:
@@ -447,7 +447,7 @@ namespace SYMERIX.EACommon
                 case EA.ObjectType.otDiagram:
                 case EA.ObjectType.otAttribute:
                 case EA.ObjectType.otMethod:
-                    _selectObject = lcl_obj;
+                    _selectObject = selectedItem;
                     break;
                 default:
                     _selectObject = null;
@@ -461,7 +461,7 @@ namespace SYMERIX.EACommon
 
 
         // Diagram文字列を作成する
-        private EALinkData GetTMLinkData(EA.Diagram dlg)
+        private EALinkData GetTMLinkData(EA.Diagram diag)
         {
             // Clears any attribute or method left from an earlier selection so that
             // GetSelectObjectName does not reuse it.
@@ -470,9 +470,9 @@ namespace SYMERIX.EACommon
             EALinkData  ltmlink_data = new EALinkData();
 
             //　名称データ作成
-            ltmlink_data._linkKeyName = _GUID_DIAGRAM_TYPE + dlg.DiagramGUID;
+            ltmlink_data._linkKeyName = _GUID_DIAGRAM_TYPE + diag.DiagramGUID;
             ltmlink_data._linkClassName = null;
-            ltmlink_data._linkTargetEAObject = dlg;
+            ltmlink_data._linkTargetEAObject = diag;
 
             return ltmlink_data;
         }

@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Xml;
 using SYMERIX.EAGUIDLink.Properties;
 using SYMERIX.EAGUIDLinkInterProcess;
-using InterProcess = MelleMex;
 
 namespace SYMERIX.EAGUIDLink
 {
@@ -68,11 +67,11 @@ namespace SYMERIX.EAGUIDLink
 
             // Handlers are attached after the server starts and before known clients are told the
             // port.
-            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += new InterProcess.ChannelOpenCloseDelegate(OnClientOpen);
-            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent += new InterProcess.ChannelOpenCloseDelegate(OnClientClose);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent += new MelleMex.ChannelOpenCloseDelegate(OnClientOpen);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent += new MelleMex.ChannelOpenCloseDelegate(OnClientClose);
             EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent += new GUIDLinkDelegate(OnGUIDLink);
                
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 clientObject.ServerOpen(_serverIPC.PortName);
             }
@@ -82,7 +81,7 @@ namespace SYMERIX.EAGUIDLink
         {
             // A client that fails to take the close notice is ignored so the rest are still told
             // and the server still stops.
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 try
                 {
@@ -95,8 +94,8 @@ namespace SYMERIX.EAGUIDLink
 
             // Removing a new delegate instance works because delegate removal matches on target
             // and method.
-            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent -= new InterProcess.ChannelOpenCloseDelegate(OnClientOpen);
-            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent -= new InterProcess.ChannelOpenCloseDelegate(OnClientClose);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientOpenEvent -= new MelleMex.ChannelOpenCloseDelegate(OnClientOpen);
+            EAGUIDLinkServerHelperClass.GetInstance().ClientCloseEvent -= new MelleMex.ChannelOpenCloseDelegate(OnClientClose);
             EAGUIDLinkServerHelperClass.GetInstance().LinkEAGUIDEvent -= new GUIDLinkDelegate(OnGUIDLink);
 
             try
@@ -118,13 +117,13 @@ namespace SYMERIX.EAGUIDLink
         public void FileOpen(EA.Repository repository)
         {
             IntPtr hWnd = Process.GetCurrentProcess().MainWindowHandle;
-            foreach (InterProcess.ClientObject clientObject in _serverIPC.ClientObjectList)
+            foreach (MelleMex.ClientObject clientObject in _serverIPC.ClientObjectList)
             {
                 GUIDLinkData data = ((EAGUIDLinkClientObject)clientObject).FileOpen(repository.ConnectionString);
                 if (data != null)
                 {
                     EAGUIDLinkResult result = OnGUIDLink(data);
-                    if (result == EAGUIDLinkResult.RESULT_ERROR_NOEXIST)
+                    if (result == EAGUIDLinkResult.ERROR_NOEXISTGUID)
                     {
                         MSGBox.Show(hWnd, string.Format(Resources.ERROR_NOGUID_FORMAT, data._type + " " + data._guid), Resources.TITLE_WARNING, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
@@ -140,7 +139,7 @@ namespace SYMERIX.EAGUIDLink
             // A null connection accepts any repository. A mismatch fails before any lookup.
             if (data._connection != null && !repository.ConnectionString.Equals(data._connection))
             {
-                return EAGUIDLinkResult.RESULT_ERROR_CONNECT;
+                return EAGUIDLinkResult.ERROR_NOTOPENPROJECT;
             }
 
             LinkType type = data._type;
@@ -149,13 +148,13 @@ namespace SYMERIX.EAGUIDLink
                 // DIAGRAM
                 try
                 {
-                    // Lookup errors for diagrams are swallowed and end as RESULT_ERROR_NOEXIST.
+                    // Lookup errors for diagrams are swallowed and end as ERROR_NOEXISTGUID.
                     // The other lookups are not guarded.
                     EA.Diagram diagram = repository.GetDiagramByGuid(data._guid);
                     if (diagram != null)
                     {
                         repository.OpenDiagram(diagram.DiagramID);
-                        return EAGUIDLinkResult.RESULT_OK;
+                        return EAGUIDLinkResult.SUCCESS;
                     }
                 }
                 catch
@@ -170,7 +169,7 @@ namespace SYMERIX.EAGUIDLink
                     case LinkType.PACKAGE:
                         findObject = repository.GetPackageByGuid(data._guid);
                         break;
-                    case LinkType.CLASS:
+                    case LinkType.ELEMENT:
                         findObject = repository.GetElementByGuid(data._guid);
                         break;
                     case LinkType.ATTRIBUTE:
@@ -179,22 +178,22 @@ namespace SYMERIX.EAGUIDLink
                     case LinkType.METHOD:
                         findObject = repository.GetMethodByGuid(data._guid);
                         break;
-                    case LinkType.SRC_FILENAME:
+                    case LinkType.SRCFILENAME:
                         findObject = GetSRCFilnameObject(data, repository);
                         break;
                 }
                 if (findObject != null)
                 {
                     repository.ShowInProjectView(findObject);
-                    return EAGUIDLinkResult.RESULT_OK;
+                    return EAGUIDLinkResult.SUCCESS;
                 }
             }
-            return EAGUIDLinkResult.RESULT_ERROR_NOEXIST;
+            return EAGUIDLinkResult.ERROR_NOEXISTGUID;
         }
 
         object GetSRCFilnameObject(GUIDLinkData data, EA.Repository repository)
         {
-            // SRC_FILENAME
+            // SRCFILENAME
             if(string.IsNullOrEmpty(data._guid))
             {
                 return null;
@@ -272,7 +271,7 @@ namespace SYMERIX.EAGUIDLink
         private EAGUIDLinkResult OnGUIDLink(GUIDLinkData data)
         {
             EAGUIDLinkResult result = LinkEAGUID(data, _repositry);
-            if (result == EAGUIDLinkResult.RESULT_OK)
+            if (result == EAGUIDLinkResult.SUCCESS)
             {
                 try
                 {
