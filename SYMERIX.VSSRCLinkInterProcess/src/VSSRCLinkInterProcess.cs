@@ -50,7 +50,7 @@ namespace SYMERIX.VSSRCLinkInterProcess
             if (LinkVSSRCEvent != null)
             {
                 // If several handlers are attached, only the last one's return value comes back.
-                return (VSSRCLinkResult)LinkVSSRCEvent(data);
+                return LinkVSSRCEvent(data);
             }
 
             return VSSRCLinkResult.CommandExecuteError;
@@ -60,7 +60,7 @@ namespace SYMERIX.VSSRCLinkInterProcess
         {
             if (FindRefVSSRCEvent != null)
             {
-                return (VSSRCFindRefResult)FindRefVSSRCEvent(data, beforeDocumentState);
+                return FindRefVSSRCEvent(data, beforeDocumentState);
             }
 
             // With no handler, an empty result object is returned, never null.
