@@ -52,11 +52,11 @@ namespace SYMERIX.Common
         /// </summary>
         private DialogResult Show(string messageBoxText, string caption, MessageBoxButtons button, MessageBoxIcon icon)
         {
-            IntPtr hWnd = WinAPI.GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
+            IntPtr hInstance = WinAPI.GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
             IntPtr dwThreadId = WinAPI.GetCurrentThreadId();
 
             m_hookProc = new WinAPI.HOOKPROC(HookProc);
-            m_hHook = WinAPI.SetWindowsHookEx(WinAPI.WH_CBT, m_hookProc, hWnd, dwThreadId);
+            m_hHook = WinAPI.SetWindowsHookEx(WinAPI.WH_CBT, m_hookProc, hInstance, dwThreadId);
 
             // No window behind the handle (Mono reports none as the main window) means no owner.
             DialogResult result = MessageBox.Show(m_ownerWindow.Handle == IntPtr.Zero ? null : m_ownerWindow, messageBoxText, caption, button, icon);
