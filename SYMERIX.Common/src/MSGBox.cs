@@ -83,12 +83,12 @@ namespace SYMERIX.Common
 
                 WinAPI.SetWindowPos(wParam, 0, x, y, 0, 0, WinAPI.SWP_NOSIZE | WinAPI.SWP_NOZORDER | WinAPI.SWP_NOACTIVATE);
 
-                IntPtr ptr = WinAPI.CallNextHookEx(m_hHook, nCode, wParam, lParam);
+                IntPtr nextHookResult = WinAPI.CallNextHookEx(m_hHook, nCode, wParam, lParam);
 
                 WinAPI.UnhookWindowsHookEx(m_hHook);
                 m_hHook = (IntPtr)0;
 
-                return ptr;
+                return nextHookResult;
             }
 
             return WinAPI.CallNextHookEx(m_hHook, nCode, wParam, lParam);
