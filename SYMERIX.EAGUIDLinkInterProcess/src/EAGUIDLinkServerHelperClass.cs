@@ -21,7 +21,7 @@ namespace SYMERIX.EAGUIDLinkInterProcess
             return _instance;
         }
 
-        private GUIDLinkDelegate _linkEVGUIDEvent;
+        private GUIDLinkDelegate _linkEAGUIDEvent;
         public event GUIDLinkDelegate LinkEAGUIDEvent
         {
             add
@@ -31,9 +31,9 @@ namespace SYMERIX.EAGUIDLinkInterProcess
                 {
                     // Lock-free add: combine from a snapshot and swap it in only if no other
                     // thread changed the field in between; otherwise retry.
-                    GUIDLinkDelegate preHandler = _linkEVGUIDEvent;
+                    GUIDLinkDelegate preHandler = _linkEAGUIDEvent;
                     GUIDLinkDelegate newHandler = (GUIDLinkDelegate)System.Delegate.Combine(preHandler, value);
-                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEVGUIDEvent, newHandler, preHandler);
+                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEAGUIDEvent, newHandler, preHandler);
                     isSuccess = handler == preHandler;
                 } while (!isSuccess);
             }
@@ -43,11 +43,11 @@ namespace SYMERIX.EAGUIDLinkInterProcess
                 bool isSuccess = false;
                 do
                 {
-                    GUIDLinkDelegate preHandler = _linkEVGUIDEvent;
+                    GUIDLinkDelegate preHandler = _linkEAGUIDEvent;
                     // Removing a handler that was never added leaves the list unchanged; removing
                     // the last one leaves the field null.
                     GUIDLinkDelegate newHandler = (GUIDLinkDelegate)System.Delegate.Remove(preHandler, value);
-                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEVGUIDEvent, newHandler, preHandler);
+                    GUIDLinkDelegate handler = System.Threading.Interlocked.CompareExchange<GUIDLinkDelegate>(ref _linkEAGUIDEvent, newHandler, preHandler);
                     isSuccess = handler == preHandler;
                 } while (!isSuccess);
             }
@@ -55,10 +55,10 @@ namespace SYMERIX.EAGUIDLinkInterProcess
 
         public EAGUIDLinkResult LinkEAGUID(GUIDLinkData data) 
         {
-            if (_linkEVGUIDEvent != null) 
+            if (_linkEAGUIDEvent != null) 
             {
                 // With several handlers subscribed, only the last one's result is returned.
-                return _linkEVGUIDEvent(data);
+                return _linkEAGUIDEvent(data);
             }
 
             return EAGUIDLinkResult.ERROR_OTHER;
