@@ -95,11 +95,11 @@ namespace MelleMex
             {
                 return -1;
             }
-            string index = channelName.Substring(portName.Length, channelName.Length - portName.Length);
-            int o;
-            if (int.TryParse(index, out o))
+            string suffixText = channelName.Substring(portName.Length, channelName.Length - portName.Length);
+            int suffixIndex;
+            if (int.TryParse(suffixText, out suffixIndex))
             {
-                return o;
+                return suffixIndex;
             }
             return -1;
         }
