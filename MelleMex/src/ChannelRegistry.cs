@@ -202,13 +202,13 @@ namespace MelleMex
                     List<byte> list = new List<byte>(src);
                     // List.Remove drops only the first match; if the index is not present, nothing
                     // is written.
-                    bool b = list.Remove(index);
-                    if (b && list.Count > 0)
+                    bool removed = list.Remove(index);
+                    if (removed && list.Count > 0)
                     {
                         pathKey.SetValue(appPortName, list.ToArray());
                         list.Clear();
                     }
-                    else if (b && list.Count == 0)
+                    else if (removed && list.Count == 0)
                     {
                         // Deletes the value instead of writing an empty array, so readers see null
                         // and treat the name as never registered.
@@ -305,13 +305,13 @@ namespace MelleMex
                 {
                     string[] srcAry = (string[])o;
                     List<string> list = new List<string>(srcAry);
-                    bool b = list.Remove(portName);
-                    if (b && list.Count > 0)
+                    bool removed = list.Remove(portName);
+                    if (removed && list.Count > 0)
                     {
                         pathKey.SetValue(parameterName, list.ToArray());
                         list.Clear();
                     }
-                    else if (b && list.Count == 0)
+                    else if (removed && list.Count == 0)
                     {
                         pathKey.DeleteValue(parameterName);
                     }
