@@ -111,8 +111,8 @@ namespace MelleMex
                 //指定したアプリケーションポートが一度も登録されていない場合は1を返す
                 //既に登録されていた場合は登録されているポートに無く、
                 //連続した部分の後方を使用するポートとして返す（1-3が使用されていたら4）
-                object o = pathKey.GetValue(appPortName);
-                if (o == null)
+                object value = pathKey.GetValue(appPortName);
+                if (value == null)
                 {
                     // 1 is the lowest index handed out; 0 is returned only when the read fails.
                     return 1;
@@ -121,7 +121,7 @@ namespace MelleMex
                 {
                     // The value is expected as REG_BINARY; any other stored type makes the cast
                     // throw, and the catch turns that into 0.
-                    byte[] indexes = (byte[])o;
+                    byte[] indexes = (byte[])value;
                     List<byte> list = new List<byte>(indexes);
                     list.Sort();
                     // Finds the first gap in the sorted list, e.g. {1,2,4} gives 3 and {1,2,3}
@@ -162,15 +162,15 @@ namespace MelleMex
             RegistryKey pathKey = Registry.CurrentUser.CreateSubKey(_CHANNEL_PORT_KEYNAME);
             try
             {
-                object o = pathKey.GetValue(appPortName);
-                if (o == null)
+                object value = pathKey.GetValue(appPortName);
+                if (value == null)
                 {
                     byte[] indexes = new byte[] { index };
                     pathKey.SetValue(appPortName, indexes);
                 }
                 else
                 {
-                    byte[] src = (byte[])o;
+                    byte[] src = (byte[])value;
                     // Copies into an array one longer, because registry values are replaced whole
                     // and cannot be grown in place.
                     byte[] indexes = new byte[src.Length + 1];
@@ -195,10 +195,10 @@ namespace MelleMex
             RegistryKey pathKey = Registry.CurrentUser.CreateSubKey(_CHANNEL_PORT_KEYNAME);
             try
             {
-                object o = pathKey.GetValue(appPortName);
-                if (o != null)
+                object value = pathKey.GetValue(appPortName);
+                if (value != null)
                 {
-                    byte[] src = (byte[])o;
+                    byte[] src = (byte[])value;
                     List<byte> list = new List<byte>(src);
                     // List.Remove drops only the first match; if the index is not present, nothing
                     // is written.
@@ -247,8 +247,8 @@ namespace MelleMex
             string portName = appPortName + index.ToString("X2");
             try
             {
-                object o = pathKey.GetValue(parameterName);
-                if (o == null)
+                object value = pathKey.GetValue(parameterName);
+                if (value == null)
                 {
                     string[] names = new string[]{portName};
                     pathKey.SetValue(parameterName, names);
@@ -257,7 +257,7 @@ namespace MelleMex
                 {
                     // The value is expected as REG_MULTI_SZ; a different stored type throws out of
                     // this method.
-                    string[] srcAry = (string[])o;
+                    string[] srcAry = (string[])value;
                     // Names are compared case-sensitively; an existing name returns early and
                     // leaves the list unchanged.
                     foreach (string sName in srcAry)
@@ -300,10 +300,10 @@ namespace MelleMex
             }
             try
             {
-                object o = pathKey.GetValue(parameterName);
-                if (o != null)
+                object value = pathKey.GetValue(parameterName);
+                if (value != null)
                 {
-                    string[] srcAry = (string[])o;
+                    string[] srcAry = (string[])value;
                     List<string> list = new List<string>(srcAry);
                     bool removed = list.Remove(portName);
                     if (removed && list.Count > 0)
@@ -344,8 +344,8 @@ namespace MelleMex
             RegistryKey pathKey = Registry.CurrentUser.CreateSubKey(subKey);
             try
             {
-                object o = pathKey.GetValue(parameterName);
-                if (o == null)
+                object value = pathKey.GetValue(parameterName);
+                if (value == null)
                 {
                     // A missing value yields an empty array, never null, so callers can loop over
                     // the result directly.
@@ -353,7 +353,7 @@ namespace MelleMex
                 }
                 else
                 {
-                    return (string[])o;
+                    return (string[])value;
                 }
             }
             finally
