@@ -226,10 +226,10 @@ namespace SYMERIX.LinkInterProcess
         /// The point list is never empty after construction, because it always holds the point
         /// passed here, even a null one.
         /// </summary>
-        public VSSRCFindRefPointData(string attrMethodName, TMLinkAttribueMethod attrMethodNameData, RefPoint point)
+        public VSSRCFindRefPointData(string attrMethodName, TMLinkAttribueMethod attrMethodData, RefPoint point)
         {
             _atterMethodName = attrMethodName;
-            _attribulteMethodData = attrMethodNameData;
+            _attribulteMethodData = attrMethodData;
             _lineList.Add(point);
         }
 
