@@ -27,14 +27,12 @@ namespace SYMERIX.VSSRCLinkInterProcess
         }
 
         /// <summary>
-        /// Lazy singleton with no locking; two threads calling this at the same moment could each
-        /// create an instance, and handlers attached to the losing one would never be called.
+        /// Lazy singleton; concurrent first calls keep only the first instance made.
         /// </summary>
         public static VSSRCLinkServerHelperClass GetInstance()
         {
             if (_instance == null)
             {
-                // Concurrent first calls keep only the first instance made.
                 Interlocked.CompareExchange(ref _instance, new VSSRCLinkServerHelperClass(), null);
             }
 
