@@ -15,13 +15,6 @@ using SYMERIX.XDDPExcelAddin.Properties;
 
 namespace SYMERIX.XDDPExcelAddin.TM
 {
-	public class XDDPExcelLinkResult
-	{
-		public XDDPExcelLinkResultType		_type;
-		public string						_openFilename;
-		public string						_errMsg;
-	}
-
 	public class MIEAGUIDLink : EAGUIDLinkHandler, ILinkHandler, IDisposable
 	{
 		const string				_GUID_FORMAT = "{{{0}}}";
