@@ -122,7 +122,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // 「操作を親とした親子(グループ)行の任意追加_要求編集セルから行挿入オプションの追加_20191023 add end 」
 
             // エラー
-            bool isError = false;
+            bool isSuccess = false;
             // コントローラー操作クラスの取得
             WinDirController windir = new WinDirController();
 
@@ -136,27 +136,27 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     if (windir.SetOutputFileName())
                     {
                         // エラーを消す
-                        isError = true;
+                        isSuccess = true;
                     }
                 }
                 else
                 {
                     // エラーを消す
-                    isError = true;
+                    isSuccess = true;
                 }
             }
 
             // 次の処理
-            if (isError == false)
+            if (isSuccess == false)
             {
                 // Stops here when SetFolderList does not return NONE, or when the export button
-                // was used and SetOutputFileName returned false. Despite its name, isError is true
+                // was used and SetOutputFileName returned false. isSuccess is true
                 // on the path that continues.
                 return;
             }
 
             // エラーを消す
-            isError = false;
+            isSuccess = false;
 
             //ストップウォッチ
             Stopwatch sw = new Stopwatch();
@@ -175,13 +175,13 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 if (button == _folderMakeTMButton)
                 {
                     // 構造体を保持
-                    TMController tmcontroloer = TMController.Instance;
+                    TMController tmController = TMController.Instance;
                     // The TM controller must be given the folder structure before the dialog
                     // opens, because the dialog takes the controller as its source.
-                    tmcontroloer.SetStructure(windir.StructureWinDir);
+                    tmController.SetStructure(windir.StructureWinDir);
 
                     // 要求を選択させてTM書き込み
-                    using (TMInsertProcWnd frm = new TMInsertProcWnd(tmcontroloer, isRequestInlineModel: false))
+                    using (TMInsertProcWnd frm = new TMInsertProcWnd(tmController, isRequestInlineModel: false))
                     {
                         // Modal call, so the dialog is disposed only after the user closes it.
                         frm.ShowDialog();
@@ -194,8 +194,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     {
                         //ストップウォッチ停止
                         sw.Stop();
-                        // isError is set here but not read again in this method.
-                        isError = true;
+                        // isSuccess is set here but not read again in this method.
+                        isSuccess = true;
 
                         // If the export returns false, nothing is shown here.
                         MSGBox.Show((IntPtr)(Globals.ThisAddIn.Application.Hwnd),
@@ -252,17 +252,17 @@ namespace SYMERIX.XDDPExcelAddin.TM
             ribbonView = (sender as TMRibbonView);
             if (ribbonView != null)
             {
-                bool ret = false;
+                bool enable = false;
                 // A single selected cell in a column selection counts as valid. Both conditions
                 // are needed, and any multi-cell selection disables the button.
                 if (!ribbonView.SelectionState._multiCell &&
                     ribbonView.SelectionState._column)
                 {
-                    ret = true;
+                    enable = true;
                 }
                 // Only the make-TM button is affected here; the export button keeps the state from
                 // the sheet event.
-                _folderMakeTMButton.Enabled = ret;
+                _folderMakeTMButton.Enabled = enable;
 
                 // Refreshes the face state in case the shown child is the button that just
                 // changed.
