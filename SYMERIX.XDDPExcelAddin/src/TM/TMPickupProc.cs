@@ -159,7 +159,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             Excel.XlCalculation orgCalc = Excel.XlCalculation.xlCalculationAutomatic;
             Excel.Range pickupRange = null;
 
-            bool bMutliAndFlag = searchConditionItem.MultiOrFlag;
+            bool bMultiOrFlag = searchConditionItem.MultiOrFlag;
             bool bShowParent = searchConditionItem.ShowParent;
 
             if (bScreenProc)
@@ -200,7 +200,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                             outlinePickupShowList = outlinePickupShowDic[i];
                         }
 
-                        if (rangeValues.CheckPickupHit(i, searchOrder, searchConditionItem, bMutliAndFlag))
+                        if (rangeValues.CheckPickupHit(i, searchOrder, searchConditionItem, bMultiOrFlag))
                         {
 
                             // On the first hit that carries outline show offsets, collection

@@ -143,32 +143,32 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 for (var row = startRow; row <= tmRng.Rows.Count; row++)
                 {
-                    string conditionRow = Convert.ToString(tmRng.Cells[row, 2].Value);
+                    string searchCondition = Convert.ToString(tmRng.Cells[row, 2].Value);
                     string conditionName = Convert.ToString(tmRng.Cells[row, 3].Value);
 
                     // A real boolean cell is used as is; otherwise only the text "true", ignoring
                     // case, counts as true, and a number cell counts as false.
-                    bool isParent = tmRng.Cells[row, 4].Value is bool ? (bool)tmRng.Cells[row, 4].Value : string.Equals(Convert.ToString(tmRng.Cells[row, 4].Value), "true", StringComparison.OrdinalIgnoreCase);
+                    bool showParent = tmRng.Cells[row, 4].Value is bool ? (bool)tmRng.Cells[row, 4].Value : string.Equals(Convert.ToString(tmRng.Cells[row, 4].Value), "true", StringComparison.OrdinalIgnoreCase);
 
-                    bool isAutoLeveling = false;
+                    bool multiOrFlag = false;
                     if ((tmRng.Cells[row, 5].Value is bool))
                     {
-                        isAutoLeveling = (bool)tmRng.Cells[row, 5].Value;
+                        multiOrFlag = (bool)tmRng.Cells[row, 5].Value;
                     }
                     else
                     {
-                        string autoLevelingRowStr = Convert.ToString(tmRng.Cells[row, 5].Value);
-                        if (!string.IsNullOrEmpty(autoLevelingRowStr) && autoLevelingRowStr.Equals("true", StringComparison.OrdinalIgnoreCase))
-                            isAutoLeveling = true;
+                        string multiOrText = Convert.ToString(tmRng.Cells[row, 5].Value);
+                        if (!string.IsNullOrEmpty(multiOrText) && multiOrText.Equals("true", StringComparison.OrdinalIgnoreCase))
+                            multiOrFlag = true;
                     }
 
-                    object virtualColumn = TMPickupSearchConditionItem.GetValueObject(tmRng.Cells[row, 6]);
-                    object matchedColumn = TMPickupSearchConditionItem.GetValueObject(tmRng.Cells[row, 7]);
+                    object rowPickup = TMPickupSearchConditionItem.GetValueObject(tmRng.Cells[row, 6]);
+                    object columnPickup = TMPickupSearchConditionItem.GetValueObject(tmRng.Cells[row, 7]);
 
                     // Rows that lack a condition or a name are skipped, while the loop still runs
                     // on to the end of the region.
-                    if (!string.IsNullOrEmpty(conditionRow) && !string.IsNullOrEmpty(conditionName))
-                        _searchConditionList.Add(new TMPickupSearchConditionItem(conditionName, conditionRow, isParent, isAutoLeveling, virtualColumn, matchedColumn));
+                    if (!string.IsNullOrEmpty(searchCondition) && !string.IsNullOrEmpty(conditionName))
+                        _searchConditionList.Add(new TMPickupSearchConditionItem(conditionName, searchCondition, showParent, multiOrFlag, rowPickup, columnPickup));
                 }
             }
             catch (Exception)
