@@ -214,12 +214,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			int st = ((projRange.Row - currRange.Row) + 1) + 1;
 			try {
 				for (int rIndex = st; rIndex <= currRange.Rows.Count; rIndex++) {
-					// Columns 2 to 4 of the region hold name, url and remark, which is why at
-					// least four columns are required.
-					String name = currRange.Cells[rIndex, PosOfCell].Value;
-					String url = currRange.Cells[rIndex, PosOfCell + 1].Value;
-					String remark = currRange.Cells[rIndex, PosOfCell + 2].Value;
-					_LinkPathList.Add(new ModelLinkPathItem(name, remark, url));
+					// Columns 2 to 4 of the region hold modelFileName, searchCondition and name,
+					// which is why at least four columns are required.
+					String modelFileName = currRange.Cells[rIndex, PosOfCell].Value;
+					String searchCondition = currRange.Cells[rIndex, PosOfCell + 1].Value;
+					String name = currRange.Cells[rIndex, PosOfCell + 2].Value;
+					_LinkPathList.Add(new ModelLinkPathItem(modelFileName, name, searchCondition));
 				}
 			} catch {
 				return false;

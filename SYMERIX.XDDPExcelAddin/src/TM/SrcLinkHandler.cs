@@ -368,13 +368,14 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 for (; row <= rangeObj.Rows.Count; row++)
                 {
-                    string group = rangeObj.Cells[row, 2].Value;
-                    string subgroup = rangeObj.Cells[row, 3].Value;
-                    string style = rangeObj.Cells[row, 4].Value;
-                    string form = rangeObj.Cells[row, 5].Value;
+                    string sourcePathID = rangeObj.Cells[row, 2].Value;
+                    string destPathID = rangeObj.Cells[row, 3].Value;
+                    string searchCondition = rangeObj.Cells[row, 4].Value;
+                    string name = rangeObj.Cells[row, 5].Value;
 
-                    // The constructor takes form before style, the reverse of their column order.
-                    _LinkPathList.Add(new SRCLinkPathItem(group, subgroup, form, style));
+                    // The constructor takes name before searchCondition, the reverse of their column
+                    // order.
+                    _LinkPathList.Add(new SRCLinkPathItem(sourcePathID, destPathID, name, searchCondition));
                 }
             }
             catch
