@@ -353,20 +353,20 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 return null;
             }
             int currLevel = (int)range.EntireColumn.OutlineLevel;
-            Range beforeRange = range.Offset[System.Type.Missing, 1];
-            int beforeLevel = (int)beforeRange.EntireColumn.OutlineLevel;
+            Range nextRange = range.Offset[System.Type.Missing, 1];
+            int nextLevel = (int)nextRange.EntireColumn.OutlineLevel;
             // Attributes and methods sit in the column to the right only when it is one outline
             // level deeper; at the same or a shallower level the class has no member columns.
-            if (currLevel >= beforeLevel)
+            if (currLevel >= nextLevel)
             {
                 return null;
             }
-            Range nextRange = TMPickupProc.GetSameColumOutlineRange(beforeRange, tmNameRange, GET_TMROW_TYPE.TM_NAMERANGE);
-            if (nextRange == null)
+            Range findRange = TMPickupProc.GetSameColumOutlineRange(nextRange, tmNameRange, GET_TMROW_TYPE.TM_NAMERANGE);
+            if (findRange == null)
             {
                 return null;
             }
-            return GetAttributeMethodRangeProc(nextRange, attributeMethod, tmNameRange);
+            return GetAttributeMethodRangeProc(findRange, attributeMethod, tmNameRange);
         }
 
         /// <summary>
