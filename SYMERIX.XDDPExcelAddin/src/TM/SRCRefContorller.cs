@@ -354,12 +354,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 // exception are still shown.
                 if (refReleationRnageDic.Count > 0)
                 {
-                    Color squiggleColor = Settings.Default.ENV_SETTING_REF_RELEATION_BG_COLOR;
+                    Color relationColor = Settings.Default.ENV_SETTING_REF_RELEATION_BG_COLOR;
                     foreach (int key in refReleationRnageDic.Keys)
                     {
                         if (key > 0)
                         {
-                            refReleationRnageDic[key].Interior.Color = ColorTranslator.ToOle(squiggleColor);
+                            refReleationRnageDic[key].Interior.Color = ColorTranslator.ToOle(relationColor);
                         }
                     }
                     refReleationRnageDic.Clear();

@@ -121,10 +121,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         {
                             if (structure.CopyTMInsertWorkSheet() && structure.MakeStructureColumn())
                             {
-                                bool bAddListbox = structure.InsertStructure(_structureData);
+                                bool bInserted = structure.InsertStructure(_structureData);
 
-                                // Insert counts and error columns are filled in even when the list
-                                // box step fails, so the caller can still report them.
+                                // Insert counts and error columns are filled in even when the
+                                // insert step fails, so the caller can still report them.
                                 resultData._insertNumAry = structure.InsertNumAry;
 
                                 if(structure.ErrorColumnIndexList.Count > 0)
@@ -132,7 +132,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                     resultData._errorColumnIndexList = structure.ErrorColumnIndexList;
                                 }
 
-                                if(bAddListbox)
+                                if(bInserted)
                                 {
                                     return true;
                                 }

@@ -185,11 +185,11 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 Microsoft.Office.Interop.Excel.Range tmRng = TMPickupProc.GetTMRange(ao.TmNameRange);
 
-                Microsoft.Office.Interop.Excel.Range cnt = ao.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
-                TMPickupProc.ShowRangeOutlineGroupColumn(grouplevel, status, cnt);
+                Microsoft.Office.Interop.Excel.Range selRange = ao.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
+                TMPickupProc.ShowRangeOutlineGroupColumn(grouplevel, status, selRange);
 
                 tmRng = null;
-                cnt = null;
+                selRange = null;
             }
         }
 
