@@ -152,14 +152,14 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					// "x{1}e{2}", "x" is not an enabled type, so the search resumes at index 4 and
 					// returns type "e" with data "2".
 					guidType = data.Substring(st, pos0 - st);
-					bool bDone = false;
+					bool bEnabledType = false;
 					foreach(String tag in enableTypeList) {
 						if (guidType.Equals(tag)) {
-							bDone = true;
+							bEnabledType = true;
 							break;
 						}
 					}
-					if (bDone) {
+					if (bEnabledType) {
 						// Only the text between the braces is returned; "e{AB-CD}" yields "AB-CD".
 						guidData = data.Substring((int)(pos0+1), (int)(pos1 - pos0 - 1));
 						return true;

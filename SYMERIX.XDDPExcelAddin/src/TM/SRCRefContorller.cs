@@ -22,7 +22,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
         private bool CheckRefProc(Microsoft.Office.Interop.Excel.Range linkRange, Microsoft.Office.Interop.Excel.Range nextLinkRange, Microsoft.Office.Interop.Excel.Range nameRange, Microsoft.Office.Interop.Excel.Range refRange, List<VSSRCFindRefData> refDataList, Dictionary<int, Microsoft.Office.Interop.Excel.Range> refReleationRnageDic)
         {
-            bool flag = false;
+            bool matched = false;
             bool bRefRelationRangeHitDic = false;
             // A positive first key means an earlier call already found a hit in the active cell's
             // column. That state must carry over to this link so later hits extend its groups
@@ -112,10 +112,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     // Removing the matched data stops a later link from matching it again. It also
                     // lets the caller stop early once the list is empty.
                     refDataList.Remove(data);
-                    flag = true;
+                    matched = true;
                 }
             }
-            return flag;
+            return matched;
         }
 
         private void ChangeLocalPathFileName(List<VSSRCFindRefData> dataList)
@@ -205,7 +205,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
         }
 
-        private void SetRefRelationDic(Microsoft.Office.Interop.Excel.Range hitRefRange, Dictionary<int, Microsoft.Office.Interop.Excel.Range> refReleationRnageDic, VSSRCFindRefPointData vssfrpd, bool bFirstSelHit, bool bRefRelationRangeHitDic)
+        private void SetRefRelationDic(Microsoft.Office.Interop.Excel.Range hitRefRange, Dictionary<int, Microsoft.Office.Interop.Excel.Range> refReleationRnageDic, VSSRCFindRefPointData pointData, bool bFirstSelHit, bool bRefRelationRangeHitDic)
         {
             int relationKey;
             // Hit in the active cell's column. Each relation index is folded into its positive
@@ -217,7 +217,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 int pairKey;
                 Microsoft.Office.Interop.Excel.Range pairRange;
                 List<int> removeKeys;
-                foreach (RefPoint point in vssfrpd._lineList)
+                foreach (RefPoint point in pointData._lineList)
                 {
                     if (point._relationIndex != 0)
                     {
@@ -266,7 +266,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 // are stored negated as waiting entries. After it has hit, negative indexes are
                 // flipped to positive so they join existing groups. No new key is added once the
                 // selected column has hit, so only groups tied to the selection can grow.
-                foreach (RefPoint point in vssfrpd._lineList)
+                foreach (RefPoint point in pointData._lineList)
                 {
                     if (point._relationIndex != 0)
                     {

@@ -114,8 +114,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             _selRange = target;
             Microsoft.Office.Interop.Excel.Range inRange = null;
             Microsoft.Office.Interop.Excel.Range nRange = null;
-            Microsoft.Office.Interop.Excel.Range d1Range = null;
-            Microsoft.Office.Interop.Excel.Range d2Range = null;
+            Microsoft.Office.Interop.Excel.Range parentRange = null;
+            Microsoft.Office.Interop.Excel.Range parentLinkRange = null;
             Microsoft.Office.Interop.Excel.Range adrRange = null;
             // This is the cell in the target's column on the link-name row. Its value must carry
             // an f{...} mark.
@@ -137,15 +137,15 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     // HD,NM同時確認
                     else if (inRange.EntireColumn.OutlineLevel == (int)TMColumnOutlineType.SUBHDNM)
                     {
-                        d1Range = TMPickupProc.GetParentColumnOutlineRange(target);
-                        if (d1Range != null)
+                        parentRange = TMPickupProc.GetParentColumnOutlineRange(target);
+                        if (parentRange != null)
                         {
-                            d2Range = Globals.ThisAddIn.Application.Intersect(d1Range.EntireColumn, tmLinkNameRange.EntireRow, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                            if (d2Range != null)
+                            parentLinkRange = Globals.ThisAddIn.Application.Intersect(parentRange.EntireColumn, tmLinkNameRange.EntireRow, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                            if (parentLinkRange != null)
                             {
-                                if (CheckFilenameData(d2Range.Value, fullName, out _srcFileName))
+                                if (CheckFilenameData(parentLinkRange.Value, fullName, out _srcFileName))
                                 {
-                                    nRange = Globals.ThisAddIn.Application.Intersect(d1Range.EntireColumn, tmNameRange.EntireRow, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                                    nRange = Globals.ThisAddIn.Application.Intersect(parentRange.EntireColumn, tmNameRange.EntireRow, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                                     if (nRange != null) { _srcCellValue = nRange.Value; }
                                     adrRange = Globals.ThisAddIn.Application.Intersect(target.EntireColumn, tmNameRange.EntireRow, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                                     if (adrRange != null) { _srcSubCellValue = adrRange.Value; }
@@ -164,8 +164,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 inRange = null;
                 nRange = null;
-                d1Range = null;
-                d2Range = null;
+                parentRange = null;
+                parentLinkRange = null;
                 adrRange = null;
             }
             // _selRange and _srcFileName stay set only on success, where GetSRCFilename uses
@@ -253,11 +253,11 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     // In the multi-cell case the first item whose CheckIsTarget accepts the
                     // selected cell wins, so list order decides ties. With no match the first row
                     // is used.
-                    foreach (ILinkPathItem cr in _LinkPathList)
+                    foreach (ILinkPathItem pathItem in _LinkPathList)
                     {
-                        if (cr.CheckIsTarget(_selRange, _linkPathTargetRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows))
+                        if (pathItem.CheckIsTarget(_selRange, _linkPathTargetRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows))
                         {
-                            selRow = cr;
+                            selRow = pathItem;
                             break;
                         }
                     }

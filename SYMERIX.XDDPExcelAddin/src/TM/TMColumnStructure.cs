@@ -1098,10 +1098,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
 		/// <summary>
 		/// 進捗を報告し中止要求をチェック
 		/// </summary>
-		/// <param name="tmcis"></param>
-		bool BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState tmcis)
+		/// <param name="insertState"></param>
+		bool BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState insertState)
 		{
-			_tmcolumnInsertState = tmcis;
+			_tmcolumnInsertState = insertState;
 			//進捗用報告
 			if (_backgroundWorker != null)
 			{

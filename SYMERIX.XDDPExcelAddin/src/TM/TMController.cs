@@ -75,9 +75,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 enc = null;
             }
 
-            IStructureDataSource ri = new CSVStructureDataSource();
+            IStructureDataSource dataSource = new CSVStructureDataSource();
 
-            LOADRESULT_TYPE type = ri.Load(_loadFileName, true, _structureData, Settings.Default.ENV_SETTING_SORT_STEREOTYPE, enc);
+            LOADRESULT_TYPE type = dataSource.Load(_loadFileName, true, _structureData, Settings.Default.ENV_SETTING_SORT_STEREOTYPE, enc);
 
             switch (type)
             {
@@ -86,11 +86,11 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     return true;
 
                 case LOADRESULT_TYPE.ERROR_FORMAT:
-                    _loadError = ri.LoadError;
+                    _loadError = dataSource.LoadError;
                     return false;
             }
 
-            _loadError = ri.LoadError;
+            _loadError = dataSource.LoadError;
             return true;
         }
 

@@ -972,23 +972,23 @@ namespace SYMERIX.XDDPExcelAddin.TM
             if (selRange.Count == 0)
                 return null;
 
-            Excel.Range det_range = GetParentOutlineRange(selRange, searchOrder);
+            Excel.Range parentRange = GetParentOutlineRange(selRange, searchOrder);
 
-            if (det_range == null)
+            if (parentRange == null)
                 return null;
 
-            Excel.Range marge_range = det_range;
+            Excel.Range mergeRange = parentRange;
 
             while (true)
             {
-                det_range = GetParentOutlineRange(det_range, searchOrder);
+                parentRange = GetParentOutlineRange(parentRange, searchOrder);
 
-                if (det_range == null)
+                if (parentRange == null)
                     break;
 
 
 
-                marge_range = Globals.ThisAddIn.Application.Union(det_range, marge_range,
+                mergeRange = Globals.ThisAddIn.Application.Union(parentRange, mergeRange,
                                  Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                                  Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                                  Type.Missing, Type.Missing, Type.Missing, Type.Missing,
@@ -999,7 +999,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
             }
 
-            return marge_range;
+            return mergeRange;
         }
 
         /// <summary>

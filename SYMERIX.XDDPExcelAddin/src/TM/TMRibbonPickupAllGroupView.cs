@@ -134,7 +134,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             Boolean status = false;
             Int32 grouplevel = 0;
 
-            TMRibbonView ao = TMRibbonView.Instance;
+            TMRibbonView ribbonView = TMRibbonView.Instance;
             if (btn == _pickup1GroupColumnTMButton)
             {
                 grouplevel = 1;
@@ -173,9 +173,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
             else if (btn == _hideSelectTMButton)
             {
-                Microsoft.Office.Interop.Excel.Range tmRng = TMPickupProc.GetTMRange(ao.TmNameRange);
+                Microsoft.Office.Interop.Excel.Range tmRng = TMPickupProc.GetTMRange(ribbonView.TmNameRange);
 
-                ao.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem)
+                ribbonView.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ribbonView._pickupSelectionItemView.SelectRangeItem)
                     .EntireColumn.Hidden = true;
 
                 tmRng = null;
@@ -183,9 +183,9 @@ namespace SYMERIX.XDDPExcelAddin.TM
 
             if (grouplevel != 0)
             {
-                Microsoft.Office.Interop.Excel.Range tmRng = TMPickupProc.GetTMRange(ao.TmNameRange);
+                Microsoft.Office.Interop.Excel.Range tmRng = TMPickupProc.GetTMRange(ribbonView.TmNameRange);
 
-                Microsoft.Office.Interop.Excel.Range selRange = ao.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
+                Microsoft.Office.Interop.Excel.Range selRange = ribbonView.SelectionState.GetSelectionIntersect(tmRng, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ribbonView._pickupSelectionItemView.SelectRangeItem);
                 TMPickupProc.ShowRangeOutlineGroupColumn(grouplevel, status, selRange);
 
                 tmRng = null;

@@ -93,22 +93,22 @@ namespace SYMERIX.XDDPExcelAddin.TM
             Microsoft.Office.Interop.Excel.Range calcRange = null;
             Microsoft.Office.Interop.Excel.Range selCalcRange = null;
 
-            TMRibbonView ao = TMRibbonView.Instance;
+            TMRibbonView ribbonView = TMRibbonView.Instance;
 
-            TMPickupSearchConditionItem searchConditionItem = ao._pickupSearchConditionItemView.SearchConditionItem;
+            TMPickupSearchConditionItem searchConditionItem = ribbonView._pickupSearchConditionItemView.SearchConditionItem;
 
             // 変更列のみ表示
             if (btn == _pickupColumnTMButton)
             {
-                calcRange = TMPickupProc.GetTMCalcRange(ao.TmNameRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows);
+                calcRange = TMPickupProc.GetTMCalcRange(ribbonView.TmNameRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows);
 
-                selCalcRange = ao.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
+                selCalcRange = ribbonView.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ribbonView._pickupSelectionItemView.SelectRangeItem);
 
                 TMPickupProc.TMHidden(selCalcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows, searchConditionItem, true);
             }
             else if (btn == _pickupSelColumnTMButton)
             {
-                calcRange = ao.SelectionState.GetSelectEntireTMRange(ao.TmNameRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows);
+                calcRange = ribbonView.SelectionState.GetSelectEntireTMRange(ribbonView.TmNameRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows);
                 if (calcRange != null)
                 {
                     System.Boolean flg = false;
@@ -116,15 +116,15 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     #region 仕様補足情報に文言が存在するかを判定 存在する場合選択セルの参照元行に含める
 
                     if (SYMERIX.XDDPExcelAddin.Properties.Settings.Default.ENV_SETTING_REF_TMPICKUP_SHOWPARENT
-                    && ao.TmRefNameRange != null)
+                    && ribbonView.TmRefNameRange != null)
                     {
-                        for (Int32 i = 1; i <= ao.SelectionState._selectTMRange.Areas.Count; i++)
+                        for (Int32 i = 1; i <= ribbonView.SelectionState._selectTMRange.Areas.Count; i++)
                         {
-                            Microsoft.Office.Interop.Excel.Range rng = ao.SelectionState._selectTMRange.Areas[i];
+                            Microsoft.Office.Interop.Excel.Range rng = ribbonView.SelectionState._selectTMRange.Areas[i];
 
                             for (Int32 cntRow = 1; cntRow <= rng.Rows.Count; cntRow++)
                             {
-                                if (ao.TmRefNameRange.Row == rng.Rows[cntRow].Row)
+                                if (ribbonView.TmRefNameRange.Row == rng.Rows[cntRow].Row)
                                 {
                                     flg = true;
                                     break;
@@ -138,7 +138,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         }
                     }
 
-                    selCalcRange = ao.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
+                    selCalcRange = ribbonView.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ribbonView._pickupSelectionItemView.SelectRangeItem);
 
                     #endregion
 
@@ -159,10 +159,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
             }
             else if (btn == _showAllColumnButton)
             {
-                calcRange = TMPickupProc.GetTMRange(ao.TmNameRange);
+                calcRange = TMPickupProc.GetTMRange(ribbonView.TmNameRange);
                 if (calcRange != null)
                 {
-                    selCalcRange = ao.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ao._pickupSelectionItemView.SelectRangeItem);
+                    selCalcRange = ribbonView.SelectionState.GetSelectionIntersect(calcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns, ribbonView._pickupSelectionItemView.SelectRangeItem);
 
                     TMPickupProc.ShowRange(selCalcRange, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByColumns);
                 }

@@ -270,12 +270,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     _multicell = true;
                 }
 
-                Excel.Range rtemp = null;
+                Excel.Range selectTMRange = null;
                 // The order matters. A hit on the matrix itself sets all three flags. A column hit
                 // is tested only when the cells miss, and a row hit only when the column also
                 // misses, so at most one of _row and _column is set alone.
-                rtemp = Globals.ThisAddIn.Application.Intersect(Target, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                if (rtemp != null)
+                selectTMRange = Globals.ThisAddIn.Application.Intersect(Target, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                if (selectTMRange != null)
                 {
                     _inTM = true;
                     _row = true;
@@ -283,15 +283,15 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 }
                 else
                 {
-                    rtemp = Globals.ThisAddIn.Application.Intersect(Target.EntireColumn, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                    if (rtemp != null)
+                    selectTMRange = Globals.ThisAddIn.Application.Intersect(Target.EntireColumn, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    if (selectTMRange != null)
                     {
                         _column = true;
                     }
                     else
                     {
-                        rtemp = Globals.ThisAddIn.Application.Intersect(Target.EntireRow, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                        if (rtemp != null)
+                        selectTMRange = Globals.ThisAddIn.Application.Intersect(Target.EntireRow, rangeTM, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                        if (selectTMRange != null)
                         {
                             _row = true;
                         }
@@ -313,13 +313,13 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     {
                         change = true;
                     }
-                    // rtemp may be null here, and then _selectTMRange stays null to mean there is
-                    // no intersection.
+                    // selectTMRange may be null here, and then _selectTMRange stays null to mean
+                    // there is no intersection.
                     this._selectionState._selectTMRange = null;
                 }
 
                 //高速化のため再利用
-                this._selectionState._selectTMRange = rtemp;
+                this._selectionState._selectTMRange = selectTMRange;
                 this._selectionState._inTM = _inTM;
                 this._selectionState._row = _row;
                 this._selectionState._column = _column;
@@ -331,18 +331,18 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 }
 
                 rangeTM = null;
-                rtemp = null;
+                selectTMRange = null;
             }
         }
 
         public void UpdateChangeTMSheetEventHandler(object sender, EventArgs e)
         {
-            TMRibbonView __this = sender as TMRibbonView;
-            if (__this != null)
+            TMRibbonView ribbonView = sender as TMRibbonView;
+            if (ribbonView != null)
             {
                 // The import button follows the main matrix flag on sheet change; a selection
                 // change may override it afterwards.
-                this._tmImportButton.Enabled = __this.Active;
+                this._tmImportButton.Enabled = ribbonView.Active;
             }
         }
 
@@ -352,8 +352,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // enabled.
             if (XDDPExcelAddin.Properties.Settings.Default.ENV_SETTING_SELCOLINS == true)
             {
-                TMRibbonView __this = sender as TMRibbonView;
-                if (__this != null)
+                TMRibbonView ribbonView = sender as TMRibbonView;
+                if (ribbonView != null)
                 {
                     //構造項目列用、下記2つの条件に合致する場合ボタンを押下状態にする
                     bool active = false;
@@ -361,8 +361,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     // inside it or not (a hit on the matrix sets _column too), as for the
                     // folder-import button.
                     if (true
-                     && __this.SelectionState._multiCell == false
-                     && __this.SelectionState._column == true
+                     && ribbonView.SelectionState._multiCell == false
+                     && ribbonView.SelectionState._column == true
                      )
                     {
                         active = true;

@@ -128,7 +128,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                 return EA_TMLINKRESULT.TM_NOTFOUND;
             }
             //正常
-            EA_TMLINKRESULT r = EA_TMLINKRESULT.TM_NORMAL;
+            EA_TMLINKRESULT result = EA_TMLINKRESULT.TM_NORMAL;
             // Calculation and screen updating are saved and switched off before columns are
             // unhidden and selected, so the changes happen without recalculation or redraw; the
             // finally block always restores both.
@@ -171,7 +171,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         );
                         // A missing attribute or method still selects the class column found
                         // above, but the result tells the caller the member did not match.
-                        r = EA_TMLINKRESULT.TM_NOTMATCH_ATTRIBUTEMETHOD;
+                        result = EA_TMLINKRESULT.TM_NOTMATCH_ATTRIBUTEMETHOD;
                     }
                 }
 
@@ -207,7 +207,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     ;
                 }
             }
-            return r;
+            return result;
         }
 
         /// <summary>
@@ -584,15 +584,15 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // The two lists are walked side by side; the count check above makes sure MoveNext
             // never runs past the end.
             System.Collections.IEnumerator executeEnumerator = attributeMethod._argumentParameterList.GetEnumerator();
-            SYMERIX.LinkInterProcess.TMLinkParameter cp;
+            SYMERIX.LinkInterProcess.TMLinkParameter parameter;
             foreach (ParameterItem item in spvsfp._paramterList)
             {
                 executeEnumerator.MoveNext();
-                cp = (SYMERIX.LinkInterProcess.TMLinkParameter)executeEnumerator.Current;
+                parameter = (SYMERIX.LinkInterProcess.TMLinkParameter)executeEnumerator.Current;
                 // A parameter matches if the cell's type equals either the short or the fully
                 // qualified type name.
-                if (!FunctionParameter.EqualsType(item._type, cp._type._typeName, true)
-                  && !FunctionParameter.EqualsType(item._type, cp._type._fullTypeName, true))
+                if (!FunctionParameter.EqualsType(item._type, parameter._type._typeName, true)
+                  && !FunctionParameter.EqualsType(item._type, parameter._type._fullTypeName, true))
                 {
                     return false;
                 }
