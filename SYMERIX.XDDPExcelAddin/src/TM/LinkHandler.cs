@@ -161,7 +161,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					}
 					if (bEnabledType) {
 						// Only the text between the braces is returned; "e{AB-CD}" yields "AB-CD".
-						guidData = data.Substring((int)(pos0+1), (int)(pos1 - pos0 - 1));
+						guidData = data.Substring(pos0+1, pos1 - pos0 - 1);
 						return true;
 					}
 					guidType = null;
