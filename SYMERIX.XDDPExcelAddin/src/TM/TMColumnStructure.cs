@@ -985,8 +985,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			else
 			{
 				//Range合体
-				Excel.Range tmNewBack = Globals.ThisAddIn.Application.Union(_fontGroupRange[settingIndex], nr);
-				_fontGroupRange[settingIndex] = tmNewBack;
+				_fontGroupRange[settingIndex] = Globals.ThisAddIn.Application.Union(_fontGroupRange[settingIndex], nr);
 			}
 		}
 		/// <summary>
