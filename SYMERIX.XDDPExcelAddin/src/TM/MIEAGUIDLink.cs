@@ -123,7 +123,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 				{
 					//b‚Å‚ÍŠO‚Ä‚¢‚éŽž‚É’²‚×‚é‚É‚Â‚«‚ï‚¯‚éB
 					// ’ˆÓ: ƒNƒ‹[ƒv‚µ‚½Žž‚Ì‚½‚ß‚ÉIndex‚Å”äŠr‚µ‚Ä‚¢‚½‚½‚ßAƒ}[ƒWb‚ÅŠˆ—‚ª³í‚Éo—ˆ‚È‚©‚Á‚½B‚±‚±’ˆÓ(2010/08/03)
-					if(srcColumnNameRange!=null && srcColumnNameRange.EntireColumn.OutlineLevel == 4) //ƒ}[ƒWb‚Å’¼‚Ç‚é‚©‚à‚µ‚ê‚È‚¢
+					if(srcColumnNameRange!=null && srcColumnNameRange.EntireColumn.OutlineLevel == (int)TMColumnOutlineType.SUBHDNM) //ƒ}[ƒWb‚Å’¼‚Ç‚é‚©‚à‚µ‚ê‚È‚¢
 					{
 						Excel.Range		parentSR;
 
