@@ -52,32 +52,32 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // the split button face and a click on a child button take the same path.
             Microsoft.Office.Tools.Ribbon.RibbonButton toolButton = TMRibbonView.SplitButton_Click(_splBtn, sender);
             TMRibbonView view = TMRibbonView.Instance;
-            Excel.Range tmAllRr = null;
-            Excel.Range tmTargetRr = null;
+            Excel.Range expandRange = null;
+            Excel.Range expandAfterRange = null;
             try
             {
                 if (toolButton == _expandTMButton)
                 {
                     // One-level expansion returns two ranges: the target columns are hidden first,
                     // then blank rows across the whole range are hidden.
-                    TMPickupProc.GetExpand1Range(view.SelectionState._selectTMRange, view.TmNameRange, out tmAllRr, out tmTargetRr);
-                    if (tmTargetRr != null)
+                    TMPickupProc.GetExpand1Range(view.SelectionState._selectTMRange, view.TmNameRange, out expandRange, out expandAfterRange);
+                    if (expandAfterRange != null)
                     {
-                        tmTargetRr.EntireColumn.Hidden = true;
+                        expandAfterRange.EntireColumn.Hidden = true;
                     }
-                    if (tmAllRr != null)
+                    if (expandRange != null)
                     {
                         // Blank rows are searched row by row; the two flags are passed through
                         // unchanged to TMBlankHidden.
-                        TMPickupProc.TMBlankHidden(tmAllRr, Excel.XlSearchOrder.xlByRows, false, true);
+                        TMPickupProc.TMBlankHidden(expandRange, Excel.XlSearchOrder.xlByRows, false, true);
                     }
                 }
                 else if (toolButton == _expandAllTMButton)
                 {
-                    tmAllRr = TMPickupProc.GetExpandAllRange(view.SelectionState._selectTMRange, view.TmNameRange);
-                    if (tmAllRr != null)
+                    expandRange = TMPickupProc.GetExpandAllRange(view.SelectionState._selectTMRange, view.TmNameRange);
+                    if (expandRange != null)
                     {
-                        TMPickupProc.TMBlankHidden(tmAllRr, Excel.XlSearchOrder.xlByRows, false, true);
+                        TMPickupProc.TMBlankHidden(expandRange, Excel.XlSearchOrder.xlByRows, false, true);
                     }
                 }
             }
@@ -85,8 +85,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
             {
                 // The range references are dropped here so the COM objects are not held after the
                 // click, whether or not an exception was thrown.
-                tmAllRr = null;
-                tmTargetRr = null;
+                expandRange = null;
+                expandAfterRange = null;
             }
         }
 
