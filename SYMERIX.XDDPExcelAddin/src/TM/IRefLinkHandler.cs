@@ -3,7 +3,6 @@ using Microsoft.Office.Tools.Excel;
 using System.Windows.Forms;
 using excel = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
-using Microsoft.Office.Tools.Excel;
 using System.Net.Sockets;
 using SYMERIX.LinkInterProcess;
 using SYMERIX.UMLProc;
