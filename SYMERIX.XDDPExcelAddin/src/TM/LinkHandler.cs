@@ -152,16 +152,16 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					// "x{1}e{2}", "x" is not an enabled type, so the search resumes at index 4 and
 					// returns type "e" with data "2".
 					guidType = data.Substring(st, pos0 - st);
-					bool bDone = false;
+					bool bEnabledType = false;
 					foreach(String tag in enableTypeList) {
 						if (guidType.Equals(tag)) {
-							bDone = true;
+							bEnabledType = true;
 							break;
 						}
 					}
-					if (bDone) {
+					if (bEnabledType) {
 						// Only the text between the braces is returned; "e{AB-CD}" yields "AB-CD".
-						guidData = data.Substring((int)(pos0+1), (int)(pos1 - pos0 - 1));
+						guidData = data.Substring(pos0+1, pos1 - pos0 - 1);
 						return true;
 					}
 					guidType = null;
@@ -214,12 +214,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			int st = ((projRange.Row - currRange.Row) + 1) + 1;
 			try {
 				for (int rIndex = st; rIndex <= currRange.Rows.Count; rIndex++) {
-					// Columns 2 to 4 of the region hold name, url and remark, which is why at
-					// least four columns are required.
-					String name = currRange.Cells[rIndex, PosOfCell].Value;
-					String url = currRange.Cells[rIndex, PosOfCell + 1].Value;
-					String remark = currRange.Cells[rIndex, PosOfCell + 2].Value;
-					_LinkPathList.Add(new ModelLinkPathItem(name, remark, url));
+					// Columns 2 to 4 of the region hold modelFileName, searchCondition and name,
+					// which is why at least four columns are required.
+					String modelFileName = currRange.Cells[rIndex, PosOfCell].Value;
+					String searchCondition = currRange.Cells[rIndex, PosOfCell + 1].Value;
+					String name = currRange.Cells[rIndex, PosOfCell + 2].Value;
+					_LinkPathList.Add(new ModelLinkPathItem(modelFileName, name, searchCondition));
 				}
 			} catch {
 				return false;

@@ -15,13 +15,6 @@ using SYMERIX.XDDPExcelAddin.Properties;
 
 namespace SYMERIX.XDDPExcelAddin.TM
 {
-	public class XDDPExcelLinkResult
-	{
-		public XDDPExcelLinkResultType		_type;
-		public string						_openFilename;
-		public string						_errMsg;
-	}
-
 	public class MIEAGUIDLink : EAGUIDLinkHandler, ILinkHandler, IDisposable
 	{
 		const string				_GUID_FORMAT = "{{{0}}}";
@@ -130,7 +123,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 				{
 					//b‚Å‚ÍŠO‚Ä‚¢‚éŽž‚É’²‚×‚é‚É‚Â‚«‚ï‚¯‚éB
 					// ’ˆÓ: ƒNƒ‹[ƒv‚µ‚½Žž‚Ì‚½‚ß‚ÉIndex‚Å”äŠr‚µ‚Ä‚¢‚½‚½‚ßAƒ}[ƒWb‚ÅŠˆ—‚ª³í‚Éo—ˆ‚È‚©‚Á‚½B‚±‚±’ˆÓ(2010/08/03)
-					if(srcColumnNameRange!=null && srcColumnNameRange.EntireColumn.OutlineLevel == 4) //ƒ}[ƒWb‚Å’¼‚Ç‚é‚©‚à‚µ‚ê‚È‚¢
+					if(srcColumnNameRange!=null && srcColumnNameRange.EntireColumn.OutlineLevel == (int)TMColumnOutlineType.SUBHDNM) //ƒ}[ƒWb‚Å’¼‚Ç‚é‚©‚à‚µ‚ê‚È‚¢
 					{
 						Excel.Range		parentSR;
 

@@ -985,8 +985,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 			else
 			{
 				//Range合体
-				Excel.Range tmNewBack = Globals.ThisAddIn.Application.Union(_fontGroupRange[settingIndex], nr);
-				_fontGroupRange[settingIndex] = tmNewBack;
+				_fontGroupRange[settingIndex] = Globals.ThisAddIn.Application.Union(_fontGroupRange[settingIndex], nr);
 			}
 		}
 		/// <summary>
@@ -1098,10 +1097,10 @@ namespace SYMERIX.XDDPExcelAddin.TM
 		/// <summary>
 		/// 進捗を報告し中止要求をチェック
 		/// </summary>
-		/// <param name="tmcis"></param>
-		bool BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState tmcis)
+		/// <param name="insertState"></param>
+		bool BackgroundWorkerReportProgressAndCheckCancell(TMColumnInsertState insertState)
 		{
-			_tmcolumnInsertState = tmcis;
+			_tmcolumnInsertState = insertState;
 			//進捗用報告
 			if (_backgroundWorker != null)
 			{
