@@ -10,9 +10,5 @@ namespace SYMERIX.EAGUIDLinkInterProcess
         ERROR_NOEXISTGUID = 2,
         ERROR_SETTING = 3,
         ERROR_OTHER = 4,
-        // 呼び出し側の別名
-        RESULT_OK = SUCCESS, success = SUCCESS,
-        RESULT_ERROR_CONNECT = ERROR_NOTOPENPROJECT,
-        RESULT_ERROR_NOEXIST = ERROR_NOEXISTGUID,
     }
 }

@@ -11,8 +11,5 @@ namespace SYMERIX.EAGUIDLinkInterProcess
         ATTRIBUTE = 3,
         METHOD = 4,
         SRCFILENAME = 5,
-        // 呼び出し側の別名
-        CLASS = ELEMENT,
-        SRC_FILENAME = SRCFILENAME, VSSRC = SRCFILENAME, code = SRCFILENAME,
     }
 }

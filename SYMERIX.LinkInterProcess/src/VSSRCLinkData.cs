@@ -48,14 +48,6 @@ namespace SYMERIX.LinkInterProcess
         /// </summary>
         CommandFind = 6,
 
-        // 呼び出し側の別名
-        success = SUCCESS,
-        find_no = ERROR_NOEXISTFILE, ERROR_NOFINDFILE = ERROR_NOEXISTFILE,
-        class_find = WARNING_NOCLASS,
-        attribute_method_find = WARNING_NOATTRIBUTEMETHOD,
-        param_error = ERROR_SETTING, ERROR_NOLINKPARAMETER = ERROR_SETTING,
-        CommandExecuteError = ERROR_OTHER, ERROR_NOLINKOBJECT = ERROR_OTHER,
-
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ namespace SYMERIX.ObviFen
 					// Any one server reporting success ends the operation; only when all of them
 					// fail is the keyword warning shown.
 					EAGUIDLinkResult result = ((EAGUIDLinkServerObject)serverObject).LinkEAGUID(dtLink);
-					if (result == EAGUIDLinkResult.success) {
+					if (result == EAGUIDLinkResult.SUCCESS) {
 						return;
 					}
 				}
@@ -93,7 +93,7 @@ namespace SYMERIX.ObviFen
 			VSLinkData vslinkEA = VSLinkDataProcess.GetDocumentTMLinkData(dte);
 
 			GUIDLinkData data = new GUIDLinkData();
-			data._type = LinkType.code;
+			data._type = LinkType.SRCFILENAME;
 			data._connection = null;
 			// This throws when no document is active, so callers must first make sure a code
 			// document is open.

@@ -110,7 +110,7 @@ namespace SYMERIX.ObviFen
 		{
 			// リンク先のファイル名検索
 			if (data._srcFileName == null) {
-				return VSSRCLinkResult.param_error;
+				return VSSRCLinkResult.ERROR_SETTING;
 			}
 			// One requested name can expand to several candidate file names; each one found in the
 			// solution is tried until one of them succeeds.
@@ -124,10 +124,10 @@ namespace SYMERIX.ObviFen
 				}
 			}
 			if (pItemList.Count == 0) {
-				return VSSRCLinkResult.find_no;
+				return VSSRCLinkResult.ERROR_NOEXISTFILE;
 			}
 
-			VSSRCLinkResult result = VSSRCLinkResult.find_no;
+			VSSRCLinkResult result = VSSRCLinkResult.ERROR_NOEXISTFILE;
 			foreach (ProjectItem pItem in pItemList) {
 				// ファイルが既に開かれている場合はそのケースで開く、
 				// 開かれていない時は開いて表示する
@@ -140,7 +140,7 @@ namespace SYMERIX.ObviFen
 				if (string.IsNullOrEmpty(data._linkClassName) &&
 					string.IsNullOrEmpty(data._linkAttributeMethod)) {
 					if (data._linkLinePoint == null) {
-						result = VSSRCLinkResult.success;
+						result = VSSRCLinkResult.SUCCESS;
 					}
 					// 行指定のときは、行の対象部分を表示する
 					else {
@@ -148,7 +148,7 @@ namespace SYMERIX.ObviFen
 						TextSelection selection = (TextSelection)_dte.ActiveDocument.Selection;
 						// Here _y is the line and _x the display column.
 						selection.MoveToDisplayColumn(data._linkLinePoint._y, data._linkLinePoint._x, false);
-						result = VSSRCLinkResult.success;
+						result = VSSRCLinkResult.SUCCESS;
 					}
 				}
 				// 属性名か、メソッド名が指定されていて
@@ -158,20 +158,20 @@ namespace SYMERIX.ObviFen
 						data._linkNameSpace, data._linkClassName, data._linkAttributeMethod);
 					VSFileCodeModelFinder modelFinder = new VSFileCodeModelFinder(pItem.FileCodeModel);
 					object node = modelFinder.FindNode(keyword);
-					// class_find and attribute_method_find mean the file opened but the element
-					// was not reached; they become success only when a code element is found.
+					// WARNING_NOCLASS and WARNING_NOATTRIBUTEMETHOD mean the file opened but the element
+					// was not reached; they become SUCCESS only when a code element is found.
 					if (keyword._methodName == null && keyword._attributeName == null) {
-						result = VSSRCLinkResult.class_find;	// クラスが見つかった
+						result = VSSRCLinkResult.WARNING_NOCLASS;	// クラスが見つかった
 					}
 					else {
-						result = VSSRCLinkResult.attribute_method_find;	// 属性・メソッドが見つかった
+						result = VSSRCLinkResult.WARNING_NOATTRIBUTEMETHOD;	// 属性・メソッドが見つかった
 					}
 					// 見つけられたらそこへ移動する
 					if (node != null) {
 						CodeElement ele = node as CodeElement;
 						if (ele != null) {
 							// 該当する属性・メソッドが見つかったとき（
-							result = VSSRCLinkResult.success;
+							result = VSSRCLinkResult.SUCCESS;
 							// 対象ファイルがアクティブな場合だけ、対象範囲行に飛ぶ、
 							// 非アクティブだった場合は開いただけ
 							if (string.Compare(ele.ProjectItem.FileNames[0], pItem.FileNames[0], true) == 0) {
@@ -187,7 +187,7 @@ namespace SYMERIX.ObviFen
 					}
 				}
 
-				if (result == VSSRCLinkResult.success) {
+				if (result == VSSRCLinkResult.SUCCESS) {
 					break;
 				}
 			}
@@ -203,8 +203,8 @@ namespace SYMERIX.ObviFen
 
 			// A partial result shows a warning only when the caller asked for one; the result is
 			// still returned.
-			if (result == VSSRCLinkResult.class_find || 
-				result == VSSRCLinkResult.attribute_method_find) {
+			if (result == VSSRCLinkResult.WARNING_NOCLASS || 
+				result == VSSRCLinkResult.WARNING_NOATTRIBUTEMETHOD) {
 				if (data._showMSGnotFindWarning) {
 					string className =
 						string.IsNullOrEmpty(data._linkClassName) ? string.Empty : data._linkClassName;
@@ -235,21 +235,21 @@ namespace SYMERIX.ObviFen
 			if (data._srcFileName == null || 
 				data._linkClassName == null ||
 				data._linkAttributeMethod == null) {
-				refResult._result = VSSRCLinkResult.param_error;
+				refResult._result = VSSRCLinkResult.ERROR_SETTING;
 				return refResult;
 			}
 			
 			// リンク先のファイル名検索
 			ProjectItem pItem = _dte.Solution.FindProjectItem(data._srcFileName);
 			if (pItem == null) {
-				refResult._result = VSSRCLinkResult.find_no;
+				refResult._result = VSSRCLinkResult.ERROR_NOEXISTFILE;
 				return refResult;	// ファイルが見つからなかった
 			}
 
 			// クラス名と属性名・メソッド名が指定されていない場合
 			if (string.IsNullOrEmpty(data._linkClassName) &&
 				string.IsNullOrEmpty(data._linkAttributeMethod)) {
-				refResult._result = VSSRCLinkResult.param_error;
+				refResult._result = VSSRCLinkResult.ERROR_SETTING;
 				return refResult;
 			}
 
@@ -263,10 +263,10 @@ namespace SYMERIX.ObviFen
 			VSFileCodeModelFinder modelFinder = new VSFileCodeModelFinder(pItem.FileCodeModel);
 			object node = modelFinder.FindNode(keyword);
 			if (keyword._methodName == null && keyword._attributeName == null) {
-				result = VSSRCLinkResult.class_find;	// クラスが見つかった
+				result = VSSRCLinkResult.WARNING_NOCLASS;	// クラスが見つかった
 			}
 			else {
-				result = VSSRCLinkResult.attribute_method_find;	// 属性・メソッドが見つかった
+				result = VSSRCLinkResult.WARNING_NOATTRIBUTEMETHOD;	// 属性・メソッドが見つかった
 			}
 			// 見つけられたらそこへ移動する
 			if (node != null) {
@@ -279,7 +279,7 @@ namespace SYMERIX.ObviFen
 						VSSymbolResultDataProc.GetExistDocumentDataDic(_dte);
 
 					// 該当する属性・メソッドが見つかったとき
-					result = VSSRCLinkResult.success;
+					result = VSSRCLinkResult.SUCCESS;
 					// 参照元を検索し・参照元を検索したことでフォーカスを移動する
 					pItem.Open(Constants.vsViewKindCode).Activate();
 
@@ -302,7 +302,7 @@ namespace SYMERIX.ObviFen
 					refResult =
 						VSSymbolResultDataProc.GetSymbolResult(_dte, beforeDocumentState, existDocumentDataDic);
 					// If no element is found, refResult keeps an empty result whose _result is
-					// class_find or attribute_method_find.
+					// WARNING_NOCLASS or WARNING_NOATTRIBUTEMETHOD.
 					existDocumentDataDic.Clear();	// 不要なので削除
 				}
 			}

@@ -64,9 +64,9 @@ namespace SYMERIX.ObviFen
 
                     // Only these three results stop the search; any other result moves on to the
                     // next server, then the next candidate.
-                    if (res == XDDPExcelLinkInterProcess.TMLinkResult.OK
-                        || res == XDDPExcelLinkInterProcess.TMLinkResult.NG_EXTERNAL
-                        || res == XDDPExcelLinkInterProcess.TMLinkResult.NG_OTHER)
+                    if (res == XDDPExcelLinkInterProcess.TMLinkResult.SUCCESS
+                        || res == XDDPExcelLinkInterProcess.TMLinkResult.WARNING_NOATTRIBUTEMETHOD
+                        || res == XDDPExcelLinkInterProcess.TMLinkResult.ERROR_OTHER)
                     {
                         return;
                     }
@@ -94,9 +94,9 @@ namespace SYMERIX.ObviFen
 
                 // Same stop rule as DocumentLinkDone, but there is a single key, so there is no
                 // candidate loop.
-                if (res == XDDPExcelLinkInterProcess.TMLinkResult.OK
-                    || res == XDDPExcelLinkInterProcess.TMLinkResult.NG_EXTERNAL
-                    || res == XDDPExcelLinkInterProcess.TMLinkResult.NG_OTHER)
+                if (res == XDDPExcelLinkInterProcess.TMLinkResult.SUCCESS
+                    || res == XDDPExcelLinkInterProcess.TMLinkResult.WARNING_NOATTRIBUTEMETHOD
+                    || res == XDDPExcelLinkInterProcess.TMLinkResult.ERROR_OTHER)
                 {
                     return;
                 }

@@ -40,7 +40,7 @@ namespace SYMERIX.VSSRCLinkInterProcess
         }
 
         /// <summary>
-        /// With no LinkVSSRCEvent handler attached, the caller gets CommandExecuteError instead of
+        /// With no LinkVSSRCEvent handler attached, the caller gets ERROR_OTHER instead of
         /// an exception.
         /// </summary>
         public VSSRCLinkResult LinkVSSRC(VSSRCLinkData data)
@@ -51,7 +51,7 @@ namespace SYMERIX.VSSRCLinkInterProcess
                 return LinkVSSRCEvent(data);
             }
 
-            return VSSRCLinkResult.CommandExecuteError;
+            return VSSRCLinkResult.ERROR_OTHER;
         }
 
         public VSSRCFindRefResult FindRefVSSRC(VSSRCLinkData data, bool beforeDocumentState)

@@ -89,14 +89,7 @@ namespace SYMERIX.XDDPExcelLinkInterProcess
         /// <summary>
         /// 連結其他原因發生錯誤
         /// </summary>
-        ERROR_OTHER,
-
-        // 呼び出し側の別名
-        OK = SUCCESS, TM_NORMAL = SUCCESS,
-        TM_NOTFOUND = ERROR_NOEXISTKEY,
-        NG_EXTERNAL = WARNING_NOATTRIBUTEMETHOD, TM_NOTMATCH_ATTRIBUTEMETHOD = WARNING_NOATTRIBUTEMETHOD,
-        TM_LINKERR = ERROR_SETTING,
-        NG_OTHER = ERROR_OTHER, TM_REFLINKERR = ERROR_OTHER
+        ERROR_OTHER
     }
     #endregion
 }

@@ -301,7 +301,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 		{
 			switch (type)
 			{
-				case LinkType.VSSRC:
+				case LinkType.SRCFILENAME:
 					return _GUIDdata;
 
 				case LinkType.DIAGRAM:
@@ -355,7 +355,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
 					return LinkType.METHOD;
 
 				case "f":
-					return LinkType.VSSRC;
+					return LinkType.SRCFILENAME;
 			}
 			return LinkType.DIAGRAM;
 		}

@@ -179,7 +179,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                             {
                                 // A server without the link object is skipped and sets no flag, so
                                 // it counts as no answer.
-                                case VSSRCLinkResult.ERROR_NOLINKOBJECT:
+                                case VSSRCLinkResult.ERROR_OTHER:
                                     {
                                         break;
                                     }
@@ -189,14 +189,14 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                         successResult = findRefResult;
                                         break;
                                     }
-                                case VSSRCLinkResult.ERROR_NOFINDFILE:
+                                case VSSRCLinkResult.ERROR_NOEXISTFILE:
                                     {
                                         maxDisp_Find = true;
                                         break;
                                     }
                                 // A missing parameter is treated like a missing file: the editor
                                 // had the file but not the target.
-                                case VSSRCLinkResult.ERROR_NOLINKPARAMETER:
+                                case VSSRCLinkResult.ERROR_SETTING:
                                     {
                                         maxDisp_Find = true;
                                         break;
@@ -218,17 +218,17 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                         successResult = findRefResult;
                                         break;
                                     }
-                                case VSSRCLinkResult.ERROR_NOFINDFILE:
+                                case VSSRCLinkResult.ERROR_NOEXISTFILE:
                                     {
                                         maxDisp_Find = true;
                                         break;
                                     }
-                                case VSSRCLinkResult.ERROR_NOLINKPARAMETER:
+                                case VSSRCLinkResult.ERROR_SETTING:
                                     {
                                         maxDisp_Find = true;
                                         break;
                                     }
-                                case VSSRCLinkResult.ERROR_NOLINKOBJECT:
+                                case VSSRCLinkResult.ERROR_OTHER:
                                     {
                                         break;
                                     }
@@ -424,7 +424,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     {
                         switch (result)
                         {
-                            case VSSRCLinkResult.ERROR_NOLINKOBJECT:
+                            case VSSRCLinkResult.ERROR_OTHER:
                                 {
                                     break;
                                 }
@@ -433,12 +433,12 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                     maxDisp_Success = true;
                                     break;
                                 }
-                            case VSSRCLinkResult.ERROR_NOFINDFILE:
+                            case VSSRCLinkResult.ERROR_NOEXISTFILE:
                                 {
                                     maxDisp_Find = true;
                                     break;
                                 }
-                            case VSSRCLinkResult.ERROR_NOLINKPARAMETER:
+                            case VSSRCLinkResult.ERROR_SETTING:
                                 {
                                     maxDisp_Find = true;
                                     break;
@@ -459,17 +459,17 @@ namespace SYMERIX.XDDPExcelAddin.TM
                                     maxDisp_Success = true;
                                     break;
                                 }
-                            case VSSRCLinkResult.ERROR_NOFINDFILE:
+                            case VSSRCLinkResult.ERROR_NOEXISTFILE:
                                 {
                                     maxDisp_Find = true;
                                     break;
                                 }
-                            case VSSRCLinkResult.ERROR_NOLINKPARAMETER:
+                            case VSSRCLinkResult.ERROR_SETTING:
                                 {
                                     maxDisp_Find = true;
                                     break;
                                 }
-                            case VSSRCLinkResult.ERROR_NOLINKOBJECT:
+                            case VSSRCLinkResult.ERROR_OTHER:
                                 {
                                     break;
                                 }

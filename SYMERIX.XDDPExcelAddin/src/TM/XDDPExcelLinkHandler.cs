@@ -112,7 +112,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // the sheet.
             if (data._linkKeyName == null)
             {
-                return EA_TMLINKRESULT.TM_LINKERR;
+                return EA_TMLINKRESULT.ERROR_SETTING;
             }
             System.IntPtr hWnd = new System.IntPtr(Globals.ThisAddIn.Application.Hwnd);
             TMRibbonView tmView = TMRibbonView.Instance;
@@ -120,15 +120,15 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // cannot be searched.
             if (tmView.TmGUIDNameRange == null || tmView.TmNameRange == null)
             {
-                return EA_TMLINKRESULT.TM_LINKERR;
+                return EA_TMLINKRESULT.ERROR_SETTING;
             }
             Range foundRange = FindTMLinkDataRange(tmView.TmGUIDNameRange,tmView.TmNameRange,data._linkKeyName,data._linkClassName);
             if(foundRange == null)
             {
-                return EA_TMLINKRESULT.TM_NOTFOUND;
+                return EA_TMLINKRESULT.ERROR_NOEXISTKEY;
             }
             //正常
-            EA_TMLINKRESULT result = EA_TMLINKRESULT.TM_NORMAL;
+            EA_TMLINKRESULT result = EA_TMLINKRESULT.SUCCESS;
             // Calculation and screen updating are saved and switched off before columns are
             // unhidden and selected, so the changes happen without recalculation or redraw; the
             // finally block always restores both.
@@ -171,7 +171,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
                         );
                         // A missing attribute or method still selects the class column found
                         // above, but the result tells the caller the member did not match.
-                        result = EA_TMLINKRESULT.TM_NOTMATCH_ATTRIBUTEMETHOD;
+                        result = EA_TMLINKRESULT.WARNING_NOATTRIBUTEMETHOD;
                     }
                 }
 
@@ -219,11 +219,11 @@ namespace SYMERIX.XDDPExcelAddin.TM
         {
             if (SRCRefContorller.Instance.SRCRefProc(data))
             {
-                return EA_TMLINKRESULT.TM_NORMAL;
+                return EA_TMLINKRESULT.SUCCESS;
             }
             else
             {
-                return EA_TMLINKRESULT.TM_REFLINKERR;
+                return EA_TMLINKRESULT.ERROR_OTHER;
             }
         }
 
