@@ -81,15 +81,15 @@ namespace SYMERIX.ClassStructure
 
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > 0)
+                if (eachCountNum.Length > _INDEX)
                 {
                     // Slot 1 is also where namespaces add their own count, so the two tallies
                     // share it.
-                    eachCountNum[0]++;
+                    eachCountNum[_INDEX]++;
                 }
-                if (eachCountNum.Length > 1)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.NameSpace._INDEX)
                 {
-                    eachCountNum[1] += newCountNum;
+                    eachCountNum[SYMERIX.ClassStructure.NameSpace._INDEX] += newCountNum;
                 }
             }
 

@@ -72,13 +72,13 @@ namespace SYMERIX.ClassStructure
 
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > 1)
+                if (eachCountNum.Length > _INDEX)
                 {
-                    eachCountNum[1]++;
+                    eachCountNum[_INDEX]++;
                 }
-                if (eachCountNum.Length > 2)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.Class._INDEX)
                 {
-                    eachCountNum[2] += newCountNum;
+                    eachCountNum[SYMERIX.ClassStructure.Class._INDEX] += newCountNum;
                 }
             }
 

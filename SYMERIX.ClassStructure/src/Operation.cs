@@ -44,9 +44,9 @@ namespace SYMERIX.ClassStructure
             {
                 if (eachCountNum != null)
                 {
-                    if (eachCountNum.Length > 4)
+                    if (eachCountNum.Length > _INDEX)
                     {
-                        eachCountNum[4]++;
+                        eachCountNum[_INDEX]++;
                     }
                 }
 
