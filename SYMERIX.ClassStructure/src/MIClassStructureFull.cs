@@ -444,9 +444,9 @@ namespace SYMERIX.ClassStructure
             {
                 // Counts into its slot only when the array is long enough, so a short or null
                 // array is allowed.
-                if (eachCountNum != null && eachCountNum.Length > (int)Attribute._INDEX)
+                if (eachCountNum != null && eachCountNum.Length > Attribute._INDEX)
                 {
-                    eachCountNum[(int)Attribute._INDEX]++;
+                    eachCountNum[Attribute._INDEX]++;
                 }
                 return 1;
             }
@@ -691,18 +691,18 @@ namespace SYMERIX.ClassStructure
             // amounts added to the return value, so the slot sum matches the total minus classes.
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > (int)Class._INDEX)
+                if (eachCountNum.Length > Class._INDEX)
                 {
-                    eachCountNum[(int)Class._INDEX]++;
+                    eachCountNum[Class._INDEX]++;
                 }
 
-                if (eachCountNum.Length > (int)Attribute._INDEX)
+                if (eachCountNum.Length > Attribute._INDEX)
                 {
-                    eachCountNum[(int)Attribute._INDEX] += attrNodeCount;
+                    eachCountNum[Attribute._INDEX] += attrNodeCount;
                 }
-                if (eachCountNum.Length > (int)SYMERIX.ClassStructure.Operation._INDEX)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.Operation._INDEX)
                 {
-                    eachCountNum[(int)SYMERIX.ClassStructure.Operation._INDEX] += operNodeCount;
+                    eachCountNum[SYMERIX.ClassStructure.Operation._INDEX] += operNodeCount;
                 }
             }
 
@@ -1365,7 +1365,7 @@ namespace SYMERIX.ClassStructure.CSV
                         cls.Data = eachLoadLine.Datas[CSVFormat.DATA_INDEX];
                     }
 
-                    this._outputNodeList.Add((INode)cls);
+                    this._outputNodeList.Add(cls);
                 }
                 else
                 {
