@@ -119,7 +119,7 @@ namespace SYMERIX.ClassStructure.CSV
                 parser.TextFieldType = FieldType.Delimited;
                 parser.SetDelimiters(CSVStructureDataSource.CSV_SEPARATOR);
                 // Lines starting with '#' are skipped as comments.
-                parser.CommentTokens = new string[] { "#" };
+                parser.CommentTokens = new string[] { CSVLoadController._CSV_COMMENT_TOKEN };
 
                 if (parser.EndOfData)
                 {

@@ -134,7 +134,7 @@ namespace SYMERIX.ClassStructure.WinDirectory
                     {
                         // With the relative-path flag set, Data holds "f" and the full path in
                         // braces, for example "f{C:\src\A.cs}".
-                        cls.Data = "f" + string.Format("{{{0}}}", fi.FullName);
+                        cls.Data = Class._SRCFILENAME_TYPE + string.Format(Class._DATA_FORMAT, fi.FullName);
                     }
                     ns.Add(cls, ns.Class, true);
                 }
