@@ -349,10 +349,9 @@ namespace SYMERIX.ClassStructure
         /// </summary>
         public int CompareTo(object obj)
         {
-            Node node = this;
             Node compareNode = obj as Node;
 
-            string myName = node.Name;
+            string myName = this.Name;
             string compareName = compareNode.Name;
 
             if (string.IsNullOrEmpty(myName) && string.IsNullOrEmpty(compareName)) 
