@@ -203,17 +203,17 @@ namespace SYMERIX.ClassStructure.CSV
         /// </summary>
         public override void CallbackMethod(System.IAsyncResult ar)
         {
-            bool errorStatus;
+            bool returnValue;
             CreateNodeListAsyncDelegate thread;
 
             if (!_threadOn)
             {
-                errorStatus = CreateNodeListThread();
+                returnValue = CreateNodeListThread();
             }
             else
             {
                 thread = (CreateNodeListAsyncDelegate)ar.AsyncState;
-                errorStatus = thread.EndInvoke(ar);
+                returnValue = thread.EndInvoke(ar);
             }
 
             // The parent of a module worker must be a Structure; the Module collection is locked
@@ -247,7 +247,7 @@ namespace SYMERIX.ClassStructure.CSV
                // set only after every error line has been added.
                Monitor.Enter(_threadNumSync,
                                           ref lockTaken);
-               if (!errorStatus)
+               if (!returnValue)
                     _allErrorLineList.AddRange(_errorLineList);
                if (Interlocked.Decrement(ref _threadNum) == 0)
                         _threadEndEvent.Set();

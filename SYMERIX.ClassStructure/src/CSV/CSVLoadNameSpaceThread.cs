@@ -192,17 +192,17 @@ namespace SYMERIX.ClassStructure.CSV
 
         public override void CallbackMethod(System.IAsyncResult ar)
         {
-            bool errorStatus;
+            bool returnValue;
             CreateNodeListAsyncDelegate thread;
 
             if (!_threadOn)
             {
-                errorStatus = CreateNodeListThread();
+                returnValue = CreateNodeListThread();
             }
             else
             {
                 thread = (CreateNodeListAsyncDelegate)ar.AsyncState;
-                errorStatus = thread.EndInvoke(ar);
+                returnValue = thread.EndInvoke(ar);
             }
 
              // The parent of a namespace worker must be a Module; its NameSpace collection is
@@ -236,7 +236,7 @@ namespace SYMERIX.ClassStructure.CSV
                 // every error line is recorded.
                 Monitor.Enter(_threadNumSync,
                                           ref lockTaken);
-                if (!errorStatus)
+                if (!returnValue)
                         _allErrorLineList.AddRange(_errorLineList);
                     if (Interlocked.Decrement(ref _threadNum) == 0)
                         _threadEndEvent.Set();

@@ -78,17 +78,17 @@ namespace SYMERIX.ClassStructure.CSV
 
         public override void CallbackMethod(System.IAsyncResult ar)
         {
-             bool errorStatus;
+             bool returnValue;
             CreateNodeListAsyncDelegate thread;
 
             if (!_threadOn)
             {
-                errorStatus = CreateNodeListThread();
+                returnValue = CreateNodeListThread();
             }
             else
             {
                 thread = (CreateNodeListAsyncDelegate)ar.AsyncState;
-                errorStatus = thread.EndInvoke(ar);
+                returnValue = thread.EndInvoke(ar);
             }
 
             // The parent must be a Class; its Operation collection is locked during the merge.
@@ -121,7 +121,7 @@ namespace SYMERIX.ClassStructure.CSV
                  // list.
                  Monitor.Enter(_threadNumSync,
                                           ref lockTaken);
-                 if (!errorStatus)
+                 if (!returnValue)
                         _allErrorLineList.AddRange(_errorLineList);
                         if (Interlocked.Decrement(ref _threadNum) == 0)
                             _threadEndEvent.Set();
