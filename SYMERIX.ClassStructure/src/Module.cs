@@ -60,13 +60,13 @@ namespace SYMERIX.ClassStructure
                 return 0;
             }
 
-            long num = 1;
+            long nodeCount = 1;
             long newCountNum = 0;
             foreach (KeyValuePair<string, List<INode>> pair in _nameSpace)
             {
                 foreach (INode node in pair.Value)
                 {
-                    num += node.CountNode(bNewNodeCount, eachCountNum);
+                    nodeCount += node.CountNode(bNewNodeCount, eachCountNum);
                 }
             }
 
@@ -74,7 +74,7 @@ namespace SYMERIX.ClassStructure
             // is set and each child adds 1.
             if (bNewNodeCount)
             {
-                num++;
+                nodeCount++;
                 newCountNum++;
 
             }
@@ -93,7 +93,7 @@ namespace SYMERIX.ClassStructure
                 }
             }
 
-            return num;
+            return nodeCount;
         }
 
         #endregion

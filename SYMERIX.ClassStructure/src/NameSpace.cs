@@ -52,20 +52,20 @@ namespace SYMERIX.ClassStructure
                 return 0;
             }
 
-            long num = 1;
+            long nodeCount = 1;
             long newCountNum = 0;
             foreach (KeyValuePair<string, List<INode>> pair in _class)
             {
                 foreach (INode node in pair.Value)
                 {
-                    num += node.CountNode(bNewNodeCount, eachCountNum);
+                    nodeCount += node.CountNode(bNewNodeCount, eachCountNum);
                 }
             }
 
             
             if (bNewNodeCount)
             {
-                num++;
+                nodeCount++;
                 newCountNum++;
             }
 
@@ -82,7 +82,7 @@ namespace SYMERIX.ClassStructure
                 }
             }
 
-            return num;
+            return nodeCount;
         }
 
         #endregion

@@ -60,16 +60,16 @@ namespace SYMERIX.ClassStructure
         public override long CountNode(bool bNewNodeCount, long[] eachCountNum)
         {
             // Starts at 0 because the root is not counted, only its modules.
-            long num = 0;
+            long nodeCount = 0;
             foreach (KeyValuePair<string, List<INode>> pair in _module)
             {
                 foreach (INode node in pair.Value)
                 {
-                    num += node.CountNode(bNewNodeCount, eachCountNum);
+                    nodeCount += node.CountNode(bNewNodeCount, eachCountNum);
                 }
             }
 
-            return num;
+            return nodeCount;
         }        
     }
 
