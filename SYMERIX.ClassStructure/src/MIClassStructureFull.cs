@@ -827,9 +827,9 @@ namespace SYMERIX.ClassStructure.CSV
         {
             // The tree must be exactly module, namespace, class, attribute. A missing parent at
             // any level throws.
-            INode className = _node.Parent;
-            INode nsName = className.Parent;
-            INode moduleName = nsName.Parent;
+            INode classNode = _node.Parent;
+            INode nsNode = classNode.Parent;
+            INode moduleNode = nsNode.Parent;
 
             Attribute attr = _node as Attribute;
             
@@ -850,9 +850,9 @@ namespace SYMERIX.ClassStructure.CSV
             _itemList.Add("");
             _itemList.Add(option);
             _itemList.Add(_node.Sterotype);
-            _itemList.Add(moduleName.Name);
-            _itemList.Add(nsName.Name);
-            _itemList.Add(className.Name);
+            _itemList.Add(moduleNode.Name);
+            _itemList.Add(nsNode.Name);
+            _itemList.Add(classNode.Name);
             _itemList.Add(_node.Name);
             _itemList.Add("");
             _itemList.Add(_node.Data);

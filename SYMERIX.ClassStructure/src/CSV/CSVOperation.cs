@@ -8,9 +8,9 @@ namespace SYMERIX.ClassStructure.CSV
 		{
             // Walks up class, namespace and module to fill the three name columns; a detached
             // operation throws here.
-            INode parent = _node.Parent;
-            INode parentParent = parent.Parent;
-            INode parentParentParent = parentParent.Parent;
+            INode classNode = _node.Parent;
+            INode nsNode = classNode.Parent;
+            INode moduleNode = nsNode.Parent;
 
             Operation ope = _node as Operation;
             string type;
@@ -36,9 +36,9 @@ namespace SYMERIX.ClassStructure.CSV
             _itemList.Add("");
             _itemList.Add(type);
             _itemList.Add(_node.Sterotype);
-            _itemList.Add(parentParentParent.Name);
-            _itemList.Add(parentParent.Name);
-            _itemList.Add(parent.Name);
+            _itemList.Add(moduleNode.Name);
+            _itemList.Add(nsNode.Name);
+            _itemList.Add(classNode.Name);
             _itemList.Add("");
             _itemList.Add(_node.Name);
             _itemList.Add(_node.Data);
