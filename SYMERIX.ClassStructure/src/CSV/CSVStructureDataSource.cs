@@ -195,7 +195,7 @@ namespace SYMERIX.ClassStructure.CSV
 
             Module currentModule = null;
             NameSpace currentNameSpace = null;
-            Class currentlass = null;
+            Class currentClass = null;
 
             if (string.IsNullOrEmpty(strFileName))
             {
@@ -276,14 +276,14 @@ namespace SYMERIX.ClassStructure.CSV
                                                 CSV_SEPARATOR
                                                 );
 
-                                            currentlass = cmnClass as Class;
+                                            currentClass = cmnClass as Class;
 
                                             //Attribute
                                             foreach (string attributeKey
-                                                in currentlass.Attrbute.Keys)
+                                                in currentClass.Attrbute.Keys)
                                             {
                                                 List<INode> attributeList
-                                                    = currentlass.Attrbute[attributeKey];
+                                                    = currentClass.Attrbute[attributeKey];
                                                 foreach (INode attribute in attributeList)
                                                 {
                                                     WriteValue(
@@ -296,10 +296,10 @@ namespace SYMERIX.ClassStructure.CSV
 
                                             //Operation
                                             foreach (string operationKey
-                                                in currentlass.Operation.Keys)
+                                                in currentClass.Operation.Keys)
                                             {
                                                 List<INode> operationList
-                                                    = currentlass.Operation[operationKey];
+                                                    = currentClass.Operation[operationKey];
 
                                                 foreach (INode operation in operationList)
                                                 {
