@@ -349,10 +349,9 @@ namespace SYMERIX.ClassStructure
         /// </summary>
         public int CompareTo(object obj)
         {
-            Node node = this;
             Node compareNode = obj as Node;
 
-            string myName = node.Name;
+            string myName = this.Name;
             string compareName = compareNode.Name;
 
             if (string.IsNullOrEmpty(myName) && string.IsNullOrEmpty(compareName)) 
@@ -444,9 +443,9 @@ namespace SYMERIX.ClassStructure
             {
                 // Counts into its slot only when the array is long enough, so a short or null
                 // array is allowed.
-                if (eachCountNum != null && eachCountNum.Length > (int)Attribute._INDEX)
+                if (eachCountNum != null && eachCountNum.Length > Attribute._INDEX)
                 {
-                    eachCountNum[(int)Attribute._INDEX]++;
+                    eachCountNum[Attribute._INDEX]++;
                 }
                 return 1;
             }
@@ -691,18 +690,18 @@ namespace SYMERIX.ClassStructure
             // amounts added to the return value, so the slot sum matches the total minus classes.
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > (int)Class._INDEX)
+                if (eachCountNum.Length > Class._INDEX)
                 {
-                    eachCountNum[(int)Class._INDEX]++;
+                    eachCountNum[Class._INDEX]++;
                 }
 
-                if (eachCountNum.Length > (int)Attribute._INDEX)
+                if (eachCountNum.Length > Attribute._INDEX)
                 {
-                    eachCountNum[(int)Attribute._INDEX] += attrNodeCount;
+                    eachCountNum[Attribute._INDEX] += attrNodeCount;
                 }
-                if (eachCountNum.Length > (int)SYMERIX.ClassStructure.Operation._INDEX)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.Operation._INDEX)
                 {
-                    eachCountNum[(int)SYMERIX.ClassStructure.Operation._INDEX] += operNodeCount;
+                    eachCountNum[SYMERIX.ClassStructure.Operation._INDEX] += operNodeCount;
                 }
             }
 
@@ -828,9 +827,9 @@ namespace SYMERIX.ClassStructure.CSV
         {
             // The tree must be exactly module, namespace, class, attribute. A missing parent at
             // any level throws.
-            INode className = _node.Parent;
-            INode nsName = className.Parent;
-            INode moduleName = nsName.Parent;
+            INode classNode = _node.Parent;
+            INode nsNode = classNode.Parent;
+            INode moduleNode = nsNode.Parent;
 
             Attribute attr = _node as Attribute;
             
@@ -851,9 +850,9 @@ namespace SYMERIX.ClassStructure.CSV
             _itemList.Add("");
             _itemList.Add(option);
             _itemList.Add(_node.Sterotype);
-            _itemList.Add(moduleName.Name);
-            _itemList.Add(nsName.Name);
-            _itemList.Add(className.Name);
+            _itemList.Add(moduleNode.Name);
+            _itemList.Add(nsNode.Name);
+            _itemList.Add(classNode.Name);
             _itemList.Add(_node.Name);
             _itemList.Add("");
             _itemList.Add(_node.Data);
@@ -1365,7 +1364,7 @@ namespace SYMERIX.ClassStructure.CSV
                         cls.Data = eachLoadLine.Datas[CSVFormat.DATA_INDEX];
                     }
 
-                    this._outputNodeList.Add((INode)cls);
+                    this._outputNodeList.Add(cls);
                 }
                 else
                 {

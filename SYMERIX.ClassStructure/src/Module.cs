@@ -60,13 +60,13 @@ namespace SYMERIX.ClassStructure
                 return 0;
             }
 
-            long num = 1;
+            long nodeCount = 1;
             long newCountNum = 0;
             foreach (KeyValuePair<string, List<INode>> pair in _nameSpace)
             {
                 foreach (INode node in pair.Value)
                 {
-                    num += node.CountNode(bNewNodeCount, eachCountNum);
+                    nodeCount += node.CountNode(bNewNodeCount, eachCountNum);
                 }
             }
 
@@ -74,26 +74,26 @@ namespace SYMERIX.ClassStructure
             // is set and each child adds 1.
             if (bNewNodeCount)
             {
-                num++;
+                nodeCount++;
                 newCountNum++;
 
             }
 
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > 0)
+                if (eachCountNum.Length > _INDEX)
                 {
                     // Slot 1 is also where namespaces add their own count, so the two tallies
                     // share it.
-                    eachCountNum[0]++;
+                    eachCountNum[_INDEX]++;
                 }
-                if (eachCountNum.Length > 1)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.NameSpace._INDEX)
                 {
-                    eachCountNum[1] += newCountNum;
+                    eachCountNum[SYMERIX.ClassStructure.NameSpace._INDEX] += newCountNum;
                 }
             }
 
-            return num;
+            return nodeCount;
         }
 
         #endregion

@@ -52,37 +52,37 @@ namespace SYMERIX.ClassStructure
                 return 0;
             }
 
-            long num = 1;
+            long nodeCount = 1;
             long newCountNum = 0;
             foreach (KeyValuePair<string, List<INode>> pair in _class)
             {
                 foreach (INode node in pair.Value)
                 {
-                    num += node.CountNode(bNewNodeCount, eachCountNum);
+                    nodeCount += node.CountNode(bNewNodeCount, eachCountNum);
                 }
             }
 
             
             if (bNewNodeCount)
             {
-                num++;
+                nodeCount++;
                 newCountNum++;
             }
 
 
             if (eachCountNum != null)
             {
-                if (eachCountNum.Length > 1)
+                if (eachCountNum.Length > _INDEX)
                 {
-                    eachCountNum[1]++;
+                    eachCountNum[_INDEX]++;
                 }
-                if (eachCountNum.Length > 2)
+                if (eachCountNum.Length > SYMERIX.ClassStructure.Class._INDEX)
                 {
-                    eachCountNum[2] += newCountNum;
+                    eachCountNum[SYMERIX.ClassStructure.Class._INDEX] += newCountNum;
                 }
             }
 
-            return num;
+            return nodeCount;
         }
 
         #endregion
