@@ -185,14 +185,14 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // the region.
             for (int r = _tmNameRange.Row - tmNameTbl.Row + 2; r <= tmNameTbl.Rows.Count; r++)
             {
-                Excel.Range n = tmNameTbl.Cells[r, 2];
-                Excel.Range f = tmNameTbl.Cells[r, 3];
+                Excel.Range rangeCell = tmNameTbl.Cells[r, 2];
+                Excel.Range labelCell = tmNameTbl.Cells[r, 3];
                 // Rows with a blank label in the third column are skipped; the second column holds
                 // the range formula, and the entry is kept only when SetSelectionRange accepts it.
-                if (!string.IsNullOrEmpty(Convert.ToString(f.Value2)))
+                if (!string.IsNullOrEmpty(Convert.ToString(labelCell.Value2)))
                 {
-                    TMPickupSelectRangeItem item = new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Convert.ToString(f.Value2));
-                    if (item.SetSelectionRange(n.Formula))
+                    TMPickupSelectRangeItem item = new TMPickupSelectRangeItem(TMPickupSelectRangeItemType.TMSELECTION, Convert.ToString(labelCell.Value2));
+                    if (item.SetSelectionRange(rangeCell.Formula))
                     {
                         _selectionList.Add(item);
                     }
