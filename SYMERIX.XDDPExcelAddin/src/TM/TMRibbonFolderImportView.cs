@@ -122,7 +122,7 @@ namespace SYMERIX.XDDPExcelAddin.TM
             // 「操作を親とした親子(グループ)行の任意追加_要求編集セルから行挿入オプションの追加_20191023 add end 」
 
             // エラー
-            bool isSuccess = false;
+            bool isError = false;
             // コントローラー操作クラスの取得
             WinDirController windir = new WinDirController();
 
@@ -136,27 +136,27 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     if (windir.SetOutputFileName())
                     {
                         // エラーを消す
-                        isSuccess = true;
+                        isError = true;
                     }
                 }
                 else
                 {
                     // エラーを消す
-                    isSuccess = true;
+                    isError = true;
                 }
             }
 
             // 次の処理
-            if (isSuccess == false)
+            if (isError == false)
             {
                 // Stops here when SetFolderList does not return NONE, or when the export button
-                // was used and SetOutputFileName returned false. isSuccess is true
+                // was used and SetOutputFileName returned false. Despite its name, isError is true
                 // on the path that continues.
                 return;
             }
 
             // エラーを消す
-            isSuccess = false;
+            isError = false;
 
             //ストップウォッチ
             Stopwatch sw = new Stopwatch();
@@ -194,8 +194,8 @@ namespace SYMERIX.XDDPExcelAddin.TM
                     {
                         //ストップウォッチ停止
                         sw.Stop();
-                        // isSuccess is set here but not read again in this method.
-                        isSuccess = true;
+                        // isError is set here but not read again in this method.
+                        isError = true;
 
                         // If the export returns false, nothing is shown here.
                         MSGBox.Show((IntPtr)(Globals.ThisAddIn.Application.Hwnd),
