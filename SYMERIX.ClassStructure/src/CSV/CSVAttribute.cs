@@ -1,10 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Threading;
-using Microsoft.VisualBasic.FileIO;
-using System.Windows.Forms;
-
 namespace SYMERIX.ClassStructure.CSV
 {
     /// <summary>

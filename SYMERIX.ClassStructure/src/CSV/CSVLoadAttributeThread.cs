@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using Microsoft.VisualBasic.FileIO;
-using System.Windows.Forms;
 
 namespace SYMERIX.ClassStructure.CSV
 {
